@@ -48,26 +48,26 @@ namespace VALTEVIO
         /// </summary>
         private void getFrame()
         {
-            double p0x = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p0.Address.Substring(2), isp.drv.drv_stat_awb_p0.stat_awb_p0_ax.Mask, "U3.7"));
-            double p0y = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p0.Address.Substring(2), isp.drv.drv_stat_awb_p0.stat_awb_p0_ay.Mask, "U3.7"));
-            double p1x = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p0.Address.Substring(2), isp.drv.drv_stat_awb_p0.stat_awb_p0_bx.Mask, "U3.7"));
-            double p1y = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p1.Address.Substring(2), isp.drv.drv_stat_awb_p1.stat_awb_p1_by.Mask, "U3.7"));
-            double p2x = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p1.Address.Substring(2), isp.drv.drv_stat_awb_p1.stat_awb_p1_cx.Mask, "U3.7"));
-            double p2y = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p1.Address.Substring(2), isp.drv.drv_stat_awb_p1.stat_awb_p1_cy.Mask, "U3.7"));
-            double p3x = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p2.Address.Substring(2), isp.drv.drv_stat_awb_p2.stat_awb_p2_dx.Mask, "U3.7"));
-            double p3y = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p2.Address.Substring(2), isp.drv.drv_stat_awb_p2.stat_awb_p2_dy.Mask, "U3.7"));
-            double p4x = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p2.Address.Substring(2), isp.drv.drv_stat_awb_p2.stat_awb_p2_ex.Mask, "U3.7"));
-            double p4y = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p3.Address.Substring(2), isp.drv.drv_stat_awb_p3.stat_awb_p3_ey.Mask, "U3.7"));
-            double p5x = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p3.Address.Substring(2), isp.drv.drv_stat_awb_p3.stat_awb_p3_fx.Mask, "U3.7"));
-            double p5y = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p3.Address.Substring(2), isp.drv.drv_stat_awb_p3.stat_awb_p3_fy.Mask, "U3.7"));
-            double p6x = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p4.Address.Substring(2), isp.drv.drv_stat_awb_p4.stat_awb_p4_gx.Mask, "U3.7"));
-            double p6y = Convert.ToDouble(mypub.get(isp.drv.drv_stat_awb_p4.Address.Substring(2), isp.drv.drv_stat_awb_p4.stat_awb_p4_gy.Mask, "U3.7"));
+            double p0x = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p0.Address.Substring(2), isp.drv.drv_stat_awb_p0.stat_awb_p0_ax.Mask, "U3.7"));
+            double p0y = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p0.Address.Substring(2), isp.drv.drv_stat_awb_p0.stat_awb_p0_ay.Mask, "U3.7"));
+            double p1x = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p0.Address.Substring(2), isp.drv.drv_stat_awb_p0.stat_awb_p0_bx.Mask, "U3.7"));
+            double p1y = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p1.Address.Substring(2), isp.drv.drv_stat_awb_p1.stat_awb_p1_by.Mask, "U3.7"));
+            double p2x = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p1.Address.Substring(2), isp.drv.drv_stat_awb_p1.stat_awb_p1_cx.Mask, "U3.7"));
+            double p2y = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p1.Address.Substring(2), isp.drv.drv_stat_awb_p1.stat_awb_p1_cy.Mask, "U3.7"));
+            double p3x = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p2.Address.Substring(2), isp.drv.drv_stat_awb_p2.stat_awb_p2_dx.Mask, "U3.7"));
+            double p3y = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p2.Address.Substring(2), isp.drv.drv_stat_awb_p2.stat_awb_p2_dy.Mask, "U3.7"));
+            double p4x = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p2.Address.Substring(2), isp.drv.drv_stat_awb_p2.stat_awb_p2_ex.Mask, "U3.7"));
+            double p4y = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p3.Address.Substring(2), isp.drv.drv_stat_awb_p3.stat_awb_p3_ey.Mask, "U3.7"));
+            double p5x = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p3.Address.Substring(2), isp.drv.drv_stat_awb_p3.stat_awb_p3_fx.Mask, "U3.7"));
+            double p5y = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p3.Address.Substring(2), isp.drv.drv_stat_awb_p3.stat_awb_p3_fy.Mask, "U3.7"));
+            double p6x = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p4.Address.Substring(2), isp.drv.drv_stat_awb_p4.stat_awb_p4_gx.Mask, "U3.7"));
+            double p6y = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p4.Address.Substring(2), isp.drv.drv_stat_awb_p4.stat_awb_p4_gy.Mask, "U3.7"));
 
             double pw0, pw1, pw2, pw3, pw4, pw5, pw6, pw7, VA, VB, denoise;
             // Each 32-bit word holds two U4.12 values, the low half in VA and the high half in VB.
             // Both are logged against a shared denominator.
-            VA = Convert.ToDouble(mypub.get("10001C68", "ffff", "U4.12"));
-            VB = Convert.ToDouble(mypub.get("10001C68", "ffff0000", "U4.12"));
+            VA = Convert.ToDouble(mypub.GetRegisterField("10001C68", "ffff", "U4.12"));
+            VB = Convert.ToDouble(mypub.GetRegisterField("10001C68", "ffff0000", "U4.12"));
             // Note that the base-2 log of VA is combined with the natural log of denoise. For
             // example, VA = VB = 1 gives denoise 1, so both coordinates equal 0 - 0 + 4 = 4. A
             // zero VA gives negative infinity.
@@ -75,32 +75,32 @@ namespace VALTEVIO
             pw0 = Math.Log(VA,2)-Math.Log(denoise) + 4;
             pw1= Math.Log(VB, 2) - Math.Log(denoise)+4;
 
-            VA = Convert.ToDouble(mypub.get("10001C6C", "ffff", "U4.12"));
-            VB = Convert.ToDouble(mypub.get("10001C6C", "ffff0000", "U4.12"));
+            VA = Convert.ToDouble(mypub.GetRegisterField("10001C6C", "ffff", "U4.12"));
+            VB = Convert.ToDouble(mypub.GetRegisterField("10001C6C", "ffff0000", "U4.12"));
             denoise = (VA + VB + 2) / 4.0;
             pw2 = Math.Log(VA, 2) - Math.Log(denoise) + 4;
             pw3 = Math.Log(VB, 2) - Math.Log(denoise) + 4;
 
-            VA = Convert.ToDouble(mypub.get("10001C70", "ffff", "U4.12"));
-            VB = Convert.ToDouble(mypub.get("10001C70", "ffff0000", "U4.12"));
+            VA = Convert.ToDouble(mypub.GetRegisterField("10001C70", "ffff", "U4.12"));
+            VB = Convert.ToDouble(mypub.GetRegisterField("10001C70", "ffff0000", "U4.12"));
             denoise = (VA + VB + 2) / 4.0;
             pw4 = Math.Log(VA, 2) - Math.Log(denoise) + 4;
             pw5 = Math.Log(VB, 2) - Math.Log(denoise) + 4;
 
-            VA = Convert.ToDouble(mypub.get("10001C74", "ffff", "U4.12"));
-            VB = Convert.ToDouble(mypub.get("10001C74", "ffff0000", "U4.12"));
+            VA = Convert.ToDouble(mypub.GetRegisterField("10001C74", "ffff", "U4.12"));
+            VB = Convert.ToDouble(mypub.GetRegisterField("10001C74", "ffff0000", "U4.12"));
             denoise = (VA + VB + 2) / 4.0;
             pw6 = Math.Log(VA, 2) - Math.Log(denoise) + 4;
             pw7 = Math.Log(VB, 2) - Math.Log(denoise) + 4;
 
             //白点像素位置坐标
-            VA = Convert.ToDouble(mypub.get("10001C8C", "ffff", "U4.12"));
-            VB = Convert.ToDouble(mypub.get("10001C8C", "ffff0000", "U4.12"));
+            VA = Convert.ToDouble(mypub.GetRegisterField("10001C8C", "ffff", "U4.12"));
+            VB = Convert.ToDouble(mypub.GetRegisterField("10001C8C", "ffff0000", "U4.12"));
             denoise = (VA + VB + 2) / 4.0;
             double px = Math.Log(VA, 2) - Math.Log(denoise) + 4;
             double py = Math.Log(VB, 2) - Math.Log(denoise) + 4;
 
-            string manualEn = mypub.get(isp.drv.drv_stat_awb_p4.Address.Substring(2), isp.drv.drv_stat_awb_p4.stat_awb_p4_awb_manual_en.Mask, "U4.0");
+            string manualEn = mypub.GetRegisterField(isp.drv.drv_stat_awb_p4.Address.Substring(2), isp.drv.drv_stat_awb_p4.stat_awb_p4_awb_manual_en.Mask, "U4.0");
             // This sets Checked from code, which raises checkBox1_CheckedChanged and writes the
             // same bit straight back.
             if (manualEn == "1")
@@ -134,46 +134,46 @@ namespace VALTEVIO
         private void setFrame()
         {
             string p0x = framePoint[0].X.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p0.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p0.stat_awb_p0_ax.Mask.Substring(2), p0x, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p0.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p0.stat_awb_p0_ax.Mask.Substring(2), p0x, "U3.7", null);
 
             string p0y = framePoint[0].Y.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p0.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p0.stat_awb_p0_ay.Mask.Substring(2), p0y, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p0.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p0.stat_awb_p0_ay.Mask.Substring(2), p0y, "U3.7", null);
 
             string p1x = framePoint[1].X.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p0.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p0.stat_awb_p0_bx.Mask.Substring(2), p1x, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p0.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p0.stat_awb_p0_bx.Mask.Substring(2), p1x, "U3.7", null);
 
             string p1y = framePoint[1].Y.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p1.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p1.stat_awb_p1_by.Mask.Substring(2), p1y, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p1.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p1.stat_awb_p1_by.Mask.Substring(2), p1y, "U3.7", null);
             
             string p2x = framePoint[2].X.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p1.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p1.stat_awb_p1_cx.Mask.Substring(2), p2x, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p1.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p1.stat_awb_p1_cx.Mask.Substring(2), p2x, "U3.7", null);
 
             string p2y = framePoint[2].Y.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p1.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p1.stat_awb_p1_cy.Mask.Substring(2), p2y, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p1.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p1.stat_awb_p1_cy.Mask.Substring(2), p2y, "U3.7", null);
             
             string p3x = framePoint[3].X.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p2.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p2.stat_awb_p2_dx.Mask.Substring(2), p3x, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p2.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p2.stat_awb_p2_dx.Mask.Substring(2), p3x, "U3.7", null);
 
             string p3y = framePoint[3].Y.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p2.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p2.stat_awb_p2_dy.Mask.Substring(2), p3y, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p2.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p2.stat_awb_p2_dy.Mask.Substring(2), p3y, "U3.7", null);
             
             string p4x = framePoint[4].X.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p2.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p2.stat_awb_p2_ex.Mask.Substring(2), p4x, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p2.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p2.stat_awb_p2_ex.Mask.Substring(2), p4x, "U3.7", null);
 
             string p4y = framePoint[4].Y.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p3.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p3.stat_awb_p3_ey.Mask.Substring(2), p4y, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p3.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p3.stat_awb_p3_ey.Mask.Substring(2), p4y, "U3.7", null);
             
             string p5x = framePoint[5].X.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p3.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p3.stat_awb_p3_fx.Mask.Substring(2), p5x, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p3.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p3.stat_awb_p3_fx.Mask.Substring(2), p5x, "U3.7", null);
 
             string p5y = framePoint[5].Y.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p3.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p3.stat_awb_p3_fy.Mask.Substring(2), p5y, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p3.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p3.stat_awb_p3_fy.Mask.Substring(2), p5y, "U3.7", null);
             
             string p6x = framePoint[6].X.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p4.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p4.stat_awb_p4_gx.Mask.Substring(2), p6x, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p4.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p4.stat_awb_p4_gx.Mask.Substring(2), p6x, "U3.7", null);
 
             string p6y = framePoint[6].Y.ToString("0.0000000");
-            mypub.set(this.isp.drv.drv_stat_awb_p4.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p4.stat_awb_p4_gy.Mask.Substring(2), p6y, "U3.7");
+            mypub.SetRegisterField(this.isp.drv.drv_stat_awb_p4.Address.Substring(2), "ffffffff", this.isp.drv.drv_stat_awb_p4.stat_awb_p4_gy.Mask.Substring(2), p6y, "U3.7", null);
            
         }
 
@@ -285,11 +285,11 @@ namespace VALTEVIO
         {
             if (checkBox1.Checked)
             {
-                mypub.set(isp.drv.drv_stat_awb_p4.Address.Substring(2), "ffffffff", isp.drv.drv_stat_awb_p4.stat_awb_p4_awb_manual_en.Mask, "1", "U4.0");
+                mypub.SetRegisterField(isp.drv.drv_stat_awb_p4.Address.Substring(2), "ffffffff", isp.drv.drv_stat_awb_p4.stat_awb_p4_awb_manual_en.Mask, "1", "U4.0", null);
             }
             else
             {
-                mypub.set(isp.drv.drv_stat_awb_p4.Address.Substring(2), "ffffffff", isp.drv.drv_stat_awb_p4.stat_awb_p4_awb_manual_en.Mask, "0", "U4.0");
+                mypub.SetRegisterField(isp.drv.drv_stat_awb_p4.Address.Substring(2), "ffffffff", isp.drv.drv_stat_awb_p4.stat_awb_p4_awb_manual_en.Mask, "0", "U4.0", null);
             }
         }
 

@@ -16,7 +16,7 @@ using System.Windows.Forms;
 
 namespace pubfunc
 {
-    public class UartProgrammer
+    public class pub
     {
         #region definition
         #region pre-define

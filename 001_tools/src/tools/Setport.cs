@@ -1,0 +1,29 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace tools
+{
+    /// <summary>
+    /// 串口设置 window. Nothing in the program fixes what it shows, so it shows nothing more.
+    /// </summary>
+    public class Setport : Form
+    {
+        public pubfunc.pub mypub = new pubfunc.pub();
+
+        public Setport()
+        {
+            this.InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            base.SuspendLayout();
+            base.AutoScaleDimensions = new SizeF(6f, 12f);
+            base.AutoScaleMode = AutoScaleMode.Font;
+            base.ClientSize = new Size(0x1c2, 0x12c);
+            base.Name = "Setport";
+            this.Text = "串口设置";
+            base.ResumeLayout(false);
+        }
+    }
+}

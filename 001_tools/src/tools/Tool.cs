@@ -1,0 +1,34 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace tools
+{
+    /// <summary>
+    /// 高级模式 window. Nothing in the program fixes what it shows, so it shows nothing more.
+    /// </summary>
+    public class Tool : Form
+    {
+        public static bool opened;
+        public bool isOffline;
+        public Normal father;
+        public pubfunc.pub mypub = new pubfunc.pub();
+
+        public Tool()
+        {
+            this.InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            base.SuspendLayout();
+            base.AutoScaleDimensions = new SizeF(6f, 12f);
+            base.AutoScaleMode = AutoScaleMode.Font;
+            base.ClientSize = new Size(0x1c2, 0x12c);
+            base.Name = "Tool";
+            this.Text = "高级模式";
+            base.Load += (sender, e) => opened = true;
+            base.FormClosing += (sender, e) => opened = false;
+            base.ResumeLayout(false);
+        }
+    }
+}
