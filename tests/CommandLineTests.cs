@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ScriptParser;
+using Xunit;
+
+namespace tests
+{
+    public class CommandLineTests : IDisposable
+    {
+        readonly CommandLine cl = new CommandLine();
+
+        public CommandLineTests()
+        {
+            cl.Show();
+        }
+
+        public void Dispose()
+        {
+            cl.Close();
+        }
+
+        // Types one line as the window's Enter key does, lets the queued BeginInvoke calls reach
+        // the text box, and returns what the line printed.
+        string Type(string line)
+        {
+            RichTextBox box = (RichTextBox)cl.Controls.Find("richTextBox1", true)[0];
+            int start = box.TextLength;
+            cl.commandParser2(line);
+            for (int i = 0; i < 20; i++) Application.DoEvents();
+            return box.Text.Substring(start);
+        }
+
+        [Fact]
+        public void Bin2flashWritesHeaderAndImage()
+        {
+            byte[] img = { 0x80, 0x90, 0x01, 0x02, 0x03 };
+            File.WriteAllBytes("img_flash.bin", img);
+            File.Delete("out_flash.bin");
+            Type("bin2flash: img_flash.bin, out_flash.bin, 1000\\2000");
+            byte[] o = File.ReadAllBytes("out_flash.bin");
+            Assert.Equal(512 + img.Length, o.Length);
+            Assert.Equal(new byte[] { 0xf8, 0xc9, 0xb7, 0xa4, 0x31, 0x36, 0x48, 0x46 }, o.Take(8));
+            Assert.Equal(2, BitConverter.ToInt32(o, 16));
+            Assert.Equal(0x1000, BitConverter.ToInt32(o, 20));
+            Assert.Equal(0x2000, BitConverter.ToInt32(o, 24));
+            Assert.Equal(img.Length, BitConverter.ToInt32(o, 304));
+            Assert.Equal(0x1000, BitConverter.ToInt32(o, 312));
+            Assert.Equal(0x16, o[316]);
+            Assert.Equal(img, o.Skip(512));
+        }
+
+        [Fact]
+        public void Bin2firmwareWritesHeaderAndImage()
+        {
+            byte[] img = { 0xff, 0xff, 0x03 };
+            File.WriteAllBytes("img_fw.bin", img);
+            File.Delete("out_fw.bin");
+            Type("bin2firmware: img_fw.bin, out_fw.bin, 10003f00");
+            byte[] o = File.ReadAllBytes("out_fw.bin");
+            Assert.Equal(64 + img.Length, o.Length);
+            Assert.Equal(img.Length, BitConverter.ToInt32(o, 48));
+            Assert.Equal(0x10003f00, BitConverter.ToInt32(o, 56));
+            Assert.Equal(0x01, o[60]);
+            Assert.Equal(img, o.Skip(64));
+        }
+
+        [Fact]
+        public void CompareFilesSameAndDifferent()
+        {
+            File.WriteAllBytes("cmp_a.bin", new byte[] { 1, 2, 3 });
+            File.WriteAllBytes("cmp_b.bin", new byte[] { 1, 2, 3 });
+            File.WriteAllBytes("cmp_c.bin", new byte[] { 1, 2, 4 });
+            Assert.Equal("Same", cl.commandParser2("compare: FILE<cmp_a.bin>, FILE<cmp_b.bin>"));
+            Assert.Equal("Different", cl.commandParser2("compare: FILE<cmp_a.bin>, FILE<cmp_c.bin>"));
+        }
+
+        [Fact]
+        public void VarThenPrint()
+        {
+            Type("var a = compare: 5, 5");
+            Assert.Contains("Same", Type("print: a"));
+            Assert.Contains("Variable 'b' does not exist", Type("print: b"));
+        }
+
+        [Fact]
+        public void UnknownNameIsNoCommand()
+        {
+            Assert.Contains("Error: Not A Command", Type("frobnicate"));
+        }
+    }
+}
