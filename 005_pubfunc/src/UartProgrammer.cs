@@ -182,6 +182,7 @@ namespace pubfunc
                 // Transfer methods raise it to 200 and restore it from ReadTimeout afterwards.
                 wait = uart.ReadTimeout;
                 uart.DataReceived += new SerialDataReceivedEventHandler(uart_DataReceived);
+                startReceiveThread();
                 closing = false;
                 uart.Open();
 
@@ -221,6 +222,7 @@ namespace pubfunc
         {
             // uart detection
             uart.DataReceived += new SerialDataReceivedEventHandler(uart_DataReceived);
+            startReceiveThread();
             uart.ReadTimeout = 5;
             string[] ports = SerialPort.GetPortNames();
             foreach (string port in ports)
@@ -432,6 +434,41 @@ namespace pubfunc
             {
                 listening = false;
             }
+        }
+
+        /// <summary>
+        /// Mono never raises DataReceived, so there receiveThread plays the serial event thread:
+        /// whenever bytes wait, it hands uart_DataReceived to the thread pool as the event does.
+        /// Where the event fires, no thread is started, so nothing is delivered twice.
+        /// </summary>
+        private void startReceiveThread()
+        {
+            if (receiveThread != null || Type.GetType("Mono.Runtime") == null) return;
+            receiveThread = new Thread(() =>
+            {
+                while (true)
+                {
+                    try
+                    {
+                        if (closing || !uart.IsOpen || uart.BytesToRead == 0)
+                        {
+                            Thread.Sleep(1);
+                            continue;
+                        }
+                        ManualResetEvent done = new ManualResetEvent(false);
+                        ThreadPool.QueueUserWorkItem(s => { uart_DataReceived(uart, null); done.Set(); });
+                        // A handler still busy after this (the serial boot answer, which waits for
+                        // replies itself) lets the next bytes go to another one, as the event does.
+                        done.WaitOne(200);
+                    }
+                    catch
+                    {
+                        Thread.Sleep(1);
+                    }
+                }
+            });
+            receiveThread.IsBackground = true;
+            receiveThread.Start();
         }
 
         /// <summary>

@@ -23,6 +23,9 @@ Print frames (e0 LLhi LLlo text ee) report reset, jump, EEPROM/flash/SD transfer
 and skipped bytes; they are sent only when the line has been idle for 50 ms, never inside a reply.
 Bytes that start no known request (e.g. the 0xdd filler after a failed import) are skipped; an
 incomplete request left alone for 1 s is dropped. An import in progress waits for all its bytes.
+Serial boot: after f8 c9 b7 a4 everything up to BOARD_BOOT_IDLE of silence is taken; the image is
+its whole 68-byte chunks, a shorter rest (the host's next request, e.g. detect_isp) is handled next.
+SIGUSR1 target: the "board PID" line of start.sh's pid file (/tmp/isp-board.pids).
 """
 import os, select, signal, sys, time, tty
 
@@ -101,6 +104,7 @@ class Board:
                 addr, due, taken = self.imp
                 n = min(len(buf), due, 16 - taken % 16)
                 self.mem.write(addr + taken, bytes(buf[:n]))
+                self.dirty = True
                 del buf[:n]
                 self.imp = [addr, due - n, taken + n]
                 if due == n:
