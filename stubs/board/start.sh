@@ -31,6 +31,14 @@ until [ -e "$port" ] && [ -e "$BOARD_TTY" ]; do
     i=$((i + 1)); [ $i -gt 50 ] && { echo "socat did not make $port / $BOARD_TTY, see $log"; exit 1; }
     sleep 0.1
 done
+export BOARD_DUMP=${BOARD_DUMP:-/tmp/isp-board.dump}
+rm -f "$BOARD_DUMP"
 python3 "$dir/board.py" >>"$log" 2>&1 &
 echo "board $!" >>"$pids"
+# the board's first dump tells that it has set its side raw (which drops bytes sent before)
+i=0
+until [ -e "$BOARD_DUMP" ]; do
+    i=$((i + 1)); [ $i -gt 50 ] && { echo "board did not start, see $log"; exit 1; }
+    sleep 0.1
+done
 echo "board up: program side $port, board side $BOARD_TTY, pids in $pids, log $log"
