@@ -20,11 +20,11 @@ namespace tests
         public readonly string Port, Name;
         public readonly pub Pub = new pub();
 
-        public Board(string chip = "52", bool uartBoot = false, bool connect = true)
+        public Board(string chip = "52", string env = "", bool connect = true, string port = null)
         {
             Name = "/tmp/isp-test-" + chip + "-" + Process.GetCurrentProcess().Id;
-            Port = Name + "-port";
-            Script("", "BOARD_CHIP=" + chip + (uartBoot ? " BOARD_UART_BOOT=1" : ""));
+            Port = port ?? Name + "-port";
+            Script("", "BOARD_CHIP=" + chip + " " + env);
             File.WriteAllText("port.dat", Port + ",115200,NONE,8,1,100,COM2\r\n");
             if (!connect) return;
             Pub.set_port();
@@ -64,10 +64,17 @@ namespace tests
             return result;
         }
 
+        /// <summary>Closes a pub's port as the main window's 关闭串口 does.</summary>
+        public static void Close(pub p)
+        {
+            p.closing = true;
+            while (p.listening) System.Windows.Forms.Application.DoEvents();
+            p.uart.Close();
+        }
+
         public void Dispose()
         {
-            Pub.closing = true;
-            Pub.uart.Close();
+            Close(Pub);
             Script("stop", "");
         }
     }

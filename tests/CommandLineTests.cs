@@ -7,29 +7,52 @@ using Xunit;
 
 namespace tests
 {
-    public class CommandLineTests : IDisposable
+    /// <summary>The command line window, typed into as its Enter key does.</summary>
+    public sealed class Cli : IDisposable
     {
-        readonly CommandLine cl = new CommandLine();
+        public readonly CommandLine Window = new CommandLine();
+        public RichTextBox Box { get { return (RichTextBox)Window.Controls.Find("richTextBox1", true)[0]; } }
 
-        public CommandLineTests()
+        public Cli(pubfunc.pub board = null)
         {
-            cl.Show();
+            if (board != null) Window.mypub = board;
+            Window.Show();
+        }
+
+        // Runs one line through the window's parser, lets the queued BeginInvoke calls reach the
+        // text box, and returns what the line printed.
+        public string Type(string line)
+        {
+            int start = Box.TextLength;
+            Window.commandParser2(line);
+            for (int i = 0; i < 20; i++) Application.DoEvents();
+            return Box.Text.Substring(start);
         }
 
         public void Dispose()
         {
-            cl.Close();
+            Window.Close();
+        }
+    }
+
+    public class CommandLineTests : IDisposable
+    {
+        readonly Cli cli = new Cli();
+        readonly CommandLine cl;
+
+        public CommandLineTests()
+        {
+            cl = cli.Window;
         }
 
-        // Types one line as the window's Enter key does, lets the queued BeginInvoke calls reach
-        // the text box, and returns what the line printed.
+        public void Dispose()
+        {
+            cli.Dispose();
+        }
+
         string Type(string line)
         {
-            RichTextBox box = (RichTextBox)cl.Controls.Find("richTextBox1", true)[0];
-            int start = box.TextLength;
-            cl.commandParser2(line);
-            for (int i = 0; i < 20; i++) Application.DoEvents();
-            return box.Text.Substring(start);
+            return cli.Type(line);
         }
 
         [Fact]

@@ -259,9 +259,9 @@ namespace pubfunc
                             portwriter.WriteLine(uart.PortName + "," + uart.BaudRate.ToString() + ",NONE,8,2,100,COM2");
                             portwriter.Close();
                             set_port();
-                            // This leaves only the rate loop, so the remaining ports are still
-                            // probed afterwards.
-                            break;
+                            // The search ends here, leaving the port open on the board found.
+                            lb.Text += " 检查完毕";
+                            return;
                         }
                     }
                     catch
@@ -437,38 +437,40 @@ namespace pubfunc
         }
 
         /// <summary>
-        /// Mono never raises DataReceived, so there receiveThread plays the serial event thread:
-        /// whenever bytes wait, it hands uart_DataReceived to the thread pool as the event does.
-        /// Where the event fires, no thread is started, so nothing is delivered twice.
+        /// Mono never raises DataReceived, so there receiveThread plays the serial event thread and
+        /// runs uart_DataReceived whenever bytes wait. Where the event fires, no thread is started,
+        /// so nothing is delivered twice.
         /// </summary>
         private void startReceiveThread()
         {
             if (receiveThread != null || Type.GetType("Mono.Runtime") == null) return;
-            receiveThread = new Thread(() =>
-            {
-                while (true)
-                {
-                    try
-                    {
-                        if (closing || !uart.IsOpen || uart.BytesToRead == 0)
-                        {
-                            Thread.Sleep(1);
-                            continue;
-                        }
-                        ManualResetEvent done = new ManualResetEvent(false);
-                        ThreadPool.QueueUserWorkItem(s => { uart_DataReceived(uart, null); done.Set(); });
-                        // A handler still busy after this (the serial boot answer, which waits for
-                        // replies itself) lets the next bytes go to another one, as the event does.
-                        done.WaitOne(200);
-                    }
-                    catch
-                    {
-                        Thread.Sleep(1);
-                    }
-                }
-            });
+            receiveThread = new Thread(receiveLoop);
             receiveThread.IsBackground = true;
             receiveThread.Start();
+        }
+
+        private void receiveLoop()
+        {
+            while (receiveThread == Thread.CurrentThread)
+            {
+                try
+                {
+                    if (closing || !uart.IsOpen || uart.BytesToRead == 0)
+                    {
+                        Thread.Sleep(1);
+                        continue;
+                    }
+                    // A handler still busy after 200 ms (the serial boot answer, which waits for
+                    // replies itself) hands the polling to a new thread, as the event goes on
+                    // firing on other threads.
+                    using (new System.Threading.Timer(s => { receiveThread = null; startReceiveThread(); }, null, 200, Timeout.Infinite))
+                        uart_DataReceived(uart, null);
+                }
+                catch
+                {
+                    Thread.Sleep(1);
+                }
+            }
         }
 
         /// <summary>
@@ -1828,7 +1830,7 @@ namespace pubfunc
                     {
                         uartBuffer.Clear();
                         uartReceivedData.Clear();
-                        if (flash2Mem(unit, Convert.ToString(strToHex(offset) + i * unit, 16).PadLeft(8, '0'), memAddr))
+                        if (flash2Mem(unit, Convert.ToString(strToHex("0x" + offset) + i * unit, 16).PadLeft(8, '0'), memAddr))
                         {
                             while (true)
                             {

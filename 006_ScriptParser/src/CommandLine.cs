@@ -306,9 +306,9 @@ namespace ScriptParser
                         return "";
 
                     case "uart_send":
-                        // The result gets a newline appended so it can be printed directly.
-                        // compare strips CRLF again before comparing stored values.
-                        ret = mypub.op_port(paramArray[0], Convert.ToInt32(paramArray[1])) + Environment.NewLine; ;
+                        // The result gets a CRLF appended, on every runtime, so it can be printed
+                        // directly; compare strips that CRLF again before comparing stored values.
+                        ret = mypub.op_port(paramArray[0], Convert.ToInt32(paramArray[1])) + "\r\n";
                         this.BeginInvoke(new EventHandler(delegate
                         {
                             this.richTextBox1.AppendText("Send: " + paramArray[0] + ", Received: " + ret);
@@ -316,7 +316,7 @@ namespace ScriptParser
                         return ret;
 
                     case "uart_received":
-                        ret = mypub.op_port("", Convert.ToInt32(paramArray[0])) + Environment.NewLine; ;
+                        ret = mypub.op_port("", Convert.ToInt32(paramArray[0])) + "\r\n";
                         this.BeginInvoke(new EventHandler(delegate
                         {
                             this.richTextBox1.AppendText("Received: " + ret);

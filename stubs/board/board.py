@@ -12,6 +12,7 @@ Settings (environment; the options above win):
   BOARD_BOOT_OUT   file that receives the serial boot image (it is also kept as space "boot")
   BOARD_BOOT_IDLE  seconds of silence that end the boot image (default 0.1)
   BOARD_DUMP       dump file (default /tmp/isp-board.dump)
+  BOARD_REFUSE_IMPORTS  N: answer the first N import requests (60) with ee instead of ff, as a busy board
 State: spaces memory (registers too, one byte-addressed space, words big-endian), flash, eeprom,
 sd, boot; all sparse. Bytes never written read as 0xff in flash and eeprom, 0x00 elsewhere.
 Inspecting it: the board rewrites BOARD_DUMP (write to a temp file, then rename) 0.2 s after the
@@ -143,6 +144,10 @@ class Board:
             self.send(EE)
         elif op == 0x11:
             self.send(b'\x98\x04' + mem.read(u32(f, 1), 4) + EE)
+        elif op == 0x60 and self.refuse_imports:
+            self.refuse_imports -= 1
+            self.send(EE)
+            self.note('board: import refused')
         elif op == 0x60:
             size = u16(f, 1)
             self.send(FF)
@@ -278,6 +283,7 @@ def main(args):
     tty.setraw(fd)
     board = Board(fd, chip, uart_boot, env('BOARD_DUMP', '/tmp/isp-board.dump'),
                   env('BOARD_BOOT_OUT'), float(env('BOARD_BOOT_IDLE', '0.1')))
+    board.refuse_imports = int(env('BOARD_REFUSE_IMPORTS', '0'))
     signal.signal(signal.SIGUSR1, lambda *_: setattr(board, 'dump_now', True))
 
     def stop(*_):

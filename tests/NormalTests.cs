@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using tools;
+using Xunit;
+
+namespace tests
+{
+    /// <summary>The main window's chip jobs, clicked as a user clicks them, against the board.</summary>
+    public class NormalTests : IDisposable
+    {
+        Board board;
+        Normal n;
+
+        void Start(string chip = "52", string env = "", string port = null)
+        {
+            board = new Board(chip, env, false, port);
+            n = new Normal();
+            n.Show();
+        }
+
+        public void Dispose()
+        {
+            Board.Close(n.mypub);
+            n.Hide();
+            board.Dispose();
+        }
+
+        string Status(string label = "toolStripStatusLabel_isp")
+        {
+            return Gui.Get<ToolStripStatusLabel>(n, label).Text;
+        }
+
+        static byte[] Image(string path, int length, int padded)
+        {
+            byte[] img = new byte[padded];
+            new Random(length).NextBytes(img);
+            Array.Clear(img, length, padded - length);
+            File.WriteAllBytes(path, img.Take(length).ToArray());
+            return img;
+        }
+
+        // Answers the file dialog with path and the closing message box, then waits for both.
+        void Job(string handler, string path)
+        {
+            var ok = Gui.OK();
+            var file = Gui.FileDialog(path);
+            Gui.Click(n, handler);
+            Assert.True(Gui.Until(() => file.HasExited && ok.HasExited));
+        }
+
+        [Fact]
+        public void StartDetectsChip52()
+        {
+            Start();
+            Assert.Equal("检测到芯片：FH8520", Status());
+        }
+
+        [Fact]
+        public void PortClosesAndReopens()
+        {
+            Start();
+            Gui.Click(n, "打开串口ToolStripMenuItem_Click");
+            Assert.False(n.mypub.uart.IsOpen);
+            Assert.Equal("没有检测到芯片", Status());
+            Gui.Click(n, "打开串口ToolStripMenuItem_Click");
+            Assert.True(n.mypub.uart.IsOpen);
+            Assert.Equal("检测到芯片：FH8520", Status());
+        }
+
+        [Fact]
+        public void AutoDetectFindsBoardAndLeavesPortOpen()
+        {
+            Start(port: "/dev/ttyUSB0");
+            Gui.Click(n, "自动检测串口ToolStripMenuItem_Click");
+            Assert.True(Gui.Until(() => Status("toolStripStatusLabel1").EndsWith("检查完毕")));
+            Assert.StartsWith("/dev/ttyUSB0,", File.ReadAllText("port.dat"));
+            Assert.Equal("/dev/ttyUSB0", n.mypub.uart.PortName);
+            Assert.Equal("980452010000ee", n.mypub.op_port("1191200000", 7));
+        }
+
+        [Fact]
+        public void ResetReachesBoardAndPrintInfoShowsIt()
+        {
+            Start();
+            Gui.Click(n, "printInfoToolStripMenuItem_Click");
+            Gui.Click(n, "resetToolStripMenuItem_Click");
+            Form info = Application.OpenForms.OfType<CoolView.Info>().Single();
+            Assert.True(Gui.Until(() => info.Controls.Find("richTextBox1", true)[0].Text.Contains("board: reset")));
+            info.Close();
+        }
+
+        [Fact]
+        public void Upgrade52ThenExportGiveBackTheBytes()
+        {
+            Start();
+            byte[] img = Image(Path.GetFullPath("up52.img"), 5000, 8192);
+            Job("正常升级ToolStripMenuItem_Click", Path.GetFullPath("up52.img"));
+            Assert.Equal(img, board.Read("flash", 0, 8192));
+            Job("导出固件ToolStripMenuItem_Click", Path.GetFullPath("export52.img"));
+            Assert.Equal(img, File.ReadAllBytes("export52.img").Take(8192));
+        }
+
+        [Fact]
+        public void Upgrade51eThenExportGiveBackTheBytes()
+        {
+            Start("51e");
+            Assert.Equal("检测到芯片：FH8515", Status());
+            byte[] img = Image(Path.GetFullPath("up51e.img"), 100, 112);
+            Job("固件升级ToolStripMenuItem_Click", Path.GetFullPath("up51e.img"));
+            Assert.Equal(img, board.Read("eeprom", 0, 112));
+            Job("导出固件ToolStripMenuItem_Click", Path.GetFullPath("export51e.img"));
+            Assert.Equal(img, File.ReadAllBytes("export51e.img").Take(112));
+        }
+
+        [Fact]
+        public void DebugInterfaceWritesWordsFromFile()
+        {
+            Start();
+            File.WriteAllBytes("debug.bin", new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+            Job("fH8610写入DebugToolStripMenuItem_Click", Path.GetFullPath("debug.bin"));
+            Assert.Equal(new byte[] { 4, 3, 2, 1, 8, 7, 6, 5 }, board.Read("memory", 0, 8));
+        }
+
+        [Fact]
+        public void ParametersGoToFlashThroughDci()
+        {
+            Start();
+            var ok = Gui.OK();
+            Gui.Click(n, "驱动写入ToolStripMenuItem_Click");
+            Assert.Equal(new byte[] { 0, 0, 3, 0x10 }, board.Read("memory", 0x10001e00, 4));
+        }
+
+        [Fact]
+        public void ParametersGoToEepromOn51e()
+        {
+            Start("51e");
+            n.mypub.write_reg("1000000c", "0xa1b2c3d4", "0x0", "0x0", "0xffffffff");
+            var ok = Gui.OK();
+            Gui.Click(n, "驱动写入ToolStripMenuItem_Click");
+            Assert.Equal(new byte[] { 0xa1, 0xb2, 0xc3, 0xd4 }, board.Read("eeprom", 0x50, 4));
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace tests
+{
+    public class OsdTests
+    {
+        static object Call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
+        }
+
+        static FieldInfo Field(string name)
+        {
+            return typeof(OSD.OSD).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        }
+
+        // Builds 主菜单 = [Mirror (string), Brightness (range), Reset (button), submenu Video [DCI_RETURN], DCI_EXIT]
+        // with the window's drop, move, delete and add handlers and clicks on the grid's row header, runs 生成's
+        // steps and flashes the three files through its write_flash as write_OSD_Flash does (whose closing
+        // message box a test cannot answer).
+        [Fact]
+        public void MenuIsBuiltWrittenAndFlashed()
+        {
+            using (Board b = new Board("52"))
+            using (OSD.OSD osd = new OSD.OSD { mypub = b.Pub })
+            {
+                osd.Show();
+                TreeView lib = (TreeView)Field("treeView_Lib").GetValue(osd), menu = (TreeView)Field("treeView_Menu").GetValue(osd);
+                DataGridView grid = (DataGridView)Field("dataGridView_Prop").GetValue(osd);
+                TreeNode root = menu.Nodes[0];
+                Func<string, TreeNode> find = text => menu.Nodes.Cast<TreeNode>().Concat(lib.Nodes[0].Nodes.Cast<TreeNode>())
+                    .SelectMany(m => m.Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()))).First(n => n.Text == text);
+                Action<string, TreeNode> drop = (text, on) =>
+                {
+                    Point p = menu.PointToScreen(new Point(on.Bounds.X + 2, on.Bounds.Y + 2));
+                    Call(osd, "treeView_Menu_DragDrop", menu, new DragEventArgs(new DataObject(find(text)), 0, p.X, p.Y, DragDropEffects.Move, DragDropEffects.Move));
+                };
+                Action header = () => Call(grid, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, grid.ColumnHeadersHeight + 5, 0));
+                Action<string, string> click = (text, handler) => { menu.SelectedNode = find(text); Call(osd, handler, null, EventArgs.Empty); };
+
+                foreach (string text in new[] { "BRIGHTNESS", "MIRROR", "RESET", "CONTRAST" }) drop(text, root);
+                click("CONTRAST", "button_del_Click");
+                click("BRIGHTNESS", "button_down_Click");
+                grid.Rows[0].Cells[3].Value = "20";
+                header();
+                menu.SelectedNode = root;
+                Call(osd, "button_add_Click", null, EventArgs.Empty);
+                for (int i = 0; i < 4; i++) grid.Rows[0].Cells[i].Value = new[] { "4", "Video", "视频", "0" }[i];
+                header();
+                drop("DCI_EXIT", find("Video"));
+                drop("DCI_RETURN", root);
+                click("DCI_RETURN", "button_right_Click");
+                click("DCI_EXIT", "button_left_Click");
+                click("DCI_EXIT", "button_up_Click");
+                Assert.Equal("MIRROR Brightness RESET Video DCI_EXIT", string.Join(" ", root.Nodes.Cast<TreeNode>().Select(n => n.Text)));
+
+                foreach (string step in new[] { "treeViewToNodeList", "make_OSD_StringIndex", "make_OSD_Binary" }) Call(osd, step);
+                Field("word_font").SetValue(osd, new System.Drawing.Font(FontFamily.GenericSansSerif, 12));
+                foreach (string step in new[] { "pick_OSD_Words", "make_OSD_Font", "conv_Big_Endian" }) Call(osd, step);
+                Assert.Equal(new[] { "{\"Main Menu\", \"主菜单\"},", "{\"Mirror\", \"镜像\"},", "{\"Off\", \"关\"}," }, File.ReadLines("OSD/stringIndex.txt").Take(3));
+                Assert.Equal(File.ReadAllText("OSD/OSD_STREAM.txt").Length * 36, new FileInfo("OSD/Font.dat").Length);
+
+                // 8 header words, then 57 words per command; option: 6 fields, 10 items of 4, 10 name indices, code
+                byte[] bin = File.ReadAllBytes("OSD/osdBinary.bin");
+                uint[] w = Enumerable.Range(0, bin.Length / 4).Select(i => (uint)(bin[4 * i] << 24 | bin[4 * i + 1] << 16 | bin[4 * i + 2] << 8 | bin[4 * i + 3])).ToArray();
+                Func<int, int, uint[]> at = (i, n) => w.Skip(i).Take(n).ToArray();
+                Assert.Equal((8 + 5 * 57 + 8 + 57) * 4, bin.Length);
+                Assert.Equal(new uint[] { 0xa5f74648, 0x270f, 0, 0x270f, 0, 5, 0, 2 }, at(0, 8));
+                Assert.Equal(new uint[] { 3, 1, 1, 0, 3, 0, 0, 0, 0, 0, 1, 0, 0, 0, 2, 0, 0, 0, 0 }, at(8, 19));
+                Assert.Equal(new uint[] { 2, 3, 4, 0, 0, 0, 0, 0, 0, 0, 0x1a03 }, at(8 + 46, 11));
+                Assert.Equal(new uint[] { 2, 1, 5, 20, 0, 100, 0, 1, 0x1a01, 0 }, at(65, 10));
+                Assert.Equal(new uint[] { 1, 1, 6, 0x1c02, 0 }, at(122, 5));
+                Assert.Equal(new uint[] { 4, 1, 7, 1003, 0 }, at(179, 5));
+                Assert.Equal(new uint[] { 4, 1, 9, 0, 0 }, at(236, 5));
+                Assert.Equal(new uint[] { 0xa5f74648, 1003, 1, 0x270f, 0, 1, 7, 2, 4, 1, 8, 0x270f, 0 }, at(293, 13));
+
+                foreach (var f in new[] { Tuple.Create("osdBinary.bin", 0x83000), Tuple.Create("Font.bin", 0xa3000), Tuple.Create("OSD_LANGUAGE.bin", 0xb3000) })
+                {
+                    byte[] data = (byte[])Call(osd, "get_OSD_Bin", "OSD/" + f.Item1);
+                    Call(osd, "write_flash", 4096, f.Item2.ToString("x8"), "c0102000", data);
+                    Assert.Equal(data, b.Read("flash", f.Item2, data.Length));
+                }
+                osd.Close();
+            }
+        }
+    }
+}
