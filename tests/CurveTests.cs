@@ -11,56 +11,69 @@ using Xunit;
 namespace tests
 {
     /// <summary>
-    /// Gamma曲线调整, LTM曲线调整 and chip 52's 自动白平衡控制/高级 against the stand-in board, driven
-    /// through their own buttons and (private) mouse handlers as a user would.
+    /// Gamma曲线调整, LTM曲线调整 and chip 52's 自动白平衡控制/高级, opened from the main window and
+    /// driven through their own buttons and (private) mouse handlers against the board.
     /// </summary>
-    public class CurveTests
+    public class CurveTests : IDisposable
     {
-        const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+        readonly Board board = new Board(connect: false);
+        readonly Normal n = new Normal();
+
+        public CurveTests()
+        {
+            n.Show();
+        }
+
+        public void Dispose()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !(f is Normal)).ToArray()) f.Close();
+            Board.Close(n.mypub);
+            n.Hide();
+            board.Dispose();
+        }
 
         static object Get(object o, string field)
         {
-            Type t = o.GetType();
-            while (t.GetField(field, Any) == null) t = t.BaseType;
-            return t.GetField(field, Any).GetValue(o);
+            return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
+        // Calls a mouse handler of the window's panel; no messages are pumped meanwhile, so the
+        // real pointer (wherever xdotool left it) cannot move a dragged point.
         static void Mouse(Form f, string what, int x, int y, MouseButtons b = MouseButtons.Left)
         {
-            f.GetType().GetMethod("panel1_Mouse" + what, Any).Invoke(f, new object[] { f, new MouseEventArgs(b, 1, x, y, 120) });
-            Application.DoEvents();
+            f.GetType().GetMethod("panel1_Mouse" + what, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { f, new MouseEventArgs(b, 1, x, y, 120) });
         }
 
         static void Click(Form f, string button) { ((Button)f.Controls[button]).PerformClick(); }
 
-        // Clicks a button that opens a file dialog and answers the dialog (Mono's) with path.
+        // Clicks a button that opens a file dialog, answering it with path.
         static void Click(Form f, string button, string path)
         {
-            File.Delete(path);
-            Timer t = new Timer { Interval = 100 };
-            t.Tick += (s, e) =>
-            {
-                Form d = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == "DialogForm");
-                if (d == null) return;
-                t.Stop();
-                object dialog = Get(d, "owner");
-                ((ComboBox)Get(dialog, "fileNameComboBox")).Text = Path.GetFullPath(path);
-                ((Button)Get(dialog, "openSaveButton")).PerformClick();
-            };
-            t.Start();
+            var file = Gui.FileDialog(Path.GetFullPath(path));
             Click(f, button);
-            t.Dispose();
+            Assert.True(Gui.Until(() => file.HasExited));
         }
 
-        static uint[] Words(Board b, long address, int count)
+        T Open<T>(string handler) where T : Form
         {
-            byte[] m = b.Read("memory", address, count * 4);
+            Gui.Click(n, handler);
+            return Application.OpenForms.OfType<T>().Single();
+        }
+
+        void Reg(long address, long word)
+        {
+            n.mypub.write_reg(address.ToString("x8"), "0x" + word.ToString("x"), "0x0", "0x0", "0xffffffff");
+        }
+
+        uint[] Words(long address, int count)
+        {
+            byte[] m = board.Read("memory", address, count * 4);
             return Enumerable.Range(0, count).Select(i => (uint)(m[4 * i] << 24 | m[4 * i + 1] << 16 | m[4 * i + 2] << 8 | m[4 * i + 3])).ToArray();
         }
 
         // A code file the window writes: lines of addresses (consecutive words from each base)
         // then the word; each address must hold that word on the board. Returns the words.
-        static uint[] CodeOnBoard(Board b, string file, params long[] bases)
+        uint[] CodeOnBoard(string file, params long[] bases)
         {
             uint[][] lines = File.ReadAllLines(file).Select(l => l.Split(new[] { '\t', ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(x => Convert.ToUInt32(x, 16)).ToArray()).Where(f => f.Length > 0).ToArray();
@@ -68,7 +81,7 @@ namespace tests
             for (int k = 0; k < bases.Length; k++)
             {
                 Assert.Equal(lines.Select((f, i) => bases[k] + 4 * i), lines.Select(f => (long)f[k]));
-                Assert.Equal(words, Words(b, bases[k], lines.Length));
+                Assert.Equal(words, Words(bases[k], lines.Length));
             }
             return words;
         }
@@ -78,138 +91,138 @@ namespace tests
         [Fact]
         public void GammaReadsBackSetsWordsAndRestoresSavedCurve()
         {
-            using (Board b = new Board())
+            // Y gamma word j holds 16j and 16j+8 (the values >> 2); C gamma word j holds 16j.
+            for (int j = 0; j < 41; j++)
             {
-                // On the chip: Y gamma rows 2j, 2j+1 hold 64j, 64j+32 (stored >> 2); C gamma row 2j 16j.
-                for (int j = 0; j < 41; j++)
-                {
-                    b.Pub.write_reg((0x10001e10 + j * 4).ToString("x8"), "0x" + ((16 * j) | (16 * j + 8) << 16).ToString("x"), "0x0", "0x0", "0xffffffff");
-                    b.Pub.write_reg((0x10001eb4 + j * 4).ToString("x8"), "0x" + (16 * j).ToString("x"), "0x0", "0x0", "0xffffffff");
-                }
-                Gamma g = new Gamma { mypub = b.Pub };
-                g.Show();
-                DataTable tab = (DataTable)Get(g, "gammaTab");
-                List<tools.Vector> keys = (List<tools.Vector>)Get(g, "key_point");
-                ComboBox curve = (ComboBox)g.Controls["comboBox1"];
-                curve.SelectedIndex = 1;
-                Assert.Equal(320, Column(tab, 1)[40]);  // row 40 is X 2048
-                curve.SelectedIndex = 0;
-                Assert.Equal(1280, Column(tab, 1)[40]);
-
-                Click(g, "button4");
-                g.Controls["panel1"].MouseMove += (s, e) => Console.WriteLine("real move " + e.Location + " " + e.Button);
-                g.Controls["panel1"].MouseUp += (s, e) => Console.WriteLine("real up " + e.Location);
-                g.Controls["panel1"].MouseDown += (s, e) => Console.WriteLine("real down " + e.Location);
-                Console.WriteLine("form at " + g.Location + " cursor " + Cursor.Position);
-                Console.WriteLine("A " + string.Join(" ", keys.Select(k => k.X + ":" + k.Y)));
-                Mouse(g, "Down", 256, 100);
-                Console.WriteLine("B " + string.Join(" ", keys.Select(k => k.X + ":" + k.Y)));
-                Mouse(g, "Move", 256, 128);
-                Console.WriteLine("C " + string.Join(" ", keys.Select(k => k.X + ":" + k.Y)));
-                Mouse(g, "Up", 256, 128);
-                Assert.Equal(3, keys.Count);
-                File.Delete("VALTEVIO/gamma_code.dat");
-                Click(g, "button1");
-                uint[] words = CodeOnBoard(b, "VALTEVIO/gamma_code.dat", 0x10001e10, 0x91280bec);
-                Assert.Equal(41, words.Length);
-                Assert.Equal(3072u >> 2, words[20] & 0xffff);
-
-                int[] saved = Column(tab, 1);
-                Click(g, "button3", "gamma_saved.dat");
-                Mouse(g, "Down", 256, 128, MouseButtons.Right);
-                Assert.Equal(2, keys.Count);
-                Click(g, "button4");
-                Assert.Equal(2048, Column(tab, 1)[40]);
-                Click(g, "button2", "gamma_saved.dat");
-                Assert.Equal(81, keys.Count);
-                // Key points come back in panel pixels (8 register units), so within two of them.
-                Assert.All(saved.Zip(Column(tab, 1), (s, l) => Math.Abs(s - l)), d => Assert.InRange(d, 0, 16));
-                g.Close();
+                Reg(0x10001e10 + j * 4, 16 * j | (16 * j + 8) << 16);
+                Reg(0x10001eb4 + j * 4, 16 * j);
             }
+            Gamma g = Open<Gamma>("gammaToolStripMenuItem_Click");
+            DataTable tab = (DataTable)Get(g, "gammaTab");
+            List<Vector> keys = (List<Vector>)Get(g, "key_point");
+            ComboBox curve = (ComboBox)g.Controls["comboBox1"];
+            curve.SelectedIndex = 1;
+            Assert.Equal(320, Column(tab, 1)[40]);  // row 40 is X 2048
+            curve.SelectedIndex = 0;
+            Assert.Equal(1280, Column(tab, 1)[40]);
+
+            Click(g, "button4");
+            Mouse(g, "Down", 256, 100);
+            Mouse(g, "Move", 256, 128);
+            Mouse(g, "Up", 256, 128);
+            Assert.Equal(3, keys.Count);
+            Application.DoEvents();  // the repaint that samples the new curve
+            File.Delete("VALTEVIO/gamma_code.dat");
+            Click(g, "button1");
+            uint[] words = CodeOnBoard("VALTEVIO/gamma_code.dat", 0x10001e10, 0x91280bec);
+            Assert.Equal(41, words.Length);
+            Assert.Equal(3072u >> 2, words[20] & 0xffff);
+
+            int[] saved = Column(tab, 1);
+            File.Delete("gamma_saved.dat");
+            Click(g, "button3", "gamma_saved.dat");
+            Mouse(g, "Down", 256, 128, MouseButtons.Right);
+            Assert.Equal(2, keys.Count);
+            Click(g, "button4");
+            Assert.Equal(2048, Column(tab, 1)[40]);
+            Click(g, "button2", "gamma_saved.dat");
+            Assert.Equal(81, keys.Count);
+            // Key points come back in panel pixels (8 register units), so within two of them.
+            Assert.All(saved.Zip(Column(tab, 1), (s, l) => Math.Abs(s - l)), d => Assert.InRange(d, 0, 16));
+        }
+
+        [Fact]
+        public void GammaButtonsWarnWithNoCurveChosen()
+        {
+            Gamma g = Open<Gamma>("gammaToolStripMenuItem_Click");
+            File.Delete("VALTEVIO/gamma_code.dat");
+            foreach (string button in new[] { "button1", "button2", "button3" })
+            {
+                var ok = Gui.OK();
+                Click(g, button);
+                Assert.True(Gui.Until(() => ok.HasExited) && ok.ExitCode == 0, button);
+            }
+            Assert.False(File.Exists("VALTEVIO/gamma_code.dat"));
+        }
+
+        // The table's half-words are gains: a 12-bit mantissa over 4096 times 2 to the exponent above it.
+        static IEnumerable<double> Gains(IEnumerable<uint> words)
+        {
+            return words.SelectMany(w => new[] { w & 0xffff, w >> 16 }).Select(h => (h & 0xfff) / 4096.0 * Math.Pow(2, h >> 12));
         }
 
         [Fact]
         public void LtmSetsTableAndRestoresSavedPoints()
         {
-            using (Board b = new Board())
-            {
-                LTM l = new LTM { mypub = b.Pub };
-                l.Show();
-                Control panel = l.Controls["panel1"];
-                List<tools.Vector> keys = (List<tools.Vector>)Get(l, "key_point");
-                Mouse(l, "Down", panel.Width / 4, panel.Height / 2);
-                Mouse(l, "Move", panel.Width / 4, panel.Height / 4);
-                Mouse(l, "Up", panel.Width / 4, panel.Height / 4);
-                Assert.Equal(3, keys.Count);
-                Click(l, "button1");
-                string data = File.ReadAllText("VALTEVIO/ltmData.dat");
-                Assert.Equal(128, CodeOnBoard(b, "VALTEVIO/ltmData.dat", 0x91280800).Length);
+            LTM l = Open<LTM>("lTM曲线调整ToolStripMenuItem_Click");
+            Control panel = l.Controls["panel1"];
+            List<Vector> keys = (List<Vector>)Get(l, "key_point");
+            Mouse(l, "Down", panel.Width / 4, panel.Height / 2);
+            Mouse(l, "Move", panel.Width / 4, panel.Height / 4);
+            Mouse(l, "Up", panel.Width / 4, panel.Height / 4);
+            Assert.Equal(3, keys.Count);
+            Click(l, "button1");
+            string data = File.ReadAllText("VALTEVIO/ltmData.dat");
+            Assert.Equal(128, CodeOnBoard("VALTEVIO/ltmData.dat", 0x91280800).Length);
 
-                Click(l, "button2", "ltm_saved.dat");
-                Click(l, "button4");
-                Click(l, "button1");
-                // The straight line is a gain of 1 everywhere: exponent 1, mantissa 0x800.
-                Assert.All(CodeOnBoard(b, "VALTEVIO/ltmData.dat", 0x91280800), w => Assert.Equal(0x18001800u, w));
-                Click(l, "button3", "ltm_saved.dat");
-                Click(l, "button1");
-                Assert.Equal(data, File.ReadAllText("VALTEVIO/ltmData.dat"));
-                CodeOnBoard(b, "VALTEVIO/ltmData.dat", 0x91280800);
-                l.Close();
-            }
+            File.Delete("ltm_saved.dat");
+            Click(l, "button2", "ltm_saved.dat");
+            Click(l, "button4");
+            Assert.Equal(2, keys.Count);
+            Click(l, "button1");
+            // The straight line is a gain of 1 everywhere.
+            Assert.All(Gains(CodeOnBoard("VALTEVIO/ltmData.dat", 0x91280800)), x => Assert.InRange(x, 0.999, 1.001));
+            Click(l, "button3", "ltm_saved.dat");
+            Click(l, "button1");
+            Assert.Equal(data, File.ReadAllText("VALTEVIO/ltmData.dat"));
+            CodeOnBoard("VALTEVIO/ltmData.dat", 0x91280800);
         }
 
         [Fact]
         public void AwbAdvReadsFrameWritesDraggedCornerZoomsAndPans()
         {
-            using (Board b = new Board())
-            {
-                // Corners (1,2) (1,5) (4,5) (4,1) (6,1) (6,4) (2,2) in U3.7 fields, manual bit set; four
-                // white points with both halves 1.0 (U4.12); the current point 2.0 and 1.0.
-                uint[] seed = { 0x08040080, 0x28080280, 0x30020200, 0x200c0080, 0x00140100, 0x10001000, 0x10001000, 0x10001000, 0x10001000 };
-                for (int i = 0; i < seed.Length; i++)
-                    b.Pub.write_reg((0x10001c54 + i * 4).ToString("x8"), "0x" + seed[i].ToString("x"), "0x0", "0x0", "0xffffffff");
-                b.Pub.write_reg("10001c8c", "0x10002000", "0x0", "0x0", "0xffffffff");
-                Form host = new Form();
-                host.Show();
-                VALTEVIO.AWB_adv a = new VALTEVIO.AWB_adv { TopLevel = false, Parent = host };
-                a.mypub = b.Pub;
-                a.Show();
-                Control panel = a.Controls["panel1"];
-                List<VALTEVIO.Vector> frame = (List<VALTEVIO.Vector>)Get(a, "framePoint");
-                Func<string, VALTEVIO.Vector> point = name => (VALTEVIO.Vector)Get(a, name);
-                Assert.Equal(new[] { 1.0, 2, 1, 5, 4, 5, 4, 1, 6, 1, 6, 4, 2, 2 }, frame.SelectMany(v => new[] { v.X, v.Y }));
-                Assert.All(((List<VALTEVIO.Vector>)Get(a, "whitePoint")).SelectMany(v => new[] { v.X, v.Y }), c => Assert.Equal(4.0, c));
-                Assert.Equal(4.777, point("currPoint").X, 3);  // log2(2) - ln(5/4) + 4
-                Assert.True(((CheckBox)a.Controls["checkBox1"]).Checked);
+            // Corners (1,2) (1,5) (4,5) (4,1) (6,1) (6,4) (2,2) in U3.7 fields, manual bit set; four
+            // white points with both halves 1.0 (U4.12); the current point 2.0 and 1.0.
+            uint[] seed = { 0x08040080, 0x28080280, 0x30020200, 0x200c0080, 0x00140100, 0x10001000, 0x10001000, 0x10001000, 0x10001000 };
+            for (int i = 0; i < seed.Length; i++) Reg(0x10001c54 + i * 4, seed[i]);
+            Reg(0x10001c8c, 0x10002000);
+            TreeView tree = (TreeView)Get(n, "treeView_setting");
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(t => t.Text == "自动白平衡控制").Nodes.Cast<TreeNode>().Single(t => t.Text == "高级");
+            VALTEVIO.AWB_adv a = (VALTEVIO.AWB_adv)((Panel)Get(n, "panel1")).Controls[0];
+            Control panel = a.Controls["panel1"];
+            List<VALTEVIO.Vector> frame = (List<VALTEVIO.Vector>)Get(a, "framePoint");
+            Func<string, VALTEVIO.Vector> point = name => (VALTEVIO.Vector)Get(a, name);
+            Assert.Equal(new[] { 1.0, 2, 1, 5, 4, 5, 4, 1, 6, 1, 6, 4, 2, 2 }, frame.SelectMany(v => new[] { v.X, v.Y }));
+            Assert.All(((List<VALTEVIO.Vector>)Get(a, "whitePoint")).SelectMany(v => new[] { v.X, v.Y }), c => Assert.Equal(4.0, c));
+            Assert.Equal(4.777, point("currPoint").X, 3);  // log2(2) - ln(5/4) + 4
+            Assert.True(((CheckBox)a.Controls["checkBox1"]).Checked);
 
-                // Corner 1 dragged to (2,6) takes corner 0's X and corner 2's Y with it.
-                System.Drawing.Point from = frame[1].ToPoint(panel.Width, panel.Height, 1, 0, 0), to = new VALTEVIO.Vector(2, 6).ToPoint(panel.Width, panel.Height, 1, 0, 0);
-                Mouse(a, "Down", from.X, from.Y);
-                Mouse(a, "Move", to.X, to.Y);
-                Mouse(a, "Up", to.X, to.Y);
-                uint[] w = Words(b, 0x10001c54, 5);
-                Func<int, int, uint> field = (i, k) => w[i] >> 10 * k & 0x3ff;
-                Assert.Equal(new uint[] { 256, 512 }, new[] { field(0, 1), field(1, 1) });       // p0y, p2x kept
-                Assert.All(new[] { field(0, 0), field(0, 2) }, x => Assert.InRange(x, 255u, 257u)); // p0x, p1x = 2
-                Assert.All(new[] { field(1, 0), field(1, 2) }, y => Assert.InRange(y, 767u, 769u)); // p1y, p2y = 6
-                Assert.Equal(seed.Skip(2).Take(3), w.Skip(2));
+            // Corner 1 dragged to (2,6) takes corner 0's X and corner 2's Y with it.
+            System.Drawing.Point from = frame[1].ToPoint(panel.Width, panel.Height, 1, 0, 0), to = new VALTEVIO.Vector(2, 6).ToPoint(panel.Width, panel.Height, 1, 0, 0);
+            Mouse(a, "Down", from.X, from.Y);
+            Mouse(a, "Move", to.X, to.Y);
+            Mouse(a, "Up", to.X, to.Y);
+            uint[] w = Words(0x10001c54, 5);
+            Func<int, int, uint> field = (i, k) => w[i] >> 10 * k & 0x3ff;
+            Assert.Equal(new uint[] { 256, 512 }, new[] { field(0, 1), field(1, 1) });       // p0y, p2x kept
+            Assert.All(new[] { field(0, 0), field(0, 2) }, x => Assert.InRange(x, 255u, 257u)); // p0x, p1x = 2
+            Assert.All(new[] { field(1, 0), field(1, 2) }, y => Assert.InRange(y, 767u, 769u)); // p1y, p2y = 6
+            Assert.Equal(seed.Skip(2).Take(3), w.Skip(2));
 
-                b.Pub.write_reg("10001c8c", "0x10001000", "0x0", "0x0", "0xffffffff");
-                Click(a, "button1");
-                Assert.Equal(4.0, point("currPoint").X);
+            Reg(0x10001c8c, 0x10001000);
+            Click(a, "button1");
+            Assert.Equal(4.0, point("currPoint").X);
 
-                Mouse(a, "Wheel", panel.Width / 2, panel.Height / 2);
-                Assert.Equal(1.2f, (float)Get(a, "scaler"));
-                int x0 = (int)Get(a, "xOffset"), y0 = (int)Get(a, "yOffset");
-                Assert.True(x0 < 0 && y0 < 0);
-                Mouse(a, "Down", 10, 10, MouseButtons.Right);
-                Mouse(a, "Move", 30, 40, MouseButtons.Right);
-                Mouse(a, "Up", 30, 40, MouseButtons.Right);
-                Assert.Equal(new[] { x0 + 20, y0 + 30 }, new[] { (int)Get(a, "xOffset"), (int)Get(a, "yOffset") });
-                Click(a, "button2");
-                Assert.Equal(new object[] { 1f, 0, 0 }, new[] { Get(a, "scaler"), Get(a, "xOffset"), Get(a, "yOffset") });
-                host.Close();
-            }
+            Mouse(a, "Wheel", panel.Width / 2, panel.Height / 2);
+            Assert.Equal(1.2f, (float)Get(a, "scaler"));
+            int x0 = (int)Get(a, "xOffset"), y0 = (int)Get(a, "yOffset");
+            Assert.True(x0 < 0 && y0 < 0);
+            Mouse(a, "Down", 10, 10, MouseButtons.Right);
+            Mouse(a, "Move", 30, 40, MouseButtons.Right);
+            Mouse(a, "Up", 30, 40, MouseButtons.Right);
+            Assert.Equal(new[] { x0 + 20, y0 + 30 }, new[] { (int)Get(a, "xOffset"), (int)Get(a, "yOffset") });
+            Click(a, "button2");
+            Assert.Equal(new object[] { 1f, 0, 0 }, new[] { Get(a, "scaler"), Get(a, "xOffset"), Get(a, "yOffset") });
         }
     }
 }

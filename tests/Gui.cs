@@ -29,16 +29,17 @@ namespace tests
             return Process.Start(new ProcessStartInfo("sh", "-c '" + script + "'") { UseShellExecute = false });
         }
 
-        /// <summary>Types a path into the next file dialog (Mono titles them Open and Save As) and clicks its Open or Save button.</summary>
+        /// <summary>Types a path into the next file dialog (Mono titles them Open and Save As) and clicks its Open or Save button
+        /// until it closes (a click may only close the file name's completion list).</summary>
         public static Process FileDialog(string path)
         {
-            return Xdo("timeout 60 xdotool search --sync --onlyvisible --name \"^(Open|Save As)$\" windowfocus --sync %1 type --delay 1 " + path + " && for w in $(xdotool search --onlyvisible --name \"^(Open|Save)$\"); do xdotool mousemove --window $w 5 5 click 1; done");
+            return Xdo("timeout 60 xdotool search --sync --onlyvisible --name \"^(Open|Save As)$\" sleep 0.5 windowfocus --sync %1 type --delay 1 " + path + " && for i in $(seq 20); do ws=$(xdotool search --onlyvisible --name \"^(Open|Save)$\"); [ -z \"$ws\" ] && break; for w in $ws; do xdotool mousemove --window $w 5 5 click 1; done; sleep 0.5; done");
         }
 
-        /// <summary>Clicks OK on the next message box.</summary>
+        /// <summary>Clicks OK on the next message box, again until it is gone (a box clicked before it is ready stays).</summary>
         public static Process OK()
         {
-            return Xdo("timeout 60 xdotool search --sync --onlyvisible --name ^OK$ mousemove --window %1 5 5 click 1");
+            return Xdo("for i in $(seq 300); do w=$(xdotool search --onlyvisible --name \"^OK$\" | head -1); if [ -n \"$w\" ]; then seen=1; sleep 0.3; xdotool mousemove --window $w 5 5 click 1; elif [ -n \"$seen\" ]; then break; fi; sleep 0.2; done");
         }
 
         /// <summary>Pumps the window messages until done holds, for at most a minute.</summary>

@@ -41,13 +41,14 @@ namespace tests
             return img;
         }
 
-        // Answers the file dialog with path and the closing message box, then waits for both.
+        // Answers the file dialog with path and the closing message box, then waits for the job's end.
         void Job(string handler, string path)
         {
             var ok = Gui.OK();
             var file = Gui.FileDialog(path);
             Gui.Click(n, handler);
-            Assert.True(Gui.Until(() => file.HasExited && ok.HasExited));
+            // the job's thread closes its file after the box, then hides the progress bar
+            Assert.True(Gui.Until(() => file.HasExited && ok.HasExited && !Gui.Get<ToolStripProgressBar>(n, "toolStripProgressBar1").Visible));
         }
 
         [Fact]
@@ -118,8 +119,8 @@ namespace tests
         public void DebugInterfaceWritesWordsFromFile()
         {
             Start();
-            File.WriteAllBytes("debug.bin", new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
-            Job("fH8610写入DebugToolStripMenuItem_Click", Path.GetFullPath("debug.bin"));
+            File.WriteAllBytes("debug.img", new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+            Job("fH8610写入DebugToolStripMenuItem_Click", Path.GetFullPath("debug.img"));
             Assert.Equal(new byte[] { 4, 3, 2, 1, 8, 7, 6, 5 }, board.Read("memory", 0, 8));
         }
 

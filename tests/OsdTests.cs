@@ -21,9 +21,8 @@ namespace tests
         }
 
         // Builds 主菜单 = [Mirror (string), Brightness (range), Reset (button), submenu Video [DCI_RETURN], DCI_EXIT]
-        // with the window's drop, move, delete and add handlers and clicks on the grid's row header, runs 生成's
-        // steps and flashes the three files through its write_flash as write_OSD_Flash does (whose closing
-        // message box a test cannot answer).
+        // with the window's drop, move, delete and add handlers and clicks on the grid's row header, then 生成
+        // with a font chosen, which writes the files and flashes them.
         [Fact]
         public void MenuIsBuiltWrittenAndFlashed()
         {
@@ -42,7 +41,7 @@ namespace tests
                     Call(osd, "treeView_Menu_DragDrop", menu, new DragEventArgs(new DataObject(find(text)), 0, p.X, p.Y, DragDropEffects.Move, DragDropEffects.Move));
                 };
                 Action header = () => Call(grid, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, grid.ColumnHeadersHeight + 5, 0));
-                Action<string, string> click = (text, handler) => { menu.SelectedNode = find(text); Call(osd, handler, null, EventArgs.Empty); };
+                Action<string, string> click = (text, handler) => { menu.SelectedNode = find(text); Gui.Click(osd, handler); };
 
                 foreach (string text in new[] { "BRIGHTNESS", "MIRROR", "RESET", "CONTRAST" }) drop(text, root);
                 click("CONTRAST", "button_del_Click");
@@ -50,7 +49,7 @@ namespace tests
                 grid.Rows[0].Cells[3].Value = "20";
                 header();
                 menu.SelectedNode = root;
-                Call(osd, "button_add_Click", null, EventArgs.Empty);
+                Gui.Click(osd, "button_add_Click");
                 for (int i = 0; i < 4; i++) grid.Rows[0].Cells[i].Value = new[] { "4", "Video", "视频", "0" }[i];
                 header();
                 drop("DCI_EXIT", find("Video"));
@@ -60,9 +59,15 @@ namespace tests
                 click("DCI_EXIT", "button_up_Click");
                 Assert.Equal("MIRROR Brightness RESET Video DCI_EXIT", string.Join(" ", root.Nodes.Cast<TreeNode>().Select(n => n.Text)));
 
-                foreach (string step in new[] { "treeViewToNodeList", "make_OSD_StringIndex", "make_OSD_Binary" }) Call(osd, step);
+                // the second item of MIRROR enabled through SetItem, as picking it in the grid's option list opens it
+                menu.SelectedNode = find("MIRROR");
+                var t = new Timer { Interval = 100, Enabled = true };
+                t.Tick += (s, e) => { var f = Application.OpenForms.OfType<OSD.SetItem>().FirstOrDefault(); if (f == null) return; t.Stop(); f.textBox_en.Text = "1"; Gui.Click(f, "button_ok_Click"); };
+                Call(osd, "dgvComboBox_SelectedIndexChanged", new ComboBox { Items = { "Off", "Horizontal" }, SelectedIndex = 1 }, EventArgs.Empty);
+
                 Field("word_font").SetValue(osd, new System.Drawing.Font(FontFamily.GenericSansSerif, 12));
-                foreach (string step in new[] { "pick_OSD_Words", "make_OSD_Font", "conv_Big_Endian" }) Call(osd, step);
+                var ok = Gui.OK();
+                Gui.Click(osd, "button_bin_Click");
                 Assert.Equal(new[] { "{\"Main Menu\", \"主菜单\"},", "{\"Mirror\", \"镜像\"},", "{\"Off\", \"关\"}," }, File.ReadLines("OSD/stringIndex.txt").Take(3));
                 Assert.Equal(File.ReadAllText("OSD/OSD_STREAM.txt").Length * 36, new FileInfo("OSD/Font.dat").Length);
 
@@ -72,7 +77,7 @@ namespace tests
                 Func<int, int, uint[]> at = (i, n) => w.Skip(i).Take(n).ToArray();
                 Assert.Equal((8 + 5 * 57 + 8 + 57) * 4, bin.Length);
                 Assert.Equal(new uint[] { 0xa5f74648, 0x270f, 0, 0x270f, 0, 5, 0, 2 }, at(0, 8));
-                Assert.Equal(new uint[] { 3, 1, 1, 0, 3, 0, 0, 0, 0, 0, 1, 0, 0, 0, 2, 0, 0, 0, 0 }, at(8, 19));
+                Assert.Equal(new uint[] { 3, 1, 1, 0, 3, 0, 0, 0, 0, 0, 1, 1, 0, 0, 2, 0, 0, 0, 0 }, at(8, 19));
                 Assert.Equal(new uint[] { 2, 3, 4, 0, 0, 0, 0, 0, 0, 0, 0x1a03 }, at(8 + 46, 11));
                 Assert.Equal(new uint[] { 2, 1, 5, 20, 0, 100, 0, 1, 0x1a01, 0 }, at(65, 10));
                 Assert.Equal(new uint[] { 1, 1, 6, 0x1c02, 0 }, at(122, 5));
@@ -82,8 +87,7 @@ namespace tests
 
                 foreach (var f in new[] { Tuple.Create("osdBinary.bin", 0x83000), Tuple.Create("Font.bin", 0xa3000), Tuple.Create("OSD_LANGUAGE.bin", 0xb3000) })
                 {
-                    byte[] data = (byte[])Call(osd, "get_OSD_Bin", "OSD/" + f.Item1);
-                    Call(osd, "write_flash", 4096, f.Item2.ToString("x8"), "c0102000", data);
+                    byte[] data = File.ReadAllBytes("OSD/" + f.Item1);
                     Assert.Equal(data, b.Read("flash", f.Item2, data.Length));
                 }
                 osd.Close();

@@ -69,7 +69,7 @@ namespace tests
             Directory.CreateDirectory("FH61");
             File.WriteAllBytes("FH61/jump.hex", img.Take(200).ToArray());
             var ok = Gui.OK();
-            using (Board b = new Board(env: "BOARD_UART_BOOT=1", connect: false))
+            using (Board b = new Board(env: "BOARD_UART_BOOT=1 BOARD_BOOT_IDLE=0.03", connect: false))
             {
                 b.Pub.set_port();
                 Assert.True(Gui.Until(() => ok.HasExited));

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -48,8 +49,15 @@ namespace tests
         static void Press(Form f, string button) { ((Button)Find(f, button)).PerformClick(); }
 
         // Presses button, answers the file dialog and the closing message box, and waits until the transfer is over.
+        // The dialogs of a transfer just ended must first be gone from the display, or the helpers answer them again.
         void Transfer(Form f, string button, string path)
         {
+            Assert.True(Gui.Until(() =>
+            {
+                Process p = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name \"^(OK|Open|Save As)$\"") { UseShellExecute = false, RedirectStandardOutput = true });
+                p.WaitForExit();
+                return p.ExitCode != 0;
+            }));
             var ok = Gui.OK();
             var file = Gui.FileDialog(path);
             Press(f, button);

@@ -38,6 +38,10 @@ namespace OSD
         public OSD()
         {
             InitializeComponent();
+            // Mono's DataGridView never raises RowHeaderMouseClick (it reports clicks on cells and
+            // column headers only), so there a click on a row header is handed to its handler here.
+            if (Type.GetType("Mono.Runtime") != null)
+                dataGridView_Prop.MouseClick += (s, e) => { DataGridView.HitTestInfo h = dataGridView_Prop.HitTest(e.X, e.Y); if (h.Type == DataGridViewHitTestType.RowHeader) dataGridView_Prop_RowHeaderMouseClick(s, new DataGridViewCellMouseEventArgs(-1, h.RowIndex, e.X, e.Y, e)); };
         }
 
         private void OSD_Load(object sender, EventArgs e)

@@ -455,8 +455,12 @@ namespace pubfunc
             {
                 try
                 {
+                    // listening is raised before the checks, so a closer that sets closing and waits
+                    // on listening never closes the port under the handler.
+                    listening = true;
                     if (closing || !uart.IsOpen || uart.BytesToRead == 0)
                     {
+                        listening = false;
                         Thread.Sleep(1);
                         continue;
                     }
@@ -468,6 +472,7 @@ namespace pubfunc
                 }
                 catch
                 {
+                    listening = false;
                     Thread.Sleep(1);
                 }
             }

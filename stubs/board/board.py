@@ -222,6 +222,10 @@ class Board:
                     data = os.read(self.fd, 65536)
                 except OSError:          # the other end went away for a moment
                     data = b''
+                if not data:             # socat gone with its link: nobody is left to answer
+                    if not os.path.exists(self.path):
+                        self.dump()
+                        return
                     time.sleep(0.1)
                 if data:
                     last_rx = now
@@ -283,7 +287,7 @@ def main(args):
     tty.setraw(fd)
     board = Board(fd, chip, uart_boot, env('BOARD_DUMP', '/tmp/isp-board.dump'),
                   env('BOARD_BOOT_OUT'), float(env('BOARD_BOOT_IDLE', '0.1')))
-    board.refuse_imports = int(env('BOARD_REFUSE_IMPORTS', '0'))
+    board.refuse_imports, board.path = int(env('BOARD_REFUSE_IMPORTS', '0')), path
     signal.signal(signal.SIGUSR1, lambda *_: setattr(board, 'dump_now', True))
 
     def stop(*_):

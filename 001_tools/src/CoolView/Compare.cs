@@ -146,7 +146,8 @@ namespace CoolView
 
         private void button4_Click(object sender, EventArgs e)
         {
-            foreach (string str in this.richTextBox_file.Lines)
+            // The box ends in a newline, and Mono's Find throws on the empty last line it gives.
+            foreach (string str in this.richTextBox_file.Lines.Where(l => l != ""))
             {
                 char[] separator = new char[] { ',' };
                 string[] strArray2 = str.Split(separator);

@@ -23,7 +23,9 @@ namespace tools
         string LTMtableAddress = "91280800";
         double x_scaler = 65536, y_scaler = 4096;
         private bool drag_All = false;
-        Vector errorPoint;
+        // Mended: left null until the first 设置, so every paint before it threw in drawErrorPoint
+        // and the window was lost; it now starts as the reset value getLTMData gives it.
+        Vector errorPoint = new Vector(-1, -1);
         private List<Vector> key_point = new List<Vector>();
         private int moveflag_All;
         private List<Vector> point_set = new List<Vector>();
