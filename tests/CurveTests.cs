@@ -51,7 +51,7 @@ namespace tests
         {
             var file = Gui.FileDialog(Path.GetFullPath(path));
             Click(f, button);
-            Assert.True(Gui.Until(() => file.HasExited));
+            Assert.True(Gui.Until(() => !file.IsAlive));
         }
 
         T Open<T>(string handler) where T : Form

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -8,7 +9,7 @@ namespace tests
 {
     /// <summary>
     /// A user's hand on the program: menu handlers called as their clicks call them, and the
-    /// program's own file dialogs and message boxes answered through xdotool on the test's display.
+    /// program's own file dialogs answered on their thread and message boxes through xdotool on the test's display.
     /// </summary>
     public static class Gui
     {
@@ -29,11 +30,30 @@ namespace tests
             return Process.Start(new ProcessStartInfo("sh", "-c '" + script + "'") { UseShellExecute = false });
         }
 
-        /// <summary>Types a path into the next file dialog (Mono titles them Open and Save As) and clicks its Open or Save button
-        /// until it closes (a click may only close the file name's completion list).</summary>
-        public static Process FileDialog(string path)
+        /// <summary>Answers the next file dialog with path, as typed into its file name box and its Open or Save
+        /// button pressed, on the dialog's own thread (typed keys are lost to the box's completion list).</summary>
+        public static Thread FileDialog(string path)
         {
-            return Xdo("timeout 60 xdotool search --sync --onlyvisible --name \"^(Open|Save As)$\" sleep 0.5 windowfocus --sync %1 type --delay 1 " + path + " && for i in $(seq 20); do ws=$(xdotool search --onlyvisible --name \"^(Open|Save)$\"); [ -z \"$ws\" ] && break; for w in $ws; do xdotool mousemove --window $w 5 5 click 1; done; sleep 0.5; done");
+            Thread t = new Thread(() =>
+            {
+                for (int i = 0; i < 600; i++, Thread.Sleep(100))
+                {
+                    Form f;
+                    try { f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && x.GetType().Name == "DialogForm"); }
+                    catch (InvalidOperationException) { continue; }
+                    object owner = f == null ? null : f.GetType().GetField("owner", All).GetValue(f);
+                    if (!(owner is FileDialog)) continue;
+                    f.Invoke((Action)(() =>
+                    {
+                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", All).GetValue(owner)).Text = path;
+                        ((Button)typeof(FileDialog).GetField("openSaveButton", All).GetValue(owner)).PerformClick();
+                    }));
+                    return;
+                }
+            });
+            t.IsBackground = true;
+            t.Start();
+            return t;
         }
 
         /// <summary>Clicks OK on the next message box, again until it is gone (a box clicked before it is ready stays).</summary>

@@ -42,13 +42,17 @@ namespace tests
         }
 
         // Answers the file dialog with path and the closing message box, then waits for the job's end.
+        // The window is hidden meanwhile: Mono crashes when it paints while the job thread's dialog holds the caret.
         void Job(string handler, string path)
         {
+            if (Path.GetFileName(path).StartsWith("export")) File.Delete(path); // else Mono asks to overwrite
             var ok = Gui.OK();
             var file = Gui.FileDialog(path);
             Gui.Click(n, handler);
+            n.Hide();
             // the job's thread closes its file after the box, then hides the progress bar
-            Assert.True(Gui.Until(() => file.HasExited && ok.HasExited && !Gui.Get<ToolStripProgressBar>(n, "toolStripProgressBar1").Visible));
+            Assert.True(Gui.Until(() => !file.IsAlive && ok.HasExited && !Gui.Get<ToolStripProgressBar>(n, "toolStripProgressBar1").Available));
+            n.Show();
         }
 
         [Fact]

@@ -61,7 +61,12 @@ namespace tests
             var ok = Gui.OK();
             var file = Gui.FileDialog(path);
             Press(f, button);
-            Assert.True(Gui.Until(() => file.HasExited && ok.HasExited && n.mypub.wait == n.mypub.uart.ReadTimeout), file.HasExited + " " + ok.HasExited + " " + n.mypub.wait + " " + ((StatusStrip)Find(f, "statusStrip1")).Items[0].Text);
+            // Mono crashes when a window paints while the transfer thread's dialog holds the caret.
+            f.Hide();
+            n.Hide();
+            Assert.True(Gui.Until(() => !file.IsAlive && ok.HasExited && n.mypub.wait == n.mypub.uart.ReadTimeout), !file.IsAlive + " " + ok.HasExited + " " + n.mypub.wait + " " + ((StatusStrip)Find(f, "statusStrip1")).Items[0].Text);
+            n.Show();
+            f.Show();
         }
 
         [Fact]
@@ -119,14 +124,14 @@ namespace tests
             Assert.StartsWith("请填写", ((StatusStrip)Find(d, "statusStrip1")).Items["toolStripStatusLabel_prog"].Text);
             byte[] img = new byte[8192];
             new Random(8192).NextBytes(img);
-            File.WriteAllBytes("data_in.bin", img);
-            File.Delete("data_out.img");
+            File.WriteAllBytes("flash_in.bin", img);
+            File.Delete("flash_out.img");
             Find(d, "textBox_addr").Text = "10000";
-            Transfer(d, "button_write", Path.GetFullPath("data_in.bin"));
+            Transfer(d, "button_write", Path.GetFullPath("flash_in.bin"));
             Assert.Equal(img, board.Read("flash", 0x10000, 8192));
             Find(d, "textBox_size").Text = "8";
-            Transfer(d, "button_read", Path.GetFullPath("data_out.img"));
-            Assert.Equal(img, File.ReadAllBytes("data_out.img"));
+            Transfer(d, "button_read", Path.GetFullPath("flash_out.img"));
+            Assert.Equal(img, File.ReadAllBytes("flash_out.img"));
         }
 
         [Fact]

@@ -464,10 +464,10 @@ namespace pubfunc
                         Thread.Sleep(1);
                         continue;
                     }
-                    // A handler still busy after 200 ms (the serial boot answer, which waits for
+                    // A handler still busy after 50 ms (the serial boot answer, which waits for
                     // replies itself) hands the polling to a new thread, as the event goes on
                     // firing on other threads.
-                    using (new System.Threading.Timer(s => { receiveThread = null; startReceiveThread(); }, null, 200, Timeout.Infinite))
+                    using (new System.Threading.Timer(s => { receiveThread = null; startReceiveThread(); }, null, 50, Timeout.Infinite))
                         uart_DataReceived(uart, null);
                 }
                 catch
