@@ -26,8 +26,7 @@ namespace tests
         public void Dispose()
         {
             foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !(f is Normal)).ToArray()) f.Close();
-            n.mypub.closing = true;
-            n.mypub.uart.Close();
+            Board.Close(n.mypub);
             n.Hide();
             board.Dispose();
         }
