@@ -6,7 +6,7 @@ using Network;
 using Xunit;
 
 public class UdpTests {
-	// UDP binds to the host's own address from DNS (under Mono here 192.0.2.2, not 127.0.0.1), on a
+	// UDP binds to the host's own address from DNS (127.0.0.1 here, another address elsewhere), on a
 	// free port; the sender aims at that endpoint, so the datagram never leaves the host.
 	static UDP Sender(UDP receiver) {
 		var ep = (IPEndPoint)receiver.udpSocket.LocalEndPoint;
