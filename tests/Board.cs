@@ -78,4 +78,24 @@ namespace tests
             Script("stop", "");
         }
     }
+
+    /// <summary>A board and the main window started on it, as the program starts; closed again after each test.</summary>
+    public abstract class MainWindow : IDisposable
+    {
+        protected readonly Board board = new Board(connect: false);
+        protected readonly tools.Normal n = new tools.Normal();
+
+        protected MainWindow()
+        {
+            n.Show();
+        }
+
+        public void Dispose()
+        {
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => !(f is tools.Normal)).ToArray()) f.Close();
+            Board.Close(n.mypub);
+            n.Hide();
+            board.Dispose();
+        }
+    }
 }

@@ -14,28 +14,8 @@ namespace tests
     /// Gamma曲线调整, LTM曲线调整 and chip 52's 自动白平衡控制/高级, opened from the main window and
     /// driven through their own buttons and (private) mouse handlers against the board.
     /// </summary>
-    public class CurveTests : IDisposable
+    public class CurveTests : MainWindow
     {
-        readonly Board board = new Board(connect: false);
-        readonly Normal n = new Normal();
-
-        public CurveTests()
-        {
-            n.Show();
-        }
-
-        public void Dispose()
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !(f is Normal)).ToArray()) f.Close();
-            Board.Close(n.mypub);
-            n.Hide();
-            board.Dispose();
-        }
-
-        static object Get(object o, string field)
-        {
-            return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
 
         // Calls a mouse handler of the window's panel; no messages are pumped meanwhile, so the
         // real pointer (wherever xdotool left it) cannot move a dragged point.
@@ -98,8 +78,8 @@ namespace tests
                 Reg(0x10001eb4 + j * 4, 16 * j);
             }
             Gamma g = Open<Gamma>("gammaToolStripMenuItem_Click");
-            DataTable tab = (DataTable)Get(g, "gammaTab");
-            List<Vector> keys = (List<Vector>)Get(g, "key_point");
+            DataTable tab = Gui.Get<DataTable>(g, "gammaTab");
+            List<Vector> keys = Gui.Get<List<Vector>>(g, "key_point");
             ComboBox curve = (ComboBox)g.Controls["comboBox1"];
             curve.SelectedIndex = 1;
             Assert.Equal(320, Column(tab, 1)[40]);  // row 40 is X 2048
@@ -156,7 +136,7 @@ namespace tests
         {
             LTM l = Open<LTM>("lTM曲线调整ToolStripMenuItem_Click");
             Control panel = l.Controls["panel1"];
-            List<Vector> keys = (List<Vector>)Get(l, "key_point");
+            List<Vector> keys = Gui.Get<List<Vector>>(l, "key_point");
             Mouse(l, "Down", panel.Width / 4, panel.Height / 2);
             Mouse(l, "Move", panel.Width / 4, panel.Height / 4);
             Mouse(l, "Up", panel.Width / 4, panel.Height / 4);
@@ -186,14 +166,14 @@ namespace tests
             uint[] seed = { 0x08040080, 0x28080280, 0x30020200, 0x200c0080, 0x00140100, 0x10001000, 0x10001000, 0x10001000, 0x10001000 };
             for (int i = 0; i < seed.Length; i++) Reg(0x10001c54 + i * 4, seed[i]);
             Reg(0x10001c8c, 0x10002000);
-            TreeView tree = (TreeView)Get(n, "treeView_setting");
+            TreeView tree = Gui.Get<TreeView>(n, "treeView_setting");
             tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(t => t.Text == "自动白平衡控制").Nodes.Cast<TreeNode>().Single(t => t.Text == "高级");
-            VALTEVIO.AWB_adv a = (VALTEVIO.AWB_adv)((Panel)Get(n, "panel1")).Controls[0];
+            VALTEVIO.AWB_adv a = (VALTEVIO.AWB_adv)Gui.Get<Panel>(n, "panel1").Controls[0];
             Control panel = a.Controls["panel1"];
-            List<VALTEVIO.Vector> frame = (List<VALTEVIO.Vector>)Get(a, "framePoint");
-            Func<string, VALTEVIO.Vector> point = name => (VALTEVIO.Vector)Get(a, name);
+            List<VALTEVIO.Vector> frame = Gui.Get<List<VALTEVIO.Vector>>(a, "framePoint");
+            Func<string, VALTEVIO.Vector> point = name => Gui.Get<VALTEVIO.Vector>(a, name);
             Assert.Equal(new[] { 1.0, 2, 1, 5, 4, 5, 4, 1, 6, 1, 6, 4, 2, 2 }, frame.SelectMany(v => new[] { v.X, v.Y }));
-            Assert.All(((List<VALTEVIO.Vector>)Get(a, "whitePoint")).SelectMany(v => new[] { v.X, v.Y }), c => Assert.Equal(4.0, c));
+            Assert.All(Gui.Get<List<VALTEVIO.Vector>>(a, "whitePoint").SelectMany(v => new[] { v.X, v.Y }), c => Assert.Equal(4.0, c));
             Assert.Equal(4.777, point("currPoint").X, 3);  // log2(2) - ln(5/4) + 4
             Assert.True(((CheckBox)a.Controls["checkBox1"]).Checked);
 
@@ -214,15 +194,15 @@ namespace tests
             Assert.Equal(4.0, point("currPoint").X);
 
             Mouse(a, "Wheel", panel.Width / 2, panel.Height / 2);
-            Assert.Equal(1.2f, (float)Get(a, "scaler"));
-            int x0 = (int)Get(a, "xOffset"), y0 = (int)Get(a, "yOffset");
+            Assert.Equal(1.2f, Gui.Get<float>(a, "scaler"));
+            int x0 = Gui.Get<int>(a, "xOffset"), y0 = Gui.Get<int>(a, "yOffset");
             Assert.True(x0 < 0 && y0 < 0);
             Mouse(a, "Down", 10, 10, MouseButtons.Right);
             Mouse(a, "Move", 30, 40, MouseButtons.Right);
             Mouse(a, "Up", 30, 40, MouseButtons.Right);
-            Assert.Equal(new[] { x0 + 20, y0 + 30 }, new[] { (int)Get(a, "xOffset"), (int)Get(a, "yOffset") });
+            Assert.Equal(new[] { x0 + 20, y0 + 30 }, new[] { Gui.Get<int>(a, "xOffset"), Gui.Get<int>(a, "yOffset") });
             Click(a, "button2");
-            Assert.Equal(new object[] { 1f, 0, 0 }, new[] { Get(a, "scaler"), Get(a, "xOffset"), Get(a, "yOffset") });
+            Assert.Equal(new object[] { 1f, 0, 0 }, new[] { Gui.Get<object>(a, "scaler"), Gui.Get<object>(a, "xOffset"), Gui.Get<object>(a, "yOffset") });
         }
     }
 }

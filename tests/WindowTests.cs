@@ -13,23 +13,8 @@ namespace tests
     /// The small windows of Normal's menus, opened by its handlers and filled in as a user does,
     /// against the board; each also gets one harmless mistake that it must refuse.
     /// </summary>
-    public class WindowTests : IDisposable
+    public class WindowTests : MainWindow
     {
-        readonly Board board = new Board(connect: false);
-        readonly Normal n = new Normal();
-
-        public WindowTests()
-        {
-            n.Show();
-        }
-
-        public void Dispose()
-        {
-            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !(f is Normal)).ToArray()) f.Close();
-            Board.Close(n.mypub);
-            n.Hide();
-            board.Dispose();
-        }
 
         // Runs act on the first open T from inside the loop that shows it (ShowDialog's own).
         static void On<T>(Action<T> act) where T : Form
