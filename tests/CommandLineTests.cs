@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ScriptParser;
 using Xunit;
@@ -105,6 +106,24 @@ namespace tests
             Type("var a = compare: 5, 5");
             Assert.Contains("Same", Type("print: a"));
             Assert.Contains("Variable 'b' does not exist", Type("print: b"));
+        }
+
+        // Typed after the prompt and sent with Enter, as a user does: after a script that is not found, the next command runs.
+        [Fact]
+        public void MissingScriptGivesThePromptBack()
+        {
+            Action<string> enter = line =>
+            {
+                cli.Box.AppendText(line);
+                cl.GetType().GetMethod("richTextBox1_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cl, new object[] { cli.Box, new KeyEventArgs(Keys.Return) });
+            };
+            enter("run: nosuch.txt");
+            Assert.True(Gui.Until(() => cli.Box.Text.Contains("nosuch.txt Not Found")));
+            DateTime settled = DateTime.Now.AddMilliseconds(300);
+            Gui.Until(() => DateTime.Now > settled);
+            enter("help");
+            Assert.True(Gui.Until(() => cli.Box.Text.Contains("Description: Help") || cli.Box.Text.Contains("Not A Command")));
+            Assert.Contains("Description: Help", cli.Box.Text);
         }
 
         [Fact]

@@ -85,10 +85,13 @@ namespace tests
                 Assert.Equal(new uint[] { 4, 1, 9, 0, 0 }, at(236, 5));
                 Assert.Equal(new uint[] { 0xa5f74648, 1003, 1, 0x270f, 0, 1, 7, 2, 4, 1, 8, 0x270f, 0 }, at(293, 13));
 
-                foreach (var f in new[] { Tuple.Create("osdBinary.bin", 0x83000), Tuple.Create("Font.bin", 0xa3000), Tuple.Create("OSD_LANGUAGE.bin", 0xb3000) })
+                // each file at its place, and its length padded to 4 KB, in decimal digits, in its slot
+                foreach (var f in new[] { Tuple.Create("osdBinary.bin", 0x83000, 0x1050), Tuple.Create("Font.bin", 0xa3000, 0x1060), Tuple.Create("OSD_LANGUAGE.bin", 0xb3000, 0x1070) })
                 {
                     byte[] data = File.ReadAllBytes("OSD/" + f.Item1);
                     Assert.Equal(data, b.Read("flash", f.Item2, data.Length));
+                    string length = ((data.Length + 4095) / 4096 * 4096).ToString("D8");
+                    Assert.Equal(Enumerable.Range(0, 4).Select(i => Convert.ToByte(length.Substring(2 * i, 2), 16)), b.Read("flash", f.Item3, 4));
                 }
                 osd.Close();
             }

@@ -48,6 +48,7 @@ namespace OSD
         {
             load_OSD_Library();
             clean_OSD_Menu();
+            opened = true;
         }
         private void load_OSD_Library()
         {
@@ -1049,14 +1050,14 @@ namespace OSD
                 byte[] f_bin = get_OSD_Bin(font_bin_path);
                 byte[] l_bin = get_OSD_Bin(lang_bin_path);
 
-                // Each file's length is first written into a small 8-byte slot, then the files
-                // themselves at 0x83000, 0xA3000 and 0xB3000. The length is the padded size in
-                // decimal digits, padded to eight characters before strToByte. The length slots
-                // are written before the data, so they are already stored even if a later data
-                // write fails.
-                write_flash(8, "00001050", "c0102000", mypub.strToByte(osd_bin.Length.ToString().PadLeft(8, '0')));
-                write_flash(8, "00001060", "c0102000", mypub.strToByte(f_bin.Length.ToString().PadLeft(8, '0')));
-                write_flash(8, "00001070", "c0102000", mypub.strToByte(l_bin.Length.ToString().PadLeft(8, '0')));
+                // Each file's length is first written into its 16-byte slot at 0x1050, 0x1060 and
+                // 0x1070, then the files themselves at 0x83000, 0xA3000 and 0xB3000. The length is
+                // the padded size in decimal digits, padded to eight characters (4 bytes) and then
+                // with zeros to one whole 16-byte unit before strToByte. The length slots are
+                // written before the data, so they are already stored even if a later data write fails.
+                write_flash(16, "00001050", "c0102000", mypub.strToByte(osd_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')));
+                write_flash(16, "00001060", "c0102000", mypub.strToByte(f_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')));
+                write_flash(16, "00001070", "c0102000", mypub.strToByte(l_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')));
                 toolStripStatusLabel_prog.Text = "正在写入菜单...";
                 write_flash(4096, "00083000", "c0102000", osd_bin);
                 write_flash(4096, "000a3000", "c0102000", f_bin);

@@ -289,7 +289,7 @@ namespace ScriptParser
                             //此处控件的操作。
                             this.richTextBox1.AppendText(
                             Environment.NewLine + "\thelp".PadRight(25, ' ') + "None".PadRight(40, ' ') + Environment.NewLine + "\tDescription: Help" + Environment.NewLine
-                            + "\tuart_set".PadRight(25, ' ') + "port name, baudrate, stop bits".PadRight(40, ' ') + Environment.NewLine + "\tDescription: Change port properties" + Environment.NewLine
+                            + "\tset_uart".PadRight(25, ' ') + "port name, baudrate, stop bits".PadRight(40, ' ') + Environment.NewLine + "\tDescription: Change port properties" + Environment.NewLine
                             + "\tuart_send".PadRight(25, ' ') + "command, receivedLength".PadRight(40, ' ') + Environment.NewLine + "\tDescription: Send bytes via UART" + Environment.NewLine
                             + "\tuart_received".PadRight(25, ' ') + "receivedLength".PadRight(40, ' ') + Environment.NewLine + "\tDescription: Received bytes via UART" + Environment.NewLine
                             + "\tdci_cmd".PadRight(25, ' ') + "p0, p1, p2, p3, command".PadRight(40, ' ') + Environment.NewLine + "\tDescription: Send DCI Command" + Environment.NewLine
@@ -529,6 +529,10 @@ namespace ScriptParser
                     this.BeginInvoke(new EventHandler(delegate
                     {
                         this.richTextBox1.AppendText(testName + " Not Found" + Environment.NewLine);
+                        // a fresh prompt, as after Pass or Fail below
+                        this.richTextBox1.AppendText(">");
+                        this.richTextBox1.SelectionStart = this.richTextBox1.TextLength;
+                        this.startIndex = richTextBox1.SelectionStart;
                     }));
                     return;
                 }
