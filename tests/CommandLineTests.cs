@@ -119,8 +119,7 @@ namespace tests
             };
             enter("run: nosuch.txt");
             Assert.True(Gui.Until(() => cli.Box.Text.Contains("nosuch.txt Not Found")));
-            DateTime settled = DateTime.Now.AddMilliseconds(300);
-            Gui.Until(() => DateTime.Now > settled);
+            Gui.Until(() => cli.Box.Text.Count(c => c == '>') == 3);   // the first prompt, Enter's and the script's
             enter("help");
             Assert.True(Gui.Until(() => cli.Box.Text.Contains("Description: Help") || cli.Box.Text.Contains("Not A Command")));
             Assert.Contains("Description: Help", cli.Box.Text);
