@@ -56,10 +56,10 @@ namespace tests
             return t;
         }
 
-        /// <summary>Clicks OK on the next message box, again until it is gone (a box clicked before it is ready stays).</summary>
-        public static Process OK()
+        /// <summary>Clicks OK (or button) on the next message box, again until it is gone (a box clicked before it is ready stays).</summary>
+        public static Process OK(string button = "OK")
         {
-            return Xdo("for i in $(seq 300); do w=$(xdotool search --onlyvisible --name \"^OK$\" | head -1); if [ -n \"$w\" ]; then seen=1; sleep 0.3; xdotool mousemove --window $w 5 5 click 1; elif [ -n \"$seen\" ]; then break; fi; sleep 0.2; done");
+            return Xdo("for i in $(seq 300); do w=$(xdotool search --onlyvisible --name \"^" + button + "$\" | head -1); if [ -n \"$w\" ]; then seen=1; sleep 0.3; xdotool mousemove --window $w 5 5 click 1; elif [ -n \"$seen\" ]; then break; fi; sleep 0.2; done");
         }
 
         /// <summary>Pumps the window messages until done holds, for at most a minute.</summary>

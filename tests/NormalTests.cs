@@ -120,6 +120,17 @@ namespace tests
         }
 
         [Fact]
+        public void FlashRecoveryWritesTheImageOnceLoaded()
+        {
+            Start();
+            byte[] img = Image(Path.GetFullPath("recover.img"), 5000, 8192);
+            var yes = Gui.OK("Yes"); // 是否加载完毕？
+            Job("flashToolStripMenuItem_Click", Path.GetFullPath("recover.img"));
+            Assert.True(yes.HasExited);
+            Assert.Equal(img, board.Read("flash", 0, 8192));
+        }
+
+        [Fact]
         public void DebugInterfaceWritesWordsFromFile()
         {
             Start();
