@@ -121,7 +121,8 @@ namespace tests
             Assert.True(Gui.Until(() => cli.Box.Text.Contains("nosuch.txt Not Found")));
             Gui.Until(() => cli.Box.Text.Count(c => c == '>') == 3);   // the first prompt, Enter's and the script's
             enter("help");
-            Assert.True(Gui.Until(() => cli.Box.Text.Contains("Description: Help") || cli.Box.Text.Contains("Not A Command")));
+            // until Enter's own prompt after help: its thread is then done with the window, which closes after the test
+            Assert.True(Gui.Until(() => cli.Box.Text.Count(c => c == '>') > 3 && cli.Box.Text.EndsWith(">")));
             Assert.Contains("Description: Help", cli.Box.Text);
         }
 
