@@ -210,8 +210,8 @@ namespace OSD
             {
                 // The handler is removed before it is added, so reusing the editing control does
                 // not attach it twice.
-                cbo.SelectedIndexChanged -= dgvComboBox_SelectedIndexChanged;
-                cbo.SelectedIndexChanged += dgvComboBox_SelectedIndexChanged;
+                cbo.SelectionChangeCommitted -= dgvComboBox_SelectedIndexChanged;
+                cbo.SelectionChangeCommitted += dgvComboBox_SelectedIndexChanged;
             }
         }
         private void treeView_Menu_AfterSelect(object sender, TreeViewEventArgs e)
@@ -474,18 +474,19 @@ namespace OSD
                 MessageBox.Show("请选择一个节点", "警告", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            // Only the type cell is checked for a value. Empty name or default cells throw on
-            // ToString below.
-            if (dataGridView_Prop.Rows[0].Cells[0].Value == null)
+            // The name cell must hold text, and no cell may be empty, as each is read with ToString
+            // below.
+            if (string.IsNullOrEmpty(Convert.ToString(dataGridView_Prop.Rows[0].Cells[1].Value)) || dataGridView_Prop.Rows[0].Cells.Cast<DataGridViewCell>().Any(c => c.Value == null))
             {
                 MessageBox.Show("请输入名称", "警告", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             TreeNode node = new TreeNode(dataGridView_Prop.Rows[0].Cells[1].Value.ToString());
-            // The Tag is kept when its type matches no branch below, which covers Dialog nodes.
-            // Option rebuilding keeps the old item list and resets current and count to "0".
+            // A node being added is a Menu, built from the four columns the add button shows.
+            // Otherwise the Tag is kept when its type matches no branch below, which covers Dialog
+            // nodes. Option rebuilding keeps the old item list and resets current and count to "0".
             node.Tag = tn.Tag;//节点为原始Tag下的控件
-            if (tn.Tag is Option)
+            if (tn.Tag is Option && !Is_Creating_Node)
             {
                 DataGridViewComboBoxCell cel = (DataGridViewComboBoxCell)dataGridView_Prop.Rows[0].Cells[5];
                 List<ItemCtrl> ctrls = ((Option)tn.Tag).getitem();
@@ -493,18 +494,18 @@ namespace OSD
                 node.Tag = new Option(dataGridView_Prop.Rows[0].Cells[1].Value.ToString(), dataGridView_Prop.Rows[0].Cells[2].Value.ToString(), "1",
                                                                 "0", dataGridView_Prop.Rows[0].Cells[4].Value.ToString(), dataGridView_Prop.Rows[0].Cells[3].Value.ToString(), "0", "0", ctrls, item_idx);
             }
-            else if (tn.Tag is Range)
+            else if (tn.Tag is Range && !Is_Creating_Node)
             {
                 node.Tag = new Range(dataGridView_Prop.Rows[0].Cells[1].Value.ToString(), dataGridView_Prop.Rows[0].Cells[2].Value.ToString(), "1",
                                                             "0", dataGridView_Prop.Rows[0].Cells[4].Value.ToString(), dataGridView_Prop.Rows[0].Cells[3].Value.ToString(), "0",
                                                             dataGridView_Prop.Rows[0].Cells[5].Value.ToString(), dataGridView_Prop.Rows[0].Cells[6].Value.ToString(), dataGridView_Prop.Rows[0].Cells[7].Value.ToString());
             }
-            else if (tn.Tag is Button)
+            else if (tn.Tag is Button && !Is_Creating_Node)
             {
                 node.Tag = new Button(dataGridView_Prop.Rows[0].Cells[1].Value.ToString(), dataGridView_Prop.Rows[0].Cells[2].Value.ToString(), "1",
                                                                 "0", dataGridView_Prop.Rows[0].Cells[3].Value.ToString());
             }
-            else if (tn.Tag is Menu)
+            else if (tn.Tag is Menu || Is_Creating_Node)
             {
                 node.Tag = new Menu(dataGridView_Prop.Rows[0].Cells[1].Value.ToString(), dataGridView_Prop.Rows[0].Cells[2].Value.ToString(), "a5f74648", "0", "0", "0",
                                                                 dataGridView_Prop.Rows[0].Cells[3].Value.ToString(), "0", "0", "2", null);
@@ -533,6 +534,8 @@ namespace OSD
                 SolidBrush bush = new SolidBrush(e.CellStyle.BackColor);
                 e.Graphics.FillRectangle(bush, e.CellBounds);
                 e.Graphics.DrawImage(image, rid);
+                bush.Dispose();
+                image.Dispose();
                 e.Handled = true;
             }
         }
@@ -655,18 +658,24 @@ namespace OSD
             FileStream bw_1 = new FileStream(osd_binary_path, FileMode.Create);
             BinaryWriter bw = new BinaryWriter(bw_1);
             int length = 0;
-            foreach (TreeNode tn in node_list)
+            try
             {
-                Menu menu = treeNodeToMenu(tn);
-                if (menu != null)
+                foreach (TreeNode tn in node_list)
                 {
-                    byte[] menu_byte = (menu).menuToBinary();
-                    bw.Write(menu_byte);
-                    length += menu_byte.Length;
+                    Menu menu = treeNodeToMenu(tn);
+                    if (menu != null)
+                    {
+                        byte[] menu_byte = (menu).menuToBinary();
+                        bw.Write(menu_byte);
+                        length += menu_byte.Length;
+                    }
                 }
             }
-            bw.Close();
-            bw_1.Close();
+            finally
+            {
+                bw.Close();
+                bw_1.Close();
+            }
         }
         private Menu treeNodeToMenu(TreeNode tn)
         {
@@ -684,14 +693,14 @@ namespace OSD
             string parent_idx = "270f";
             if (tn.Parent != null)
             {
-                // A menu id is Level * 1000 + Index in hex. Example: the third child at level 2
-                // gives 2002 = "7d2". The root and top-level parents use "270f" (9999). Ids repeat
-                // for nodes with the same level and index under different parents.
-                menu_idx = Convert.ToString((tn.Level) * 1000 + tn.Index, 16);
+                // A menu id is Level * 1000 + the node's place among all nodes of its level in
+                // node_list, in hex. Example: the third node at level 2 gives 2002 = "7d2". The
+                // root and top-level parents use "270f" (9999).
+                menu_idx = Convert.ToString((tn.Level) * 1000 + node_list.FindAll(n => n.Level == tn.Level).IndexOf(tn), 16);
                 parent_idx = "270f";
                 if (tn.Parent.Parent != null)
                 {
-                    parent_idx = Convert.ToString((tn.Parent.Level) * 1000 + tn.Parent.Index, 16);
+                    parent_idx = Convert.ToString((tn.Parent.Level) * 1000 + node_list.FindAll(n => n.Level == tn.Parent.Level).IndexOf(tn.Parent), 16);
                 }
             }
             foreach (TreeNode cmd_tn in tn.Nodes)
@@ -722,7 +731,7 @@ namespace OSD
                 else if (cmd_tn.Tag is Menu)//Dialog->Menu
                 {
                     string cmd_mn_i = "";
-                    cmd_mn_i = Convert.ToString((cmd_tn.Level) * 1000 + cmd_tn.Index, 16);
+                    cmd_mn_i = Convert.ToString((cmd_tn.Level) * 1000 + node_list.FindAll(n => n.Level == cmd_tn.Level).IndexOf(cmd_tn), 16);
                     // DCI_RETURN points back to this menu's parent id. DCI_SAVE and DCI_EXIT use
                     // the fixed targets 1 and 0 instead of a menu id.
                     if (cmd_tn.Text == "DCI_RETURN") cmd_mn_i = parent_idx;
@@ -741,7 +750,7 @@ namespace OSD
                 else if (cmd_tn.Tag is Dialog)
                 {
                     string cmd_mn_i = "";
-                    cmd_mn_i = Convert.ToString((cmd_tn.Level) * 1000 + cmd_tn.Index, 16);
+                    cmd_mn_i = Convert.ToString((cmd_tn.Level) * 1000 + node_list.FindAll(n => n.Level == cmd_tn.Level).IndexOf(cmd_tn), 16);
                     if (cmd_tn.Text == "DCI_RETURN") cmd_mn_i = parent_idx;
                     if (cmd_tn.Text == "DCI_SAVE") cmd_mn_i = "1";
                     if (cmd_tn.Text == "DCI_EXIT") cmd_mn_i = "0";
@@ -776,6 +785,8 @@ namespace OSD
                         str.Append("1");
                 }
             }
+            g.Dispose();
+            bitmap.Dispose();
             string strn = str.ToString();
             byte[] bt = new byte[strn.Length / 8];
             string str8;
@@ -819,6 +830,8 @@ namespace OSD
                         str.Append("1");
                 }
             }
+            g.Dispose();
+            bitmap.Dispose();
             string strn = str.ToString();
             byte[] bt = new byte[strn.Length / 8];
             string str8;
@@ -882,12 +895,13 @@ namespace OSD
             p.WaitForExit();
         }
 
-        private void write_flash(int unit, string offset, string memAddr, byte[] bin)
+        private bool write_flash(int unit, string offset, string memAddr, byte[] bin)
         {
             mypub.wait = 200;
+            bool mark = false;
             if (bin == null)
             {
-                return;
+                return mark;
             }
             else
             {
@@ -904,7 +918,6 @@ namespace OSD
                     // unit. Ten failures spread over many units abort the write just as ten
                     // failures on one unit would.
                     int tries = 0;
-                    bool mark = false;
                     bool failed = false;
                     // Whole units only: with bin.Length 8192 and unit 4096 this runs twice. Any
                     // tail shorter than one unit is never sent, which is why callers pad their
@@ -1007,6 +1020,7 @@ namespace OSD
                     mypub.wait = mypub.uart.ReadTimeout;
                 }
             }
+            return mark;
         }
         /// <summary>
         /// Pads the file up to the next whole multiple of 4096 bytes with zeros, so write_flash
@@ -1055,13 +1069,16 @@ namespace OSD
                 // the padded size in decimal digits, padded to eight characters (4 bytes) and then
                 // with zeros to one whole 16-byte unit before strToByte. The length slots are
                 // written before the data, so they are already stored even if a later data write fails.
-                write_flash(16, "00001050", "c0102000", mypub.strToByte(osd_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')));
-                write_flash(16, "00001060", "c0102000", mypub.strToByte(f_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')));
-                write_flash(16, "00001070", "c0102000", mypub.strToByte(l_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')));
+                // The first write that fails, after showing its error, ends the whole job.
+                if (!write_flash(16, "00001050", "c0102000", mypub.strToByte(osd_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')))
+                    || !write_flash(16, "00001060", "c0102000", mypub.strToByte(f_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')))
+                    || !write_flash(16, "00001070", "c0102000", mypub.strToByte(l_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0'))))
+                    return;
                 toolStripStatusLabel_prog.Text = "正在写入菜单...";
-                write_flash(4096, "00083000", "c0102000", osd_bin);
-                write_flash(4096, "000a3000", "c0102000", f_bin);
-                write_flash(4096, "000b3000", "c0102000", l_bin);
+                if (!write_flash(4096, "00083000", "c0102000", osd_bin)
+                    || !write_flash(4096, "000a3000", "c0102000", f_bin)
+                    || !write_flash(4096, "000b3000", "c0102000", l_bin))
+                    return;
 
                 toolStripStatusLabel_prog.Text = "完成";
                 MessageBox.Show("菜单写入完成");
