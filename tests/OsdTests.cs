@@ -96,5 +96,73 @@ namespace tests
                 osd.Close();
             }
         }
+            // Submenus added on the grid: A and B under 主菜单, A1 under A and B1 under B, each of the last two
+        // the first child at level 2, so their ids must still differ; a cleared name is refused; add with an
+        // option selected makes a submenu under it.
+        [Fact]
+        public void MenusAddedOnTheGridGetTheirOwnIds()
+        {
+            using (OSD.OSD osd = new OSD.OSD())
+            {
+                osd.Show();
+                TreeView lib = (TreeView)Field("treeView_Lib").GetValue(osd), menu = (TreeView)Field("treeView_Menu").GetValue(osd);
+                DataGridView grid = (DataGridView)Field("dataGridView_Prop").GetValue(osd);
+                Action header = () => Call(grid, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, grid.ColumnHeadersHeight + 5, 0));
+                Func<TreeNode, string, TreeNode> add = (parent, name) =>
+                {
+                    menu.SelectedNode = parent;
+                    Gui.Click(osd, "button_add_Click");
+                    for (int i = 0; i < 4; i++) grid.Rows[0].Cells[i].Value = new[] { "4", name, name + "x", "0" }[i];
+                    header();
+                    return parent.LastNode;
+                };
+                TreeNode root = menu.Nodes[0], a = add(root, "A"), b = add(root, "B");
+                add(a, "A1");
+                add(b, "B1");
+
+                Call(osd, "treeViewToNodeList");
+                Call(osd, "make_OSD_StringIndex");
+                Call(osd, "make_OSD_Binary");
+                byte[] bin = File.ReadAllBytes("OSD/osdBinary.bin");
+                uint[] w = Enumerable.Range(0, bin.Length / 4).Select(i => (uint)(bin[4 * i] << 24 | bin[4 * i + 1] << 16 | bin[4 * i + 2] << 8 | bin[4 * i + 3])).ToArray();
+                // menus in tree order, 8 header words (id at 1, parent at 3) and 57 words per command (a submenu
+                // command's target id at 3): 主菜单 [A, B], A [A1], A1, B [B1], B1
+                Assert.Equal(new uint[] { 0x270f, 1000, 2000, 1001, 2001 }, new[] { 0, 122, 187, 195, 260 }.Select(i => w[i + 1]));
+                Assert.Equal(new uint[] { 1000, 1001, 2000, 2001 }, new[] { 8, 65, 130, 203 }.Select(i => w[i + 3]));
+                Assert.Equal(new uint[] { 1000, 1001 }, new[] { 187, 260 }.Select(i => w[i + 3]));
+
+                menu.SelectedNode = a;
+                grid.Rows[0].Cells[1].Value = "";
+                var ok = Gui.OK();
+                header();
+                Assert.Equal("A", a.Text);
+
+                TreeNode mirror = (TreeNode)lib.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "MIRROR").Clone();
+                root.Nodes.Add(mirror);
+                Assert.Equal("Menu", add(mirror, "M").Tag.GetType().Name);
+                osd.Close();
+            }
+        }
+
+        // The board refuses the first ten imports, so the first length word cannot be written: the job ends
+        // there, after its error, and neither writes the rest nor reports the menu written.
+        [Fact]
+        public void FailedWriteEndsTheFlashJob()
+        {
+            using (Board b = new Board("52", "BOARD_REFUSE_IMPORTS=10"))
+            using (OSD.OSD osd = new OSD.OSD { mypub = b.Pub })
+            {
+                osd.Show();
+                Field("word_font").SetValue(osd, new System.Drawing.Font(FontFamily.GenericSansSerif, 12));
+                System.Diagnostics.Process ok = null;
+                var t = new Timer { Interval = 300, Enabled = true };
+                t.Tick += (s, e) => { if (ok == null || ok.HasExited) ok = Gui.OK(); };
+                Gui.Click(osd, "button_bin_Click");
+                t.Stop();
+                Assert.NotEqual("完成", Gui.Get<ToolStripStatusLabel>(osd, "toolStripStatusLabel_prog").Text);
+                Assert.Equal(Enumerable.Repeat((byte)0xff, 16), b.Read("flash", 0x1060, 16));
+                osd.Close();
+            }
+        }
     }
 }
