@@ -159,6 +159,7 @@ namespace tests
                 t.Tick += (s, e) => { if (ok == null || ok.HasExited) ok = Gui.OK(); };
                 Gui.Click(osd, "button_bin_Click");
                 t.Stop();
+                if (!ok.HasExited) ok.Kill();
                 Assert.NotEqual("完成", Gui.Get<ToolStripStatusLabel>(osd, "toolStripStatusLabel_prog").Text);
                 Assert.Equal(Enumerable.Repeat((byte)0xff, 16), b.Read("flash", 0x1060, 16));
                 osd.Close();
