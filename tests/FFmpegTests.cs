@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -27,9 +28,31 @@ public class FFmpegTests {
 		Assert.Equal(file.Take(file.Length - 6), frames);
 	}
 
-	// Mono's libgdiplus reads a 24bpp bitmap on a caller's buffer 4 bytes per pixel, so only the
-	// first pixel of each row reads back right; one such pixel per row is checked. The bitmap's
-	// bytes are B,G,R, so the swap shows the source bytes as R,G,B.
+	// Native memory the process gains while a runs.
+	static long Grows(Action a) {
+		var p = Process.GetCurrentProcess();
+		long before = p.PrivateMemorySize64;
+		a();
+		p.Refresh();
+		return p.PrivateMemorySize64 - before;
+	}
+
+	// Each parse used to leave its 40 KB output block behind (36 MB for 900 frames), and each
+	// 640x480 picture its 900 KB of pixels.
+	[Fact]
+	public void GetOneFrameAndConvertToRGBLeaveNoNativeMemoryBehind() {
+		byte[] file = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "small.h264"));
+		var dec = new FFMpegDecoder();
+		byte[] frame = null;
+		Assert.True(Grows(() => { for (int k = 0; k < 300; k++) for (var input = new List<byte>(file); dec.GetOneFrame(ref input, ref frame) > 0;) { } }) < 4 << 20);
+		Assert.True(Grows(() => { for (int k = 0; k < 100; k++) for (var input = new List<byte>(file); dec.GetOneFrame2(ref input, ref frame) > 0;) { } }) < 4 << 20);
+		Assert.True(Grows(() => { for (int k = 0; k < 900; k++) dec.GetOneFrame(file, ref frame); }) < 4 << 20);
+		IntPtr pixels = Marshal.AllocHGlobal(640 * 480 * 3), picture = Marshal.AllocHGlobal(IntPtr.Size);
+		Marshal.WriteIntPtr(picture, pixels); // AVFrame.data[0]
+		Assert.True(Grows(() => { for (int k = 0; k < 100; k++) dec.ConvertToRGB(picture, 640, 480, 0).Dispose(); }) < 16 << 20);
+	}
+
+	// The bitmap's bytes are B,G,R, so the swap shows the source bytes as R,G,B.
 	[Fact]
 	public void ConvertToRGBSwapsFirstAndThirdByteOfEachPixel() {
 		byte[] p = Enumerable.Range(1, 36).Select(i => (byte)i).ToArray(); // 4x3 pixels, 3 bytes each
@@ -38,6 +61,7 @@ public class FFmpegTests {
 		Marshal.WriteIntPtr(frame, data); // AVFrame.data[0]
 		Bitmap bmp = new FFMpegDecoder().ConvertToRGB(frame, 4, 3, 0);
 		for (int y = 0; y < 3; y++)
-			Assert.Equal(Color.FromArgb(p[12 * y], p[12 * y + 1], p[12 * y + 2]).ToArgb(), bmp.GetPixel(0, y).ToArgb());
+			for (int x = 0; x < 4; x++)
+				Assert.Equal(Color.FromArgb(p[12 * y + 3 * x], p[12 * y + 3 * x + 1], p[12 * y + 3 * x + 2]).ToArgb(), bmp.GetPixel(x, y).ToArgb());
 	}
 }

@@ -60,7 +60,7 @@ namespace SharpFFmpeg {
 
 			ipAVParser = FFmpeg.av_parser_init (28);
 
-			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) == 1) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
+			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) != 0) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
 
 			Marshal.StructureToPtr (sAVCodecContext, ipAVCodecContext, true);
 
@@ -88,7 +88,7 @@ namespace SharpFFmpeg {
 
 			ipAVParser = FFmpeg.av_parser_init (28);
 
-			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) == 1) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
+			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) != 0) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
 
 			Marshal.StructureToPtr (sAVCodecContext, ipAVCodecContext, true);
 
@@ -112,7 +112,7 @@ namespace SharpFFmpeg {
 
 			ipAVParser = FFmpeg.av_parser_init (28);
 
-			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) == 1) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
+			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) != 0) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
 
 			Marshal.StructureToPtr (sAVCodecContext, ipAVCodecContext, true);
 
@@ -139,7 +139,7 @@ namespace SharpFFmpeg {
 
 			ipAVParser = FFmpeg.av_parser_init (28);
 
-			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) == 1) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
+			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) != 0) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
 
 			Marshal.StructureToPtr(sAVCodecContext, ipAVCodecContext, true);
 
@@ -171,6 +171,8 @@ namespace SharpFFmpeg {
 			int moreBufferSize = 40960;
 			ulong tsMark = 0x8000000000000000;
 			IntPtr ipMoreBuffer = Marshal.AllocHGlobal (moreBufferSize);
+			// The parser repoints ipMoreBuffer, so the block is kept here to be freed.
+			IntPtr ipMoreBlock = ipMoreBuffer;
 
 			int i1 = 0;
 			while (i1 < inBuffer.Length) {
@@ -188,12 +190,14 @@ namespace SharpFFmpeg {
                     outBuffer = new byte[len];			
                     Marshal.Copy (ipMoreBuffer, outBuffer, 0, len);
                     Marshal.FreeHGlobal(ipInBuffer);
+                    Marshal.FreeHGlobal(ipMoreBlock);
 
 
                     return len;
                 }
+				Marshal.FreeHGlobal (ipInBuffer);
 			}
-			Marshal.FreeHGlobal (ipMoreBuffer);
+			Marshal.FreeHGlobal (ipMoreBlock);
 			return -1;
 			
 		}
@@ -210,6 +214,8 @@ namespace SharpFFmpeg {
 			int inBufferParseLength = 0;
 
 			ipOutBuffer = Marshal.AllocHGlobal (moreBufferSize);
+			// The parser repoints ipOutBuffer, so the block is kept here to be freed.
+			IntPtr ipOutBlock = ipOutBuffer;
 			// Eight spare bytes past the data are allocated as padding for the native reader.
 			IntPtr ipInBuffer = Marshal.AllocHGlobal (inBuffer.Length + 8);
 
@@ -241,6 +247,7 @@ namespace SharpFFmpeg {
 			} finally {
 				Marshal.FreeHGlobal (ipInBuffer);
 				ipInBuffer = IntPtr.Zero;
+				Marshal.FreeHGlobal (ipOutBlock);
 			}
 
 			return inBufferParseLength;
@@ -259,6 +266,7 @@ namespace SharpFFmpeg {
 			int inBufferParseLength = 0;
 			
 			IntPtr ipOutBuffer = Marshal.AllocHGlobal (moreBufferSize);
+			IntPtr ipOutBlock = ipOutBuffer;
 			IntPtr ipInBuffer = Marshal.AllocHGlobal (inBuffer.Length + 8);
 			
 			try {
@@ -288,6 +296,7 @@ namespace SharpFFmpeg {
 			} finally {
 				Marshal.FreeHGlobal (ipInBuffer);
 				ipInBuffer = IntPtr.Zero;
+				Marshal.FreeHGlobal (ipOutBlock);
 			}
 			
 			return inBufferParseLength;
@@ -366,9 +375,14 @@ namespace SharpFFmpeg {
 				}
 			}
 			
-			// The Bitmap uses outBuffer directly rather than copying it, so that memory must stay
-			// allocated for as long as the Bitmap is in use.
-			System.Drawing.Bitmap b = new System.Drawing.Bitmap (width, height, wrap, System.Drawing.Imaging.PixelFormat.Format24bppRgb, outBuffer);
+			// The Bitmap gets pixel memory of its own, filled row by row at its own stride, so
+			// outBuffer is freed here.
+			System.Drawing.Bitmap b = new System.Drawing.Bitmap (width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			System.Drawing.Imaging.BitmapData bd = b.LockBits (new System.Drawing.Rectangle (0, 0, width, height), System.Drawing.Imaging.ImageLockMode.WriteOnly, b.PixelFormat);
+			for (int i=0; i<height; i++)
+				Buffer.MemoryCopy ((byte*)outBuffer + i*wrap, (byte*)bd.Scan0 + i*bd.Stride, wrap, wrap);
+			b.UnlockBits (bd);
+			Marshal.FreeHGlobal (outBuffer);
 			return b;
 		}
 
