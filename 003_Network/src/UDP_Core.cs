@@ -122,7 +122,7 @@ namespace Network
 
 					int recv = udpSocket.ReceiveFrom (dataBuffer, size, SocketFlags.None, ref senderAddress);
 
-					receivedBuffer.AddRange (dataBuffer);
+					receivedBuffer.AddRange (new ArraySegment<byte> (dataBuffer, 0, recv));
 					size = this.udpSocket.Available;
 				}
 				
@@ -151,7 +151,7 @@ namespace Network
 					int recv = udpSocket.ReceiveFrom (dataBuffer, size, SocketFlags.None, ref senderAddress);
 
 					Console.WriteLine ("available: {0}, recv: {1}", size, recv);
-					receivedBuffer.AddRange (dataBuffer);
+					receivedBuffer.AddRange (new ArraySegment<byte> (dataBuffer, 0, recv));
 				}
 			}
 		}
