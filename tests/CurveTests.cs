@@ -204,5 +204,17 @@ namespace tests
             Click(a, "button2");
             Assert.Equal(new object[] { 1f, 0, 0 }, new[] { Gui.Get<object>(a, "scaler"), Gui.Get<object>(a, "xOffset"), Gui.Get<object>(a, "yOffset") });
         }
+
+        [Fact]
+        public void AwbAdvWheelDownStopsZoomAtOneFifth()
+        {
+            TreeView tree = Gui.Get<TreeView>(n, "treeView_setting");
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(t => t.Text == "自动白平衡控制").Nodes.Cast<TreeNode>().Single(t => t.Text == "高级");
+            VALTEVIO.AWB_adv a = (VALTEVIO.AWB_adv)Gui.Get<Panel>(n, "panel1").Controls[0];
+            // Four wheel steps down from 1 reach 0.2; the fifth leaves it there.
+            for (int i = 0; i < 5; i++)
+                a.GetType().GetMethod("panel1_MouseWheel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(a, new object[] { a, new MouseEventArgs(MouseButtons.None, 0, 300, 190, -120) });
+            Assert.Equal(0.2, Gui.Get<float>(a, "scaler"), 6);
+        }
     }
 }

@@ -23,7 +23,8 @@ namespace VALTEVIO
         Point drag_start = new Point(0, 0);
         /// <summary>
         /// Zoom factor for the chart. The wheel moves it in steps of 0.2, and the wheel-down branch
-        /// only runs while it is above 0.2.
+        /// only runs while it is above 0.2 (rounded to one decimal, as float steps drift), so it
+        /// stops at 0.2.
         /// </summary>
         private float scaler = 1f;
 
@@ -263,7 +264,7 @@ namespace VALTEVIO
                 // LimitBasePoint may override this offset to keep the chart covering the panel.
                 LimitBasePoint((int)(x - txt * scaler), (int)(y - tyt * scaler));
             }
-            else if (scaler > 0.2)           //鼠标滚轮向下转动
+            else if (Math.Round(scaler, 1) > 0.2)           //鼠标滚轮向下转动
             {
 
                 int txt = (int)((x - xOffset) / scaler);
@@ -391,6 +392,7 @@ namespace VALTEVIO
         private void panel1_Paint(object sender, PaintEventArgs e)
         {
             drawFrame();
+            drawAxis();
         }
 
         private void button2_Click(object sender, EventArgs e)
