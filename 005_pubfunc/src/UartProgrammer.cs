@@ -28,7 +28,8 @@ namespace pubfunc
         public List<string> uartPrintInfo = new List<string>();
         /// <summary>
         /// These lists are filled by the serial event thread and read by callers, so writers and
-        /// readers run on different threads.
+        /// readers run on different threads; both take uartBuffer's lock to touch uartBuffer and
+        /// uartReceivedData.
         /// </summary>
         public List<byte> uartHistory = new List<byte>();    //for reuse last frame
         public List<byte> uartBuffer = new List<byte>();
@@ -65,14 +66,15 @@ namespace pubfunc
         #endregion
         #region download
         /// <summary>
-        /// This reopens the port with the given name, rate and stop bits. Stop bits other than "0",
-        /// "1", "1.5" or "2" leave the previous setting.
+        /// This reopens the port with the given name, rate and stop bits. "0" gives one stop bit, as
+        /// a serial port cannot have none; stop bits other than "0", "1", "1.5" or "2" leave the
+        /// previous setting.
         /// </summary>
         public void set_uart(string portname, string baudrate, string stopbit)
         {
             if (uart == null)
             {
-                uart = new SerialPort("com1", 38400, Parity.None, 8, StopBits.None);
+                uart = new SerialPort("com1", 38400, Parity.None, 8, StopBits.One);
             }
             if (uart.IsOpen)
             {
@@ -83,7 +85,7 @@ namespace pubfunc
             switch (stopbit)
             {
                 case "0":
-                    uart.StopBits = StopBits.None;
+                    uart.StopBits = StopBits.One;
                     break;
                 case "1":
                     uart.StopBits = StopBits.One;
@@ -181,6 +183,7 @@ namespace pubfunc
                 // wait takes the timeout in ms and is used as the WaitForBytes loop bound.
                 // Transfer methods raise it to 200 and restore it from ReadTimeout afterwards.
                 wait = uart.ReadTimeout;
+                uart.DataReceived -= new SerialDataReceivedEventHandler(uart_DataReceived);
                 uart.DataReceived += new SerialDataReceivedEventHandler(uart_DataReceived);
                 startReceiveThread();
                 closing = false;
@@ -221,6 +224,7 @@ namespace pubfunc
         public void detectPort(ToolStripStatusLabel lb)
         {
             // uart detection
+            uart.DataReceived -= new SerialDataReceivedEventHandler(uart_DataReceived);
             uart.DataReceived += new SerialDataReceivedEventHandler(uart_DataReceived);
             startReceiveThread();
             uart.ReadTimeout = 5;
@@ -340,6 +344,9 @@ namespace pubfunc
                 int count = uart.BytesToRead;
                 byte[] data = new byte[count];
                 uart.Read(data, 0, count);
+                // uartBuffer's lock guards both lists against the callers that clear and consume
+                // them on other threads; it is held for the parse and released in finally.
+                Monitor.Enter(uartBuffer);
                 uartBuffer.AddRange(data);
                 while (uartBuffer.Count > 0)
                 {
@@ -356,10 +363,10 @@ namespace pubfunc
                         // arrived.
                         if (uartBuffer.Count < 3) break;
                         int count0 = uartBuffer[1];
-                        // When the byte where 0xee should be holds something else, the handler
-                        // returns and leaves the buffer as it is.
+                        // When the byte where 0xee should be holds something else, the lead byte
+                        // is dropped as noise, so the parser can find the next frame start.
                         if (uartBuffer.Count < count0 + 3) break;
-                        else if (uartBuffer[count0 + 2] != 0xee) return;
+                        else if (uartBuffer[count0 + 2] != 0xee) { uartBuffer.RemoveAt(0); continue; }
                         for (int i = 0; i < count0 + 3; i++)
                         {
                             uartReceivedData.Add(uartBuffer[0]);
@@ -374,7 +381,7 @@ namespace pubfunc
                         if (uartBuffer.Count < 4) break;
                         int count0 = (uartBuffer[1] << 8) + uartBuffer[2];
                         if (uartBuffer.Count < count0 + 4) break;
-                        else if (uartBuffer[count0 + 3] != 0xee) return;
+                        else if (uartBuffer[count0 + 3] != 0xee) { uartBuffer.RemoveAt(0); continue; }
                         for (int i = 0; i < count0 + 4; i++)
                         {
                             uartReceivedData.Add(uartBuffer[0]);
@@ -388,7 +395,7 @@ namespace pubfunc
                         if (uartBuffer.Count < 4) break;
                         int count0 = (uartBuffer[1] << 8) + uartBuffer[2];
                         if (uartBuffer.Count < count0 + 4) break;
-                        else if (uartBuffer[count0 + 3] != 0xee) return;
+                        else if (uartBuffer[count0 + 3] != 0xee) { uartBuffer.RemoveAt(0); continue; }
                         byte[] bytes = new byte[count0];
                         for (int i = 0; i < count0; i++)
                         {
@@ -406,10 +413,14 @@ namespace pubfunc
                         if (uartBuffer[0] == 0x75 && uartBuffer[1] == 0x61 && uartBuffer[2] == 0x72 && uartBuffer[3] == 0x74 && uartBuffer[4] == 0x2e)
                         {
                             // On a match, the handler acknowledges, clears the buffer and pushes
-                            // the jump image. This all happens on the serial event thread.
+                            // the jump image. This all happens on the serial event thread, which
+                            // lets go of the lists meanwhile, as the image's replies are parsed
+                            // on another.
                             op_port("f8c9b7a4", 0);
                             uartBuffer.Clear();
+                            Monitor.Exit(uartBuffer);
                             downloadFirmware();
+                            Monitor.Enter(uartBuffer);
                         }
                         else
                         {
@@ -432,6 +443,7 @@ namespace pubfunc
             }
             finally
             {
+                if (Monitor.IsEntered(uartBuffer)) Monitor.Exit(uartBuffer);
                 listening = false;
             }
         }
@@ -520,11 +532,14 @@ namespace pubfunc
             }
             // The consumed bytes are removed, so each reply is read only once. The result is
             // lowercase hex, two digits per byte.
-            for (int i = 0; i < received_len; i++)
+            lock (uartBuffer)
             {
-                rcm += Convert.ToString(uartReceivedData[0], 16).PadLeft(2, '0');
-                uartReceivedData.RemoveAt(0);
+                for (int i = 0; i < received_len; i++)
+                {
+                    rcm += Convert.ToString(uartReceivedData[0], 16).PadLeft(2, '0');
+                    uartReceivedData.RemoveAt(0);
 
+                }
             }
             return rcm;
         }
@@ -959,17 +974,16 @@ namespace pubfunc
             // The data starts after the 3-byte frame header (6 hex characters). The 0xee
             // terminator follows it at hex offset size * 2 + 6.
             string mem = memoryData.Substring(6, size * 2);
-            if (mem.Length == size * 2)
+            // The terminator is checked before any byte goes to bw, so a failed block adds nothing
+            // to the file and its retry writes it once.
+            if (mem.Length == size * 2 && memoryData.Substring(size * 2 + 6, 2) == "ee")
             {
                 for (int i = 0; i < size; i++)
                 {
                     uint byt = strToHex("0x" + mem.Substring(i * 2, 2));
-                    // Bytes are written to bw before the terminator is checked, so a failed block
-                    // may already have added data to the file.
                     bw.Write(Convert.ToByte(byt));
                 }
-                if (memoryData.Substring(size * 2 + 6, 2) == "ee") return true;
-                else return false;
+                return true;
             }
             else return false;
         }
@@ -1006,10 +1020,11 @@ namespace pubfunc
         {
             try
             {
-                if (MemoryToE2(0xc, "10000000", "0044")) { }
+                // A copy the board does not acknowledge stops the job with a failure message.
+                if (!MemoryToE2(0xc, "10000000", "0044")) { MessageBox.Show("写入驱动失败"); return; }
                 for (int i = 0; i < numofreg / 16; i++)
                 {
-                    if (MemoryToE2(16, "1000" + Convert.ToString(12 + i * 16, 16).PadLeft(4, '0'), Convert.ToString(0x50 + i * 16, 16).PadLeft(4, '0'))) { }
+                    if (!MemoryToE2(16, "1000" + Convert.ToString(12 + i * 16, 16).PadLeft(4, '0'), Convert.ToString(0x50 + i * 16, 16).PadLeft(4, '0'))) { MessageBox.Show("写入驱动失败"); return; }
                     // The success message appears only on the last block. If numofreg is below 16
                     // there are no blocks and no message.
                     if (i == numofreg / 16 - 1)
@@ -1031,6 +1046,7 @@ namespace pubfunc
             try
             {
                 dciControl(0, 0, 0, 0, 0x310);
+                MessageBox.Show("写入驱动成功");
             }
             catch (Exception ex)
             {
@@ -1038,7 +1054,6 @@ namespace pubfunc
             }
             finally
             {
-                MessageBox.Show("写入驱动成功");
             }
         }
 
@@ -1102,7 +1117,8 @@ namespace pubfunc
 
         /// <summary>
         /// seconds is passed to WaitForExit as milliseconds; 0 means wait with no limit. Output is
-        /// read only after that wait, and failures return an empty string.
+        /// read to its end before that wait, so a child never blocks on a full pipe, and failures
+        /// return an empty string.
         /// </summary>
         public string Execute(string dosCommand, int seconds)
         {
@@ -1122,6 +1138,7 @@ namespace pubfunc
                 {
                     if (process.Start()) //开始进程       
                     {
+                        output = process.StandardOutput.ReadToEnd();//读取进程的输出 
                         if (seconds == 0)
                         {
                             process.WaitForExit();
@@ -1130,7 +1147,6 @@ namespace pubfunc
                         {
                             process.WaitForExit(seconds); //等待进程结束，等待时间为指定的毫秒      
                         }
-                        output = process.StandardOutput.ReadToEnd();//读取进程的输出 
                     }
                 }
                 catch
@@ -1174,8 +1190,8 @@ namespace pubfunc
                     {
                         // Stale bytes from a failed attempt are discarded so they are not taken as
                         // this attempt's reply.
-                        uartBuffer.Clear();
-                        uartReceivedData.Clear();
+                        lock (uartBuffer) uartBuffer.Clear();
+                        lock (uartBuffer) uartReceivedData.Clear();
                         if (this.importMemory(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16), bin, i * unit))
                         {
                             // This handler is built once and reused. It reads i when it runs, so
@@ -1261,11 +1277,12 @@ namespace pubfunc
                     lab.Text = "正在读取数据...(0/" + size.ToString() + ")";
                     bar.Maximum = size;
                 });
+                FileStream fs = null;
                 try
                 {
                     disableISP();
                     string filepath = dialog.FileName;
-                    FileStream fs = new FileStream(filepath, FileMode.Create);
+                    fs = new FileStream(filepath, FileMode.Create);
                     BinaryWriter bw = new BinaryWriter(fs);
                     bool result = false;
                     int fail_count = 0;
@@ -1273,8 +1290,8 @@ namespace pubfunc
                     {
                         while (true)
                         {
-                            uartBuffer.Clear();
-                            uartReceivedData.Clear();
+                            lock (uartBuffer) uartBuffer.Clear();
+                            lock (uartBuffer) uartReceivedData.Clear();
                             if (exportMemory(unit, bw, Convert.ToString(strToHex("0x" + offset) + i * unit, 16)))
                             {
                                 break;
@@ -1327,6 +1344,7 @@ namespace pubfunc
                 }
                 finally
                 {
+                    if (fs != null) fs.Close();
                     form.BeginInvoke((EventHandler)delegate
                     {
                         bar.Visible = false;
@@ -1507,10 +1525,11 @@ namespace pubfunc
                     lab.Text = "正在读取数据...(0/" + size.ToString() + ")";
                     bar.Maximum = size;
                 });
+                FileStream fs = null;
                 try
                 {
                     string filepath = dialog.FileName;
-                    FileStream fs = new FileStream(filepath, FileMode.Create);
+                    fs = new FileStream(filepath, FileMode.Create);
                     BinaryWriter bw = new BinaryWriter(fs);
                     bool result = false;
                     for (int i = 0; i < (size / unit); i++)
@@ -1566,6 +1585,7 @@ namespace pubfunc
                 }
                 finally
                 {
+                    if (fs != null) fs.Close();
                     form.Invoke((EventHandler)delegate
                     {
                         bar.Visible = false;
@@ -1609,8 +1629,8 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        uartBuffer.Clear();
-                        uartReceivedData.Clear();
+                        lock (uartBuffer) uartBuffer.Clear();
+                        lock (uartBuffer) uartReceivedData.Clear();
                         if (this.importMemory(unit, memAddr, bin, i * unit))
                         {
                             if (success == null) success = (object s, EventArgs f) =>
@@ -1714,26 +1734,27 @@ namespace pubfunc
                     lab.Text = "正在读取数据...(0/" + size.ToString() + ")";
                     bar.Maximum = size;
                 });
+                FileStream fs = null;
                 try
                 {
                     disableISP();
                     int fail_count = 0;
                     String filepath = dialog.FileName;
-                    FileStream fs = new FileStream(filepath, FileMode.Create);
+                    fs = new FileStream(filepath, FileMode.Create);
                     BinaryWriter bw = new BinaryWriter(fs);
                     bool result = false;
                     for (int i = 0; i < (size / unit); i++)
                     {
                         while (true)
                         {
-                            uartBuffer.Clear();
-                            uartReceivedData.Clear();
+                            lock (uartBuffer) uartBuffer.Clear();
+                            lock (uartBuffer) uartReceivedData.Clear();
                             if (flash2Mem(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16).PadLeft(8, '0'), memAddr))
                             {
                                 while (true)
                                 {
-                                    uartBuffer.Clear();
-                                    uartReceivedData.Clear();
+                                    lock (uartBuffer) uartBuffer.Clear();
+                                    lock (uartBuffer) uartReceivedData.Clear();
                                     if (exportMemory(unit, bw, memAddr))
                                     {
                                         break;
@@ -1800,6 +1821,7 @@ namespace pubfunc
                 }
                 finally
                 {
+                    if (fs != null) fs.Close();
                     form.Invoke((EventHandler)delegate
                     {
                         bar.Visible = false;
@@ -1822,10 +1844,11 @@ namespace pubfunc
             {
                 tb.Text += "Reading Flash";
             });
+            FileStream fs = null;
             try
             {
                 disableISP();
-                FileStream fs = new FileStream(filepath, FileMode.Create);
+                fs = new FileStream(filepath, FileMode.Create);
                 BinaryWriter bw = new BinaryWriter(fs);
                 int fail_count = 0;
                 bool result = false;
@@ -1833,14 +1856,14 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        uartBuffer.Clear();
-                        uartReceivedData.Clear();
+                        lock (uartBuffer) uartBuffer.Clear();
+                        lock (uartBuffer) uartReceivedData.Clear();
                         if (flash2Mem(unit, Convert.ToString(strToHex("0x" + offset) + i * unit, 16).PadLeft(8, '0'), memAddr))
                         {
                             while (true)
                             {
-                                uartBuffer.Clear();
-                                uartReceivedData.Clear();
+                                lock (uartBuffer) uartBuffer.Clear();
+                                lock (uartBuffer) uartReceivedData.Clear();
                                 if (exportMemory(unit, bw, memAddr))
                                 {
                                     break;
@@ -1918,6 +1941,7 @@ namespace pubfunc
             }
             finally
             {
+                if (fs != null) fs.Close();
                 enableISP();
                 wait = uart.ReadTimeout;
             }
@@ -1953,8 +1977,8 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        uartBuffer.Clear();
-                        uartReceivedData.Clear();
+                        lock (uartBuffer) uartBuffer.Clear();
+                        lock (uartBuffer) uartReceivedData.Clear();
                         if (importMemory(unit, memAddr, bin, i * unit))
                         {
                             while (true)
@@ -2048,10 +2072,11 @@ namespace pubfunc
             {
                 tb.Text += "Reading Memory";
             });
+            FileStream fs = null;
             try
             {
                 disableISP();
-                FileStream fs = new FileStream(filepath, FileMode.Create);
+                fs = new FileStream(filepath, FileMode.Create);
                 BinaryWriter bw = new BinaryWriter(fs);
                 bool result = false;
                 int fail_count = 0;
@@ -2059,8 +2084,8 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        uartBuffer.Clear();
-                        uartReceivedData.Clear();
+                        lock (uartBuffer) uartBuffer.Clear();
+                        lock (uartBuffer) uartReceivedData.Clear();
                         if (exportMemory(unit, bw, Convert.ToString(strToHex("0x" + offset) + i * unit, 16)))
                         {
                             break;
@@ -2119,6 +2144,7 @@ namespace pubfunc
             }
             finally
             {
+                if (fs != null) fs.Close();
                 enableISP();
                 wait = uart.ReadTimeout;
             }
@@ -2144,8 +2170,8 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        uartBuffer.Clear();
-                        uartReceivedData.Clear();
+                        lock (uartBuffer) uartBuffer.Clear();
+                        lock (uartBuffer) uartReceivedData.Clear();
                         if (this.importMemory(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16), bin, i * unit))
                         {
                             tb.BeginInvoke((EventHandler)delegate
@@ -2300,26 +2326,27 @@ namespace pubfunc
                     lab.Text = "正在读取数据...(0/" + size.ToString() + ")";
                     bar.Maximum = size;
                 });
+                FileStream fs = null;
                 try
                 {
                     disableISP();
                     int fail_count = 0;
                     String filepath = dialog.FileName;
-                    FileStream fs = new FileStream(filepath, FileMode.Create);
+                    fs = new FileStream(filepath, FileMode.Create);
                     BinaryWriter bw = new BinaryWriter(fs);
                     bool result = false;
                     for (int i = 0; i < (size / unit); i++)
                     {
                         while (true)
                         {
-                            uartBuffer.Clear();
-                            uartReceivedData.Clear();
+                            lock (uartBuffer) uartBuffer.Clear();
+                            lock (uartBuffer) uartReceivedData.Clear();
                             if (sdCard2Mem(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16).PadLeft(8, '0'), memAddr))
                             {
                                 while (true)
                                 {
-                                    uartBuffer.Clear();
-                                    uartReceivedData.Clear();
+                                    lock (uartBuffer) uartBuffer.Clear();
+                                    lock (uartBuffer) uartReceivedData.Clear();
                                     if (exportMemory(unit, bw, memAddr))
                                     {
                                         break;
@@ -2386,6 +2413,7 @@ namespace pubfunc
                 }
                 finally
                 {
+                    if (fs != null) fs.Close();
                     form.Invoke((EventHandler)delegate
                     {
                         bar.Visible = false;
@@ -2409,25 +2437,26 @@ namespace pubfunc
             {
                 tb.Text += "Reading SDCard";
             });
+            FileStream fs = null;
             try
             {
                 disableISP();
                 int fail_count = 0;
-                FileStream fs = new FileStream(filepath, FileMode.Create);
+                fs = new FileStream(filepath, FileMode.Create);
                 BinaryWriter bw = new BinaryWriter(fs);
                 bool result = false;
                 for (int i = 0; i < (size / unit); i++)
                 {
                     while (true)
                     {
-                        uartBuffer.Clear();
-                        uartReceivedData.Clear();
+                        lock (uartBuffer) uartBuffer.Clear();
+                        lock (uartBuffer) uartReceivedData.Clear();
                         if (sdCard2Mem(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16).PadLeft(8, '0'), memAddr))
                         {
                             while (true)
                             {
-                                uartBuffer.Clear();
-                                uartReceivedData.Clear();
+                                lock (uartBuffer) uartBuffer.Clear();
+                                lock (uartBuffer) uartReceivedData.Clear();
                                 if (exportMemory(unit, bw, memAddr))
                                 {
                                     break;
@@ -2503,6 +2532,7 @@ namespace pubfunc
             }
             finally
             {
+                if (fs != null) fs.Close();
                 enableISP();
                 wait = uart.ReadTimeout;
             }
@@ -2541,8 +2571,8 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        uartBuffer.Clear();
-                        uartReceivedData.Clear();
+                        lock (uartBuffer) uartBuffer.Clear();
+                        lock (uartBuffer) uartReceivedData.Clear();
                         if (this.importMemory(unit, memAddr, bin, i * unit))
                         {
                             if (success == null) success = (object s, EventArgs f) =>
@@ -2651,8 +2681,8 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        uartBuffer.Clear();
-                        uartReceivedData.Clear();
+                        lock (uartBuffer) uartBuffer.Clear();
+                        lock (uartBuffer) uartReceivedData.Clear();
                         if (importMemory(unit, memAddr, bin, i * unit))
                         {
                             tb.BeginInvoke((EventHandler)delegate
@@ -2752,8 +2782,8 @@ namespace pubfunc
                 bool result = false;
                 for (int i = 0; i < bin.Length / SIZE; i++)
                 {
-                    uartBuffer.Clear();
-                    uartReceivedData.Clear();
+                    lock (uartBuffer) uartBuffer.Clear();
+                    lock (uartBuffer) uartReceivedData.Clear();
                     uart.Write(bin, i * SIZE, SIZE);
                     if (i == bin.Length / SIZE - 1)
                     {
@@ -2855,9 +2885,8 @@ namespace pubfunc
             tmp.AddRange(head);
             tmp.AddRange(bin);
 
-            // The destination is opened without truncation, so any existing bytes past the new
-            // length remain.
-            fs = new FileStream(desfile, FileMode.OpenOrCreate);
+            // The destination is created anew, so no bytes of an older, longer file remain.
+            fs = new FileStream(desfile, FileMode.Create);
             BinaryWriter bw = new BinaryWriter(fs);
             bw.Write(tmp.ToArray());
             bw.Close();
@@ -2925,7 +2954,7 @@ namespace pubfunc
             tmp.AddRange(head);
             tmp.AddRange(bin);
 
-            fs = new FileStream(desfile, FileMode.OpenOrCreate);
+            fs = new FileStream(desfile, FileMode.Create);
             BinaryWriter bw = new BinaryWriter(fs);
             bw.Write(tmp.ToArray());
             bw.Close();
