@@ -99,6 +99,26 @@ namespace tests
         }
 
         [Fact]
+        public void SetUartStopBitsZeroGivesOne()
+        {
+            cli.Type("set_uart: isp_port, 57600, 0");
+            Assert.Equal(System.IO.Ports.StopBits.One, board.Pub.uart.StopBits);
+            Assert.Contains("Received: 980452010000ee", cli.Type("uart_send: 1191200000, 7"));
+        }
+
+        [Fact]
+        public void Bin2firmwareReplacesALongerFile()
+        {
+            File.WriteAllBytes("img_old.bin", new byte[] { 1, 2, 3 });
+            File.WriteAllBytes("out_old.bin", new byte[1000]);
+            cli.Type("bin2firmware: img_old.bin, out_old.bin, 10003f00");
+            Assert.Equal(64 + 3, File.ReadAllBytes("out_old.bin").Length);
+            File.WriteAllBytes("out_old.bin", new byte[1000]);
+            cli.Type("bin2flash: img_old.bin, out_old.bin, 1000");
+            Assert.Equal(512 + 3, File.ReadAllBytes("out_old.bin").Length);
+        }
+
+        [Fact]
         public void JumpResetAndWait()
         {
             Assert.Contains("Jumped!", cli.Type("jump: 1000"));

@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace tests
@@ -33,11 +36,65 @@ namespace tests
         }
 
         [Fact]
+        public void FrameWithBadTerminatorIsDroppedAsNoise()
+        {
+            using (Board b = new Board())
+            {
+                b.Pub.uartBuffer.AddRange(new byte[] { 0x98, 0x04, 1, 2, 3, 4, 5 });
+                Assert.Equal("980452010000ee", b.Pub.op_port("1191200000", 7));
+            }
+        }
+
+        [Fact]
+        public void ReadBlockWithBadTerminatorIsNotSaved()
+        {
+            using (Board b = new Board())
+            using (MemoryStream file = new MemoryStream())
+            using (BinaryWriter bw = new BinaryWriter(file))
+            {
+                // A stray status byte ahead of the reply shifts it, so the block fails and is read
+                // again, with the wait the read jobs set.
+                b.Pub.wait = 200;
+                b.Pub.uartBuffer.Add(0xee);
+                Assert.False(b.Pub.exportMemory(16, bw, "91200000"));
+                b.Pub.uartReceivedData.Clear();
+                Assert.True(b.Pub.exportMemory(16, bw, "91200000"));
+                Assert.Equal(b.Read("memory", 0x91200000, 16), file.ToArray());
+            }
+        }
+
+        [Fact]
         public void ReplyThatNeverComesGivesEmpty()
         {
             using (Board b = new Board())
             {
                 Assert.Equal("", b.Pub.op_port("75", 1));
+            }
+        }
+
+        [Fact]
+        public void DriverSaveNobodyAnswersIsNotReportedAsSuccess()
+        {
+            using (Board b = new Board(chip: "51e"))
+            {
+                // The board stops answering; the line stays.
+                Process.Start("kill", File.ReadLines(b.Name + ".pids").First(l => l.StartsWith("board")).Split(' ')[1]).WaitForExit();
+                string shown = null;
+                Thread answer = new Thread(() =>
+                {
+                    while (shown == null)
+                    {
+                        Thread.Sleep(100);
+                        Form f;
+                        try { f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == "MessageBoxForm"); }
+                        catch (InvalidOperationException) { continue; }
+                        if (f != null) f.Invoke((Action)(() => { shown = Gui.Get<string>(f, "msgbox_text"); Gui.Get<Button[]>(f, "buttons")[0].PerformClick(); }));
+                    }
+                });
+                answer.IsBackground = true;
+                answer.Start();
+                b.Pub.drv2e2(390);
+                Assert.Equal("写入驱动失败", shown);
             }
         }
 
