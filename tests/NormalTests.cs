@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using tools;
 using Xunit;
@@ -22,6 +25,7 @@ namespace tests
 
         public void Dispose()
         {
+            foreach (Form f in Application.OpenForms.OfType<CoolView.Info>().ToArray()) f.Close();
             Board.Close(n.mypub);
             n.Hide();
             board.Dispose();
@@ -75,6 +79,58 @@ namespace tests
         }
 
         [Fact]
+        public void PortThatIsGoneIsReportedAndStaysClosed()
+        {
+            Start();
+            Gui.Click(n, "打开串口ToolStripMenuItem_Click");
+            n.mypub.uart.PortName = board.Port + "-gone";
+            var ok = Gui.OK();
+            Gui.Click(n, "打开串口ToolStripMenuItem_Click");
+            Assert.True(Gui.Until(() => ok.HasExited));
+            Assert.False(n.mypub.uart.IsOpen);
+            Assert.Equal("没有检测到芯片", Status());
+        }
+
+        [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(string name);
+        [DllImport("libX11.so.6")] static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+        [DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, long[] e);
+        [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+
+        static string[] MainWindows()
+        {
+            Process p = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name ^CoolView_Core") { UseShellExecute = false, RedirectStandardOutput = true });
+            string found = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return found.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        [Fact]
+        public void ClosingTheMainWindowEndsTheProgram()
+        {
+            board = new Board("52", "", false);
+            n = new Normal();
+            string[] before = MainWindows(), started = null;
+            Process p = Process.Start(new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tools.exe")) { UseShellExecute = false });
+            try
+            {
+                Assert.True(Gui.Until(() => (started = MainWindows().Except(before).ToArray()).Length == 1));
+                Thread.Sleep(1000);
+                // the close button's request (an XClientMessageEvent: type, serial, send_event, display, window, message_type, format, data)
+                IntPtr x = XOpenDisplay(null);
+                long[] e = new long[24];
+                e[0] = 33; e[4] = long.Parse(started[0]); e[5] = (long)XInternAtom(x, "WM_PROTOCOLS", false); e[6] = 32; e[7] = (long)XInternAtom(x, "WM_DELETE_WINDOW", false);
+                XSendEvent(x, (IntPtr)e[4], false, IntPtr.Zero, e);
+                XCloseDisplay(x);
+                Assert.True(p.WaitForExit(20000));
+                Assert.Equal(0, p.ExitCode);
+            }
+            finally
+            {
+                if (!p.HasExited) p.Kill();
+            }
+        }
+
+        [Fact]
         public void AutoDetectFindsBoardAndLeavesPortOpen()
         {
             Start(port: "/dev/ttyUSB0");
@@ -94,6 +150,30 @@ namespace tests
             Form info = Application.OpenForms.OfType<CoolView.Info>().Single();
             Assert.True(Gui.Until(() => info.Controls.Find("richTextBox1", true)[0].Text.Contains("board: reset")));
             info.Close();
+        }
+
+        [Fact]
+        public void PrintInfoShowsTextQueuedWhileTheWindowIsBusy()
+        {
+            Start();
+            Gui.Click(n, "printInfoToolStripMenuItem_Click");
+            Form info = Application.OpenForms.OfType<CoolView.Info>().Single();
+            n.mypub.uartPrintInfo.Add("busy\n");
+            Thread.Sleep(500); // the poller drains it and passes again before the window takes the update
+            Assert.True(Gui.Until(() => info.Controls.Find("richTextBox1", true)[0].Text.Contains("busy")));
+        }
+
+        [Fact]
+        public void PrintInfoClearWhileDrainingKeepsShowingText()
+        {
+            Start();
+            Gui.Click(n, "printInfoToolStripMenuItem_Click");
+            Form info = Application.OpenForms.OfType<CoolView.Info>().Single();
+            n.mypub.uartPrintInfo.AddRange(Enumerable.Repeat("line\n", 10000));
+            Thread.Sleep(250); // the poller is still draining the queue
+            Gui.Click(info, "button5_Click");
+            n.mypub.uartPrintInfo.Add("after clear\n");
+            Assert.True(Gui.Until(() => info.Controls.Find("richTextBox1", true)[0].Text.Contains("after clear")));
         }
 
         [Fact]

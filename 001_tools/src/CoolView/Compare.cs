@@ -47,29 +47,44 @@ namespace CoolView
                 // Each line needs at least three comma-separated fields, and four when the reply
                 // ends in "ee". The first two characters of field 2 are dropped before it is sent.
                 StreamReader reader = new StreamReader(path);
-                while (!reader.EndOfStream)
+                try
                 {
-                    string str = reader.ReadLine();
-                    char[] separator = new char[] { ',' };
-                    string[] strArray2 = str.Split(separator);
-                    string text = this.mypub.op_port("11" + strArray2[2].Trim().Substring(2), 7);
-                    // A row is added to both boxes only when the reply ends in "ee". Skipping it
-                    // in both keeps the two boxes aligned line for line.
-                    if (text.Substring(text.Length - 2, 2) == "ee")
+                    while (!reader.EndOfStream)
                     {
-                        RichTextBox box1 = this.richTextBox_reg;
-                        // The chip value is the eight characters starting at index 4 of the reply,
-                        // shown with a 0x prefix.
-                        box1.Text = box1.Text + strArray2[0].Trim() + "," + strArray2[1].Trim() + "," + strArray2[2].Trim() + ",0x" + text.Substring(4, 8) + "\n";
-                        RichTextBox box2 = this.richTextBox_file;
-                        box2.Text = box2.Text + strArray2[0].Trim() + "," + strArray2[1].Trim() + "," + strArray2[2].Trim() + "," + strArray2[3].Trim() + "\n";
+                        string str = reader.ReadLine();
+                        char[] separator = new char[] { ',' };
+                        string[] strArray2 = str.Split(separator);
+                        string text = this.mypub.op_port("11" + strArray2[2].Trim().Substring(2), 7);
+                        // A row is added to both boxes only when the reply ends in "ee". Skipping it
+                        // in both keeps the two boxes aligned line for line.
+                        if (text.Substring(text.Length - 2, 2) == "ee")
+                        {
+                            RichTextBox box1 = this.richTextBox_reg;
+                            // The chip value is the eight characters starting at index 4 of the reply,
+                            // shown with a 0x prefix.
+                            box1.Text = box1.Text + strArray2[0].Trim() + "," + strArray2[1].Trim() + "," + strArray2[2].Trim() + ",0x" + text.Substring(4, 8) + "\n";
+                            RichTextBox box2 = this.richTextBox_file;
+                            box2.Text = box2.Text + strArray2[0].Trim() + "," + strArray2[1].Trim() + "," + strArray2[2].Trim() + "," + strArray2[3].Trim() + "\n";
+                        }
                     }
+                    base.Invoke(new EventHandler(delegate (object b, EventArgs c) {
+                        MessageBox.Show("完成", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    }));
                 }
-                base.Invoke(new EventHandler(delegate (object b, EventArgs c) {
-                    MessageBox.Show("完成", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                }));
-                reader.Close();
+                catch (Exception exception)
+                {
+                    MessageBox.Show(exception.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
+                finally
+                {
+                    reader.Close();
+                }
             }
+        }
+
+        private void button2_Click(object sender, EventArgs e)
+        {
+            base.Close();
         }
 
         private void button3_Click(object sender, EventArgs e)
@@ -195,6 +210,7 @@ namespace CoolView
             this.button2.TabIndex = 5;
             this.button2.Text = "退出";
             this.button2.UseVisualStyleBackColor = true;
+            this.button2.Click += new EventHandler(this.button2_Click);
             this.button3.Location = new Point(0x63, 0x1a7);
             this.button3.Name = "button3";
             this.button3.Size = new Size(0x4d, 0x15);

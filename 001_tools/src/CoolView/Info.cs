@@ -86,7 +86,7 @@ namespace CoolView
         {
             this.mypub.uartHistory.Clear();
             this.mypub.uartReceivedData.Clear();
-            this.mypub.uartPrintInfo.Clear();
+            lock (this.mypub.uartPrintInfo) this.mypub.uartPrintInfo.Clear();
             this.mypub.uartBuffer.Clear();
             this.mypub.uartSent.Clear();
             this.richTextBox1.Text = "";
@@ -107,26 +107,33 @@ namespace CoolView
             while (true)
             {
                 this.temp = "";
-                if (!this.checkBox1.Checked && (this.temp.Length > this.displayNum))
-                {
-                    this.richTextBox1.BeginInvoke((MethodInvoker) delegate {
-                        this.richTextBox1.Text = "";
-                    });
-                }
                 // Waits until at least displayNum items are queued, then drains them all in one
                 // batch.
                 if (this.mypub.uartPrintInfo.Count >= this.displayNum)
                 {
                     int num = 0;
                     // The count is taken once, so items added during the drain wait for the next
-                    // pass.
-                    int count = this.mypub.uartPrintInfo.Count;
-                    while (num < count)
+                    // pass. Clear takes the same lock, so it cannot empty the queue mid-drain.
+                    lock (this.mypub.uartPrintInfo)
                     {
-                        this.temp = this.temp + this.mypub.uartPrintInfo[0];
-                        this.mypub.uartPrintInfo.RemoveAt(0);
-                        num++;
+                        int count = this.mypub.uartPrintInfo.Count;
+                        while (num < count)
+                        {
+                            this.temp = this.temp + this.mypub.uartPrintInfo[0];
+                            this.mypub.uartPrintInfo.RemoveAt(0);
+                            num++;
+                        }
                     }
+                    // Without 保留历史 each batch replaces what the box shows.
+                    if (!this.checkBox1.Checked && (this.temp.Length > this.displayNum))
+                    {
+                        this.richTextBox1.BeginInvoke((MethodInvoker) delegate {
+                            this.richTextBox1.Text = "";
+                        });
+                    }
+                    // The batch is kept in text, as the next pass or Clear resets temp before
+                    // the UI thread may run the update.
+                    string text = this.temp;
                     // Controls are only touched on the UI thread. BeginInvoke queues the update
                     // there without blocking the poller.
                     this.richTextBox1.BeginInvoke((MethodInvoker) delegate {
@@ -136,7 +143,7 @@ namespace CoolView
                         {
                             this.richTextBox1.Text = "";
                         }
-                        this.richTextBox1.Text = this.richTextBox1.Text + this.temp;
+                        this.richTextBox1.Text = this.richTextBox1.Text + text;
                         // Moving the caret to the end lets ScrollToCaret keep the newest text in
                         // view.
                         this.richTextBox1.SelectionStart = this.richTextBox1.TextLength;

@@ -97,10 +97,9 @@ namespace tools
                             if (this.panel1.Controls.Count > 0)
                                 ((Form)this.panel1.Controls[0]).Close();
 
-                            // Selecting this node with no chip detected makes mypub.isp null. The
-                            // member access then throws and ends up in the catch below. A chip
-                            // name other than "51e" leaves the panel empty.
-                            if (mypub.isp.ispName == "51e")
+                            // With no chip detected mypub.isp is null, and like a chip name other
+                            // than "51e" that leaves the panel empty.
+                            if (mypub.isp?.ispName == "51e")
                             {
                                 Form awb = new FH51E.AWB();
                                 awb.TopLevel = false;
@@ -113,14 +112,14 @@ namespace tools
                             if (this.panel1.Controls.Count > 0)
                                 ((Form)this.panel1.Controls[0]).Close();
 
-                            if (mypub.isp.ispName == "51e")
+                            if (mypub.isp?.ispName == "51e")
                             {
                                 Form awb_adv = new FH51E.AWB_adv();
                                 awb_adv.TopLevel = false;
                                 awb_adv.Parent = this.panel1;
                                 awb_adv.Show();
                             }
-                            else if (mypub.isp.ispName == "52")
+                            else if (mypub.isp?.ispName == "52")
                             {
                                 Form awb_adv = new VALTEVIO.AWB_adv();
                                 awb_adv.TopLevel = false;
@@ -136,14 +135,14 @@ namespace tools
                             if (this.panel1.Controls.Count > 0)
                                 ((Form)this.panel1.Controls[0]).Close();
 
-                            if (mypub.isp.ispName == "51e")
+                            if (mypub.isp?.ispName == "51e")
                             {
                                 Form L = new FH51E.CCM_L();
                                 L.TopLevel = false;
                                 L.Parent = this.panel1;
                                 L.Show();
                             }
-                            else if (mypub.isp.ispName == "52")
+                            else if (mypub.isp?.ispName == "52")
                             {
                                 VALTEVIO.CCM ccm = new VALTEVIO.CCM();
                                 ccm.TopLevel = false;
@@ -157,14 +156,14 @@ namespace tools
                             if (this.panel1.Controls.Count > 0)
                                 ((Form)this.panel1.Controls[0]).Close();
 
-                            if (mypub.isp.ispName == "51e")
+                            if (mypub.isp?.ispName == "51e")
                             {
                                 Form R = new FH51E.CCM_R();
                                 R.TopLevel = false;
                                 R.Parent = this.panel1;
                                 R.Show();
                             }
-                            else if (mypub.isp.ispName == "52")
+                            else if (mypub.isp?.ispName == "52")
                             {
                                 VALTEVIO.CCM ccm = new VALTEVIO.CCM();
                                 ccm.TopLevel = false;
@@ -270,7 +269,8 @@ namespace tools
             try
             {
                 base.Dispose();
-                mypub.uart.BaseStream.Close();
+                if (mypub.uart.IsOpen)
+                    mypub.uart.BaseStream.Close();
                 // Environment.Exit ends the whole process, including any background upgrade or
                 // export thread still running.
                 Environment.Exit(0);
@@ -361,7 +361,7 @@ namespace tools
             mypub.uartBuffer.Clear();
             mypub.uartReceivedData.Clear();
             mypub.uartSent.Clear();
-            mypub.uartPrintInfo.Clear();
+            lock (mypub.uartPrintInfo) mypub.uartPrintInfo.Clear();
             // A null isp means no chip answered the last probe. The later branches compare against
             // ispName, so this guard must come first.
             if (mypub.isp == null)
@@ -567,7 +567,16 @@ namespace tools
                 
                 // closing is cleared before reopening, so receiving is not treated as shut down.
                 mypub.closing = false;
-                mypub.uart.Open();
+                try
+                {
+                    mypub.uart.Open();
+                }
+                catch (Exception ex)
+                {
+                    // A missing port, or one another program holds, stays closed.
+                    MessageBox.Show(ex.Message, "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
                 mypub.detect_isp();
                 // A failed probe leaves the "not detected" label and icon from the last close
                 // unchanged.
