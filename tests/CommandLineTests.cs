@@ -101,6 +101,47 @@ namespace tests
         }
 
         [Fact]
+        public void CompareRunsBeforeATrailingComment()
+        {
+            Assert.Equal("Different", cl.commandParser2("compare: 1, 2 // they differ"));
+        }
+
+        [Fact]
+        public void WaitWithoutANumberIsAnError()
+        {
+            Assert.Contains("Error: Invalid Parameter", Type("wait: x"));
+            Assert.Contains("Error: Invalid Parameter", Type("wait"));
+        }
+
+        // The older parser, Command, writes to the text box it is given.
+        static object Call(object command, string method, params object[] args)
+        {
+            return command.GetType().GetMethod(method).Invoke(command, args);
+        }
+
+        static object OlderParser(TextBox tb)
+        {
+            return Activator.CreateInstance(typeof(CommandLine).Assembly.GetType("ScriptParser.Command"), tb);
+        }
+
+        [Fact]
+        public void OlderParserComparesVariablesAfterCommaAndSpace()
+        {
+            object c = OlderParser(new TextBox());
+            Call(c, "commandParser2", "var a = compare: 1, 1");
+            Call(c, "commandParser2", "var b = compare: 2, 2");
+            Assert.Equal("Same", Call(c, "commandExcuter2", "compare", "a, b"));
+        }
+
+        [Fact]
+        public void OlderParserReportsANonNumericLength()
+        {
+            TextBox tb = new TextBox();
+            Call(OlderParser(tb), "commandExcuter2", "uart_received", "x");
+            Assert.Contains("Error: Invalid Parameter", tb.Text);
+        }
+
+        [Fact]
         public void VarThenPrint()
         {
             Type("var a = compare: 5, 5");

@@ -60,15 +60,21 @@ namespace ScriptParser
                     int i = 0;
                     // Peek returning -1 marks end of stream; a blank line is still passed to the
                     // parser.
-                    while (sr.Peek() >= 0)
+                    try
                     {
-                        string oneLine = sr.ReadLine();
-                        rtn += commandParser2(oneLine);
-                        i++;
+                        while (sr.Peek() >= 0)
+                        {
+                            string oneLine = sr.ReadLine();
+                            rtn += commandParser2(oneLine);
+                            i++;
+                        }
+                    }
+                    finally
+                    {
+                        sr.Close();
+                        fs.Close();
                     }
                     rtn = rtn + Environment.NewLine + file + " finished.";
-                    sr.Close();
-                    fs.Close();
                 }
             }
             return rtn;
@@ -114,7 +120,7 @@ namespace ScriptParser
             // name, 6 the command name, 8 the whole comma-separated parameter list. Parameter
             // tokens allow only letters, digits, colon, backslash, dot and angle brackets, so a
             // line with other characters does not match and is silently ignored.
-            Regex regexWhole = new Regex(@"(^[\s\t]*)(var[\s]+)*(([a-zA-Z][a-zA-Z0-9]*)([\s]*=[\s]*))*([a-zA-Z][a-zA-Z0-9_]*)(:[\s]*)*(([a-zA-Z0-9:\\.><]+[\s]*,[\s]*)*([a-zA-Z0-9:\\.><]+))*$");
+            Regex regexWhole = new Regex(@"(^[\s\t]*)(var[\s]+)*(([a-zA-Z][a-zA-Z0-9]*)([\s]*=[\s]*))*([a-zA-Z][a-zA-Z0-9_]*)(:[\s]*)*(([a-zA-Z0-9:\\.><]+[\s]*,[\s]*)*([a-zA-Z0-9:\\.><]+))*[\s]*$");
             Match m = regexWhole.Match(cmd);
             while (m.Success)
             {
@@ -130,10 +136,9 @@ namespace ScriptParser
                     // only the storing of its result is refused.
                     rtn = commandExcuter2(commandName, m.Groups[8].ToString());
                 }
-                // Group 2 keeps the whitespace that followed "var", so only a single space matches
-                // here; "var  x" or "var\tx" falls through to the empty branch, which does
-                // nothing.
-                if (m.Groups[2].ToString() == "var ")
+                // Group 2 keeps the whitespace that followed "var", whether one space, several or a
+                // tab.
+                if (m.Groups[2].ToString().Trim() == "var")
                 {
                     if (keywordList.Contains(variableName))
                     {
@@ -183,6 +188,11 @@ namespace ScriptParser
             // parameters throw IndexOutOfRangeException, caught below and reported as a
             // parameter-count error.
             string[] paramArray = param.Split(new char[] { ',' });
+
+            for (int i = 0; i < paramArray.Length; i++)
+            {
+                paramArray[i] = paramArray[i].Trim();
+            }
             try
             {
                 switch (command)
@@ -197,8 +207,8 @@ namespace ScriptParser
                         break;
                     case "uart_send":
                         // The second parameter is the number of bytes expected back.
-                        // Convert.ToInt32 throws FormatException on non-numeric text, which
-                        // neither catch block handles.
+                        // Convert.ToInt32 throws FormatException on non-numeric text, which is
+                        // reported as an invalid parameter.
                         rtn = Environment.NewLine + mypub.op_port(paramArray[0], Convert.ToInt32(paramArray[1]));
                         currTb.Text = currTb.Text + "Send: " + paramArray[0];
                         break;
@@ -274,6 +284,10 @@ namespace ScriptParser
             catch (IndexOutOfRangeException)
             {
                 currTb.Text = currTb.Text + Environment.NewLine + "Error: Invalid Number of Parameters" + Environment.NewLine;
+            }
+            catch (FormatException)
+            {
+                currTb.Text = currTb.Text + Environment.NewLine + "Error: Invalid Parameter" + Environment.NewLine;
             }
             catch (NullReferenceException)
             {

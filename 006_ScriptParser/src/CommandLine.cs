@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Windows.Forms;
 using System.Threading;
 using System.Text.RegularExpressions;
@@ -19,7 +20,7 @@ namespace ScriptParser
         /// </summary>
         string testPath = System.Environment.CurrentDirectory + @"\Test\Functional";
         List<string> keywordList = new List<string>();
-        Dictionary<string, string> variableList = new Dictionary<string, string>();
+        ConcurrentDictionary<string, string> variableList = new ConcurrentDictionary<string, string>();
         public CommandLine()
         {
             InitializeComponent();
@@ -80,12 +81,12 @@ namespace ScriptParser
                 // The command is everything typed after the prompt position recorded in
                 // startIndex. That field must be updated each time a new prompt is printed.
                 string cmd = richTextBox1.Text.Substring(startIndex);
+                undoStack.Add(cmd);
 
                 // Commands run on a worker thread so that serial waits and Sleep calls do not
                 // freeze the window. Every control update from here must go through BeginInvoke.
                 ThreadStart threadStart1 = delegate
                 {
-                    undoStack.Add(cmd);
                     commandParser2(cmd);
 
                     this.BeginInvoke(new EventHandler(delegate
@@ -131,8 +132,8 @@ namespace ScriptParser
                 {
                     this.richTextBox1.Text = this.richTextBox1.Text.Remove(startIndex, this.richTextBox1.TextLength - startIndex); ;
                     richTextBox1.AppendText(redoStack[redoStack.Count - 2]);
-                    undoStack.Add(redoStack[redoStack.Count - 2]);
-                    redoStack.RemoveAt(redoStack.Count - 2);
+                    undoStack.Add(redoStack[redoStack.Count - 1]);
+                    redoStack.RemoveAt(redoStack.Count - 1);
                     richTextBox1.SelectionStart = richTextBox1.TextLength;
                     if (redoStack.Count == 1)
                     {
@@ -173,9 +174,9 @@ namespace ScriptParser
             string ret = "";
 
             // This strips a trailing "//" comment only when the text before it contains nothing
-            // but whitespace and the listed characters. Group 1 keeps that text, so a line holding
-            // only a comment reduces to leading whitespace.
-            Regex r0 = new Regex(@"(^[\t\s]*[a-zA-Z0-9:\\._><]*)(//[\s\S]*)");//comment
+            // but whitespace, commas, '=' and the listed characters. Group 1 keeps that text, so a
+            // line holding only a comment reduces to leading whitespace.
+            Regex r0 = new Regex(@"(^[\t\s]*[a-zA-Z0-9:\\._><,=\s]*)(//[\s\S]*)");//comment
             for (Match m0 = r0.Match(cmd); m0.Success; m0 = m0.NextMatch())
             {
                 cmd = m0.Groups[1].ToString();
@@ -193,7 +194,7 @@ namespace ScriptParser
             // list (group 8). For example, "var a = uart_send: 55, 4" gives a, uart_send and "55,
             // 4". A line that does not fit the pattern produces no match, so nothing runs and an
             // empty string is returned.
-            Regex r = new Regex(@"(^[\s\t]*)(var[\s]+)*(([a-zA-Z][a-zA-Z0-9]*)([\s]*=[\s]*))*([a-zA-Z][a-zA-Z0-9_]*)(:[\s]*)*(([a-zA-Z0-9:\\\\._><]+[\s]*,[\s]*)*([a-zA-Z0-9:\\\\.><_]+))*$");
+            Regex r = new Regex(@"(^[\s\t]*)(var[\s]+)*(([a-zA-Z][a-zA-Z0-9]*)([\s]*=[\s]*))*([a-zA-Z][a-zA-Z0-9_]*)(:[\s]*)*(([a-zA-Z0-9:\\\\._><]+[\s]*,[\s]*)*([a-zA-Z0-9:\\\\.><_]+))*[\s]*$");
             for (Match m = r.Match(cmd); m.Success; m = m.NextMatch())
             {
 
@@ -214,9 +215,8 @@ namespace ScriptParser
                     ret = commandExcuter2(functionName, m.Groups[8].ToString());
                 }
 
-                // This compares against exactly "var " with one space. With two or more spaces
-                // after var, neither branch runs, so the result is not stored.
-                if (m.Groups[2].ToString() == "var ")
+                // Group 2 keeps the whitespace after var, whether one space, several or a tab.
+                if (m.Groups[2].ToString().Trim() == "var")
                 {
                     if (keywordList.Contains(variableName))
                     {
@@ -240,7 +240,7 @@ namespace ScriptParser
                         // The stored value has its CRLF pairs removed. A plain assignment below
                         // stores the result as returned, so it may still end with the newline that
                         // uart_send adds.
-                        variableList.Add(variableName, ret.Replace("\r\n", ""));
+                        variableList.TryAdd(variableName, ret.Replace("\r\n", ""));
                     }
                 }
                 else if (m.Groups[2].ToString() == string.Empty)
@@ -259,9 +259,9 @@ namespace ScriptParser
 
         /// <summary>
         /// Runs one named command with its comma-separated parameters. A missing parameter raises
-        /// IndexOutOfRangeException, which is reported as a parameter-count error. Numeric
-        /// parameters go through Convert.ToInt32, so non-numeric text raises a FormatException that
-        /// is not caught here.
+        /// IndexOutOfRangeException, which is reported as a parameter-count error (and makes a
+        /// compare Different). Numeric parameters go through Convert.ToInt32, so non-numeric text
+        /// raises a FormatException, which is reported as an invalid parameter.
         /// </summary>
         public string commandExcuter2(string command, string param)
         {
@@ -491,6 +491,15 @@ namespace ScriptParser
                 {
                     //此处控件的操作。
                     this.richTextBox1.AppendText("Error: Invalid Number of Parameters" + Environment.NewLine);
+                }));
+                return command == "compare" ? "Different" : "";
+            }
+            catch (FormatException)
+            {
+                this.BeginInvoke(new EventHandler((ee, s) => //跨线程操作，在主线程中操作
+                {
+                    //此处控件的操作。
+                    this.richTextBox1.AppendText("Error: Invalid Parameter" + Environment.NewLine);
                 }));
                 return "";
             }
