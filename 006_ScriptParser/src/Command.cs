@@ -120,7 +120,7 @@ namespace ScriptParser
             // name, 6 the command name, 8 the whole comma-separated parameter list. Parameter
             // tokens allow only letters, digits, colon, backslash, dot and angle brackets, so a
             // line with other characters does not match and is silently ignored.
-            Regex regexWhole = new Regex(@"(^[\s\t]*)(var[\s]+)*(([a-zA-Z][a-zA-Z0-9]*)([\s]*=[\s]*))*([a-zA-Z][a-zA-Z0-9_]*)(:[\s]*)*(([a-zA-Z0-9:\\.><]+[\s]*,[\s]*)*([a-zA-Z0-9:\\.><]+))*[\s]*$");
+            Regex regexWhole = new Regex(@"(^[\s\t]*)(var[\s]+)*(([a-zA-Z][a-zA-Z0-9]*)([\s]*=[\s]*))*([a-zA-Z][a-zA-Z0-9_]*)(:[\s]*)*(([a-zA-Z0-9:\\.><]+[\s]*,[\s]*)*([a-zA-Z0-9:\\.><]+))?[\s]*$");
             Match m = regexWhole.Match(cmd);
             while (m.Success)
             {

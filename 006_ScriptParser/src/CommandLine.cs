@@ -194,7 +194,7 @@ namespace ScriptParser
             // list (group 8). For example, "var a = uart_send: 55, 4" gives a, uart_send and "55,
             // 4". A line that does not fit the pattern produces no match, so nothing runs and an
             // empty string is returned.
-            Regex r = new Regex(@"(^[\s\t]*)(var[\s]+)*(([a-zA-Z][a-zA-Z0-9]*)([\s]*=[\s]*))*([a-zA-Z][a-zA-Z0-9_]*)(:[\s]*)*(([a-zA-Z0-9:\\\\._><]+[\s]*,[\s]*)*([a-zA-Z0-9:\\\\.><_]+))*[\s]*$");
+            Regex r = new Regex(@"(^[\s\t]*)(var[\s]+)*(([a-zA-Z][a-zA-Z0-9]*)([\s]*=[\s]*))*([a-zA-Z][a-zA-Z0-9_]*)(:[\s]*)*(([a-zA-Z0-9:\\\\._><]+[\s]*,[\s]*)*([a-zA-Z0-9:\\\\.><_]+))?[\s]*$");
             for (Match m = r.Match(cmd); m.Success; m = m.NextMatch())
             {
 
