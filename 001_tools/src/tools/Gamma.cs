@@ -225,6 +225,8 @@ namespace tools
             g.DrawLine(p, aL, aU);
             g.DrawLine(p, 0, 0, 10, 10);//画箭头
             g.DrawLine(p, aR, new Point(panel1.Width - 10, panel1.Height - 1 - 10));
+            p.Dispose();
+            g.Dispose();
         }
 
         //画曲线
@@ -256,7 +258,7 @@ namespace tools
             foreach (Vector point in key_point)
             {
                 Point[] rightp = point.getPolygon();
-                g.FillPolygon(new SolidBrush(Color.Blue), rightp);
+                g.FillPolygon(Brushes.Blue, rightp);
             }
             g.Dispose();
         }
@@ -403,6 +405,7 @@ namespace tools
             Pen p = new Pen(Color.Black, 1);
             drawAxis();
             drawCurve(p);
+            p.Dispose();
         }
 
         private void Gamma_Load(object sender, EventArgs e)
@@ -440,8 +443,16 @@ namespace tools
             {
                 // Table values are in register units. They are divided by scaler and Y is flipped
                 // to get panel pixels, which is the reverse of set_table.
-                int x = Convert.ToInt32(dataGridView1[0, e.RowIndex].Value.ToString()) / scaler;
-                int y = panel1.Height - 1 - Convert.ToInt32(dataGridView1[1, e.RowIndex].Value.ToString()) / scaler;
+                // Text that is not a whole number is refused and the table rebuilt from the key points.
+                int x, y;
+                if (!int.TryParse(dataGridView1[0, e.RowIndex].Value.ToString(), out x) || !int.TryParse(dataGridView1[1, e.RowIndex].Value.ToString(), out y))
+                {
+                    MessageBox.Show("输入内容不正确", "格式", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    set_table();
+                    return;
+                }
+                x = x / scaler;
+                y = panel1.Height - 1 - y / scaler;
                 
                 for (int i = 1; i < key_point.Count; i++)
                 {
@@ -462,7 +473,7 @@ namespace tools
 
         private void dataGridView1_KeyDown(object sender, KeyEventArgs e)
         {
-            if (dataGridView1.CurrentRow.Cells[0].Value.ToString() != "" && dataGridView1.CurrentRow.Cells[1].Value.ToString() != "")
+            if (Convert.ToString(dataGridView1.CurrentRow.Cells[0].Value) != "" && Convert.ToString(dataGridView1.CurrentRow.Cells[1].Value) != "")
             {
                 int x = Convert.ToInt32(dataGridView1.CurrentRow.Cells[0].Value.ToString());
                 int y = panel1.Height - 1 - Convert.ToInt32(dataGridView1.CurrentRow.Cells[1].Value.ToString());
@@ -781,6 +792,7 @@ namespace tools
                 gammaTab.Rows.Add(datarow);
                 count++;
             }
+            sw.Close();
             // For "52" a zero row is appended. With an odd number of lines from gammapath, this
             // fills the high half of the last register word.
             if (mypub.isp.ispName == "52")
@@ -830,13 +842,14 @@ namespace tools
             if (saveFile.ShowDialog() == DialogResult.OK)
             {
                 
+                List<Vector> kept = new List<Vector>(key_point);
                 key_point.Clear();
                 string fileName = saveFile.FileName;
                 StreamReader sw = new StreamReader(fileName);
                 int num=0;
                 // The file must have at least this many lines (40 for "51e", otherwise 81), each
                 // in the form "X,Y,address". Key points are rebuilt from X and Y divided by
-                // scaler, with Y flipped against 512.
+                // scaler, with Y flipped against 512; a shorter or malformed file keeps the curve.
                 if (mypub.isp.ispName == "51e")
                 {
                     num = 40;
@@ -845,16 +858,28 @@ namespace tools
                 {
                     num = 81;
                 }
-                for (int i = 0; i < num; i++)
+                try
                 {
-                    string str = sw.ReadLine();
-                    string[] str1 = str.Split(',');
-                    gammaTab.Rows[i][0] = str1[0];
-                    gammaTab.Rows[i][1] = str1[1];
-                    gammaTab.Rows[i][2] = str1[2];
-                    key_point.Add(new Vector(Convert.ToInt32(str1[0]) / scaler, 512 - Convert.ToInt32(str1[1]) / scaler));
+                    for (int i = 0; i < num; i++)
+                    {
+                        string str = sw.ReadLine();
+                        string[] str1 = str.Split(',');
+                        gammaTab.Rows[i][0] = str1[0];
+                        gammaTab.Rows[i][1] = str1[1];
+                        gammaTab.Rows[i][2] = str1[2];
+                        key_point.Add(new Vector(Convert.ToInt32(str1[0]) / scaler, 512 - Convert.ToInt32(str1[1]) / scaler));
+                    }
                 }
-                sw.Close();
+                catch (Exception ex)
+                {
+                    key_point.Clear();
+                    key_point.AddRange(kept);
+                    MessageBox.Show(ex.Message, "读取错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                finally
+                {
+                    sw.Close();
+                }
                 panel1.Invalidate();
                 Pen p = new Pen(Color.Black, 1);
                 drawCurve(p);
@@ -881,9 +906,9 @@ namespace tools
             {
                 string fileName = saveFile.FileName;
                 StreamWriter sw = new StreamWriter(fileName);
-                // Every row except the last is written as "X,Y,address". The packed register dump
-                // follows after them, using the same packing as set_gamma.
-                for (int i = 0; i < gammaTab.Rows.Count - 1; i++)
+                // Every row except the zero row "52" appends is written as "X,Y,address". The packed
+                // register dump follows after them, using the same packing as set_gamma.
+                for (int i = 0; i < gammaTab.Rows.Count - (mypub.isp.ispName == "52" ? 1 : 0); i++)
                 {
                     sw.WriteLine(gammaTab.Rows[i][0].ToString() + "," + gammaTab.Rows[i][1].ToString() + "," + gammaTab.Rows[i][2].ToString());
                 }
@@ -962,10 +987,11 @@ namespace tools
                     }
                     // A fixed top-right end point is added so the curve always reaches full scale.
                     key_point.Add(new Vector(512, 0));
-                    for (int j = 0; j < key_point.Count; j++)
+                    for (int j = key_point.Count - 1; j >= 0; j--)
                     {
                         // Points below X 100 are dropped unless their index is a multiple of 8,
-                        // which thins the dense low end before drawing.
+                        // which thins the dense low end before drawing. Going backwards keeps the
+                        // indices of the points still to be tested.
                         if (key_point[j].X < 100 && j % 8 != 0)
                         {
                             key_point.RemoveAt(j);
@@ -977,15 +1003,20 @@ namespace tools
                     Pen p = new Pen(Color.Black, 1);
                     drawCurve(p);
                 }
-                else if (mypub.isp.ispName == "51e")  //FH51E直接设置两个点
+                else  //FH51E直接设置两个点
                 {
-                    // For "51e" no readback is done, and the curve is reset to a straight line.
+                    // For "51e" and any other chip no readback is done, and the curve is reset to a
+                    // straight line.
                     key_point.Add(new Vector(0, 512));
                     key_point.Add(new Vector(512, 0));
                 }
             }
             catch (Exception ex)
             {
+                // A failed read (a timed-out reply is empty) leaves the straight line.
+                key_point.Clear();
+                key_point.Add(new Vector(0, 512));
+                key_point.Add(new Vector(512, 0));
                 MessageBox.Show(ex.Message + " : " + mypub.uart.ReadTimeout.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally

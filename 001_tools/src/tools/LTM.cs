@@ -176,6 +176,8 @@ namespace tools
             g.DrawLine(pen, start_h, end_l);
             g.DrawLine(pen, 0, 0, 10, 10);
             g.DrawLine(pen, end_h, new Point((panel1.Width - 10), (panel1.Height - 1) - 10));
+            pen.Dispose();
+            g.Dispose();
         }
 
         void drawCurve(System.Drawing.Pen p)
@@ -193,7 +195,7 @@ namespace tools
             foreach (Vector kp in key_point)
             {
                 System.Drawing.Point[] polygon = kp.getPolygon();
-                g.FillPolygon(new SolidBrush(Color.Blue), polygon);
+                g.FillPolygon(Brushes.Blue, polygon);
             }
             g.Dispose();
         }
@@ -202,7 +204,7 @@ namespace tools
         {
             Graphics g = panel1.CreateGraphics();
             System.Drawing.Point[] point = errorPoint.getPolygon();
-            g.FillPolygon(new SolidBrush(Color.Red), point);
+            g.FillPolygon(Brushes.Red, point);
             g.Dispose();
         }
 
@@ -277,11 +279,11 @@ namespace tools
                 }
                 // Gain is split into an exponent and a 12-bit mantissa. For tempZ = 3, firstZ =
                 // ceil(log2 3) + 1 = 3 and secondZ = 4096*3/8 = 1536, so the word is 0x3600.
-                double firstZ = Math.Ceiling(Math.Log(tempZ, 2)) + 1;
-                int secondZ = (int)(4096 * tempZ / Math.Pow(2, firstZ));
+                // The exponent is held at 15 and the mantissa at 0xfff, so a gain beyond the
+                // four hex digits saturates at 0xffff.
+                double firstZ = Math.Min(Math.Ceiling(Math.Log(tempZ, 2)) + 1, 15);
+                int secondZ = Math.Min((int)(4096 * tempZ / Math.Pow(2, firstZ)), 0xfff);
                 string data = Convert.ToString((int)(4096 * firstZ + secondZ), 16).PadLeft(4, '0');
-                // Only the last four hex digits are kept, so the exponent must stay below 16 to
-                // survive.
                 data = data.Substring(data.Length - 4, 4);
 
                 if (ltmData.ContainsKey(hexAddress))
@@ -416,6 +418,7 @@ namespace tools
             drawAxis();
             System.Drawing.Pen p = new System.Drawing.Pen(Color.Black, 1);
             drawCurve(p);
+            p.Dispose();
             drawErrorPoint();
             // The grid is rebuilt on every repaint so it shows the current key points, with Y
             // flipped to point upward.
@@ -632,31 +635,45 @@ namespace tools
             file.RestoreDirectory = true;
             if (file.ShowDialog() == DialogResult.OK)
             {
+                List<Vector> kept = new List<Vector>(key_point);
                 key_point.Clear();
                 string localFilePath = file.FileName;
                 StreamReader file_lut = new StreamReader(localFilePath);
-                for (int i = 0; i < 256; i++)
+                try
                 {
-                    string line = file_lut.ReadLine();
-                    if (line == null)
+                    for (int i = 0; i < 256; i++)
                     {
-                        break;
+                        string line = file_lut.ReadLine();
+                        if (line == null)
+                        {
+                            break;
+                        }
+                        string[] xy = line.Split(',');
+                        if (xy.Length < 2)
+                        {
+                            break;
+                        }
+                        // This converts table scale back to panel pixels: X over 65536 times width,
+                        // and Y flipped over 4096 times height.
+                        double xx = Convert.ToDouble(xy[0]) / x_scaler * panel1.Width;
+                        double yy = panel1.Height - Convert.ToDouble(xy[1]) / y_scaler * panel1.Height;
+                        key_point.Add(new Vector(xx, yy));
                     }
-                    string[] xy = line.Split(',');
-                    if (xy.Length < 2)
-                    {
-                        break;
-                    }
-                    // This converts table scale back to panel pixels: X over 65536 times width,
-                    // and Y flipped over 4096 times height.
-                    double xx = Convert.ToDouble(xy[0]) / x_scaler * panel1.Width;
-                    double yy = panel1.Height - Convert.ToDouble(xy[1]) / y_scaler * panel1.Height;
-                    key_point.Add(new Vector(xx, yy));
+                    // A top-right end point is always appended. Loaded points are not checked for sort
+                    // order or duplicate X.
+                    key_point.Add(new Vector(panel1.Width, 0));
                 }
-                // A top-right end point is always appended. Loaded points are not checked for sort
-                // order or duplicate X.
-                key_point.Add(new Vector(panel1.Width, 0));
-                file_lut.Close();
+                catch (Exception ex)
+                {
+                    // A line that is not a point, such as the device table's hex, keeps the curve.
+                    key_point.Clear();
+                    key_point.AddRange(kept);
+                    MessageBox.Show(ex.Message, "读取错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                finally
+                {
+                    file_lut.Close();
+                }
                 panel1.Invalidate();
             }
         }
