@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -68,6 +69,8 @@ namespace tests
 
         static int[] Column(DataTable t, int column) { return t.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[column])).ToArray(); }
 
+        static double[] Coordinates(IEnumerable<Vector> points) { return points.SelectMany(v => new[] { v.X, v.Y }).ToArray(); }
+
         [Fact]
         public void GammaReadsBackSetsWordsAndRestoresSavedCurve()
         {
@@ -109,6 +112,51 @@ namespace tests
             Assert.Equal(81, keys.Count);
             // Key points come back in panel pixels (8 register units), so within two of them.
             Assert.All(saved.Zip(Column(tab, 1), (s, l) => Math.Abs(s - l)), d => Assert.InRange(d, 0, 16));
+        }
+
+        [Fact]
+        public void GammaKeepsStraightLineWhenReadBackTimesOut()
+        {
+            Gamma g = Open<Gamma>("gammaToolStripMenuItem_Click");
+            List<Vector> keys = Gui.Get<List<Vector>>(g, "key_point");
+            string pid = File.ReadLines(board.Name + ".pids").First(l => l.StartsWith("board")).Split(' ')[1];
+            Process.Start("kill", "-STOP " + pid).WaitForExit();  // the board stops answering
+            try
+            {
+                var ok = Gui.OK();
+                ((ComboBox)g.Controls["comboBox1"]).SelectedIndex = 0;
+                Assert.True(Gui.Until(() => ok.HasExited));
+            }
+            finally
+            {
+                Process.Start("kill", "-CONT " + pid).WaitForExit();
+            }
+            Assert.Equal(new[] { 0.0, 512, 512, 0 }, Coordinates(keys));
+        }
+
+        [Fact]
+        public void GammaKeepsCurveOnShortFileAndGridText()
+        {
+            Gamma g = Open<Gamma>("gammaToolStripMenuItem_Click");
+            List<Vector> keys = Gui.Get<List<Vector>>(g, "key_point");
+            ((ComboBox)g.Controls["comboBox1"]).SelectedIndex = 0;
+            Click(g, "button4");
+            File.WriteAllLines("gamma_short.dat", new[] { "0,0,91280bec", "51,51,91280bec" });
+            var ok = Gui.OK();
+            Click(g, "button2", "gamma_short.dat");
+            Assert.True(Gui.Until(() => ok.HasExited));
+            Assert.Equal(new[] { 0.0, 512, 512, 0 }, Coordinates(keys));
+
+            // Text typed over a table value is refused and the table shows the key points again.
+            DataGridView grid = (DataGridView)g.Controls["dataGridView1"];
+            grid.CurrentCell = grid[0, 1];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "abc";
+            ok = Gui.OK();
+            grid.EndEdit();
+            Assert.True(Gui.Until(() => ok.HasExited));
+            Assert.Equal(new[] { 0.0, 512, 512, 0 }, Coordinates(keys));
+            Assert.Equal(new[] { "0", "4095", "4095" }, new[] { grid[0, 0], grid[0, 1], grid[1, 1] }.Select(c => c.Value.ToString()));
         }
 
         [Fact]
@@ -156,6 +204,39 @@ namespace tests
             Click(l, "button1");
             Assert.Equal(data, File.ReadAllText("VALTEVIO/ltmData.dat"));
             CodeOnBoard("VALTEVIO/ltmData.dat", 0x91280800);
+        }
+
+        [Fact]
+        public void LtmGainsBeyondTheHalfWordSaturate()
+        {
+            LTM l = Open<LTM>("lTM曲线调整ToolStripMenuItem_Click");
+            Control panel = l.Controls["panel1"];
+            // The left end raised to half height: the gain at the smallest input is about 32768.
+            Mouse(l, "Down", 0, panel.Height);
+            Mouse(l, "Move", 0, panel.Height / 2);
+            Mouse(l, "Up", 0, panel.Height / 2);
+            Click(l, "button1");
+            uint[] words = CodeOnBoard("VALTEVIO/ltmData.dat", 0x91280800);
+            Assert.Equal(0xffffu, words[0] & 0xffff);
+            double[] gains = Gains(words).ToArray();
+            Assert.All(gains.Zip(gains.Skip(1), (a, b) => a - b), d => Assert.True(d >= 0));  // falling all along
+        }
+
+        [Fact]
+        public void LtmKeepsPointsWhenLoadingTheTableFile()
+        {
+            LTM l = Open<LTM>("lTM曲线调整ToolStripMenuItem_Click");
+            Control panel = l.Controls["panel1"];
+            List<Vector> keys = Gui.Get<List<Vector>>(l, "key_point");
+            Mouse(l, "Down", panel.Width / 4, panel.Height / 2);
+            Mouse(l, "Up", panel.Width / 4, panel.Height / 2);
+            Click(l, "button1");
+            double[] points = Coordinates(keys);
+            var ok = Gui.OK();
+            Click(l, "button3", "VALTEVIO/ltmData.dat");
+            Assert.True(Gui.Until(() => ok.HasExited));
+            Assert.Equal(points, Coordinates(keys));
+            Application.DoEvents();
         }
 
         [Fact]

@@ -987,11 +987,10 @@ namespace tools
                     }
                     // A fixed top-right end point is added so the curve always reaches full scale.
                     key_point.Add(new Vector(512, 0));
-                    for (int j = key_point.Count - 1; j >= 0; j--)
+                    for (int j = 0; j < key_point.Count; j++)
                     {
                         // Points below X 100 are dropped unless their index is a multiple of 8,
-                        // which thins the dense low end before drawing. Going backwards keeps the
-                        // indices of the points still to be tested.
+                        // which thins the dense low end before drawing.
                         if (key_point[j].X < 100 && j % 8 != 0)
                         {
                             key_point.RemoveAt(j);
