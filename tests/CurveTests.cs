@@ -139,8 +139,11 @@ namespace tests
         {
             Gamma g = Open<Gamma>("gammaToolStripMenuItem_Click");
             List<Vector> keys = Gui.Get<List<Vector>>(g, "key_point");
+            DataGridView grid = (DataGridView)g.Controls["dataGridView1"];
+            Func<string[]> table = () => new[] { grid[0, 0], grid[0, 1], grid[1, 1] }.Select(c => c.Value.ToString()).ToArray();
             ((ComboBox)g.Controls["comboBox1"]).SelectedIndex = 0;
             Click(g, "button4");
+            Assert.Equal(new[] { "0", "4095", "4095" }, table());  // the table shows the straight line's two points
             File.WriteAllLines("gamma_short.dat", new[] { "0,0,91280bec", "51,51,91280bec" });
             var ok = Gui.OK();
             Click(g, "button2", "gamma_short.dat");
@@ -148,7 +151,6 @@ namespace tests
             Assert.Equal(new[] { 0.0, 512, 512, 0 }, Coordinates(keys));
 
             // Text typed over a table value is refused and the table shows the key points again.
-            DataGridView grid = (DataGridView)g.Controls["dataGridView1"];
             grid.CurrentCell = grid[0, 1];
             grid.BeginEdit(true);
             grid.EditingControl.Text = "abc";
@@ -156,7 +158,7 @@ namespace tests
             grid.EndEdit();
             Assert.True(Gui.Until(() => ok.HasExited));
             Assert.Equal(new[] { 0.0, 512, 512, 0 }, Coordinates(keys));
-            Assert.Equal(new[] { "0", "4095", "4095" }, new[] { grid[0, 0], grid[0, 1], grid[1, 1] }.Select(c => c.Value.ToString()));
+            Assert.Equal(new[] { "0", "4095", "4095" }, table());
         }
 
         [Fact]

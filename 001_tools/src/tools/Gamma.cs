@@ -880,6 +880,7 @@ namespace tools
                 {
                     sw.Close();
                 }
+                set_table();
                 panel1.Invalidate();
                 Pen p = new Pen(Color.Black, 1);
                 drawCurve(p);
@@ -941,6 +942,7 @@ namespace tools
             key_point.Clear();
             key_point.Add(new Vector(0,512));
             key_point.Add(new Vector(512, 0));
+            set_table();
             panel1.Invalidate();
             Pen p = new Pen(Color.Black, 1);
             drawCurve(p);
