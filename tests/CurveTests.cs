@@ -157,6 +157,7 @@ namespace tests
             ok = Gui.OK();
             grid.EndEdit();
             Assert.True(Gui.Until(() => ok.HasExited));
+            Application.DoEvents();  // the table is rebuilt after the edit has ended
             Assert.Equal(new[] { 0.0, 512, 512, 0 }, Coordinates(keys));
             Assert.Equal(new[] { "0", "4095", "4095" }, table());
         }

@@ -448,7 +448,7 @@ namespace tools
                 if (!int.TryParse(dataGridView1[0, e.RowIndex].Value.ToString(), out x) || !int.TryParse(dataGridView1[1, e.RowIndex].Value.ToString(), out y))
                 {
                     MessageBox.Show("输入内容不正确", "格式", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    set_table();
+                    this.BeginInvoke((MethodInvoker)set_table);
                     return;
                 }
                 x = x / scaler;
@@ -466,14 +466,16 @@ namespace tools
                     }
 
                 }
-                set_table();
+                // The table is rebuilt once the grid has finished ending the edit; rebuilding it
+                // here, while the Enter key is still moving the current cell, throws.
+                this.BeginInvoke((MethodInvoker)set_table);
             }
 
         }
 
         private void dataGridView1_KeyDown(object sender, KeyEventArgs e)
         {
-            if (Convert.ToString(dataGridView1.CurrentRow.Cells[0].Value) != "" && Convert.ToString(dataGridView1.CurrentRow.Cells[1].Value) != "")
+            if (dataGridView1.CurrentRow != null && Convert.ToString(dataGridView1.CurrentRow.Cells[0].Value) != "" && Convert.ToString(dataGridView1.CurrentRow.Cells[1].Value) != "")
             {
                 int x = Convert.ToInt32(dataGridView1.CurrentRow.Cells[0].Value.ToString());
                 int y = panel1.Height - 1 - Convert.ToInt32(dataGridView1.CurrentRow.Cells[1].Value.ToString());
