@@ -660,12 +660,14 @@ namespace tools
                         key_point.Add(new Vector(xx, yy));
                     }
                     // A top-right end point is always appended. Loaded points are not checked for sort
-                    // order or duplicate X.
+                    // order or duplicate X; a file with none (saved before any 设置) is refused, as a
+                    // lone end point cannot be drawn.
+                    if (key_point.Count == 0) throw new FormatException();
                     key_point.Add(new Vector(panel1.Width, 0));
                 }
                 catch (Exception ex)
                 {
-                    // A line that is not a point, such as the device table's hex, keeps the curve.
+                    // A line that is not a point, such as the device table's hex, or no point at all keeps the curve.
                     key_point.Clear();
                     key_point.AddRange(kept);
                     MessageBox.Show(ex.Message, "读取错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
