@@ -186,28 +186,29 @@ namespace VALTEVIO
             // Draws straight onto the panel rather than through the PaintEventArgs graphics. The
             // form's own Paint event also routes here.
             Graphics g = panel1.CreateGraphics();
-            
+            Font font = new Font("Verdana", 7);
             foreach (Vector v in framePoint)
             {
-                g.FillPolygon(new SolidBrush(Color.Black), v.getPolygon(panel1.Width, panel1.Height,scaler,xOffset,yOffset));
+                g.FillPolygon(Brushes.Black, v.getPolygon(panel1.Width, panel1.Height,scaler,xOffset,yOffset));
                 string str = v.X.ToString("0.00") + "," + v.Y.ToString("0.00");
-                g.DrawString(str, new Font("Verdana", 7), new SolidBrush(Color.Black), v.ToPointF(panel1.Width, panel1.Height,scaler,xOffset,yOffset).X-20, v.ToPointF(panel1.Width, panel1.Height, scaler, xOffset, yOffset).Y+3);
+                g.DrawString(str, font, Brushes.Black, v.ToPointF(panel1.Width, panel1.Height,scaler,xOffset,yOffset).X-20, v.ToPointF(panel1.Width, panel1.Height, scaler, xOffset, yOffset).Y+3);
             }
             foreach (Vector v in whitePoint)
             {
-                g.FillPolygon(new SolidBrush(Color.Blue), v.getPolygon(panel1.Width, panel1.Height,scaler,xOffset,yOffset));
+                g.FillPolygon(Brushes.Blue, v.getPolygon(panel1.Width, panel1.Height,scaler,xOffset,yOffset));
                 string str = v.X.ToString("0.00") + "," + v.Y.ToString("0.00");
-                g.DrawString(str, new Font("Verdana", 7), new SolidBrush(Color.Blue), v.ToPointF(panel1.Width, panel1.Height,scaler,xOffset,yOffset).X-20, v.ToPointF(panel1.Width, panel1.Height,scaler,xOffset,yOffset).Y+3);
+                g.DrawString(str, font, Brushes.Blue, v.ToPointF(panel1.Width, panel1.Height,scaler,xOffset,yOffset).X-20, v.ToPointF(panel1.Width, panel1.Height,scaler,xOffset,yOffset).Y+3);
             }
-            g.FillPolygon(new SolidBrush(Color.Red), currPoint.getPolygon(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
+            g.FillPolygon(Brushes.Red, currPoint.getPolygon(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
             string strCurr = currPoint.X.ToString("0.00") + "," + currPoint.Y.ToString("0.00");
-            g.DrawString(strCurr, new Font("Verdana", 7), new SolidBrush(Color.Red), currPoint.ToPointF(panel1.Width, panel1.Height,scaler,xOffset,yOffset).X-20, currPoint.ToPointF(panel1.Width, panel1.Height, scaler, xOffset, yOffset).Y + 3);
-            g.DrawLine(new Pen(Color.Black), framePoint[0].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[1].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
-            g.DrawLine(new Pen(Color.Black), framePoint[0].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[3].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
-            g.DrawLine(new Pen(Color.Black), framePoint[1].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[2].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
-            g.DrawLine(new Pen(Color.Black), framePoint[2].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[5].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
-            g.DrawLine(new Pen(Color.Black), framePoint[5].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[4].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
-            g.DrawLine(new Pen(Color.Black), framePoint[4].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[3].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
+            g.DrawString(strCurr, font, Brushes.Red, currPoint.ToPointF(panel1.Width, panel1.Height,scaler,xOffset,yOffset).X-20, currPoint.ToPointF(panel1.Width, panel1.Height, scaler, xOffset, yOffset).Y + 3);
+            g.DrawLine(Pens.Black, framePoint[0].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[1].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
+            g.DrawLine(Pens.Black, framePoint[0].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[3].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
+            g.DrawLine(Pens.Black, framePoint[1].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[2].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
+            g.DrawLine(Pens.Black, framePoint[2].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[5].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
+            g.DrawLine(Pens.Black, framePoint[5].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[4].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
+            g.DrawLine(Pens.Black, framePoint[4].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset), framePoint[3].ToPoint(panel1.Width, panel1.Height, scaler, xOffset, yOffset));
+            font.Dispose();
             g.Dispose();
 
         }
@@ -217,7 +218,7 @@ namespace VALTEVIO
             Graphics g = this.CreateGraphics();
             // A vertical line at x = 19 of the form, one pixel left of panel1, which sits at x =
             // 20.
-            g.DrawLine(new Pen(Color.Black), 19, 0, 19, panel1.Height);
+            g.DrawLine(Pens.Black, 19, 0, 19, panel1.Height);
             g.Dispose();
         }
 
