@@ -1190,8 +1190,7 @@ namespace pubfunc
                     {
                         // Stale bytes from a failed attempt are discarded so they are not taken as
                         // this attempt's reply.
-                        lock (uartBuffer) uartBuffer.Clear();
-                        lock (uartBuffer) uartReceivedData.Clear();
+                        lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (this.importMemory(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16), bin, i * unit))
                         {
                             // This handler is built once and reused. It reads i when it runs, so
@@ -1290,8 +1289,7 @@ namespace pubfunc
                     {
                         while (true)
                         {
-                            lock (uartBuffer) uartBuffer.Clear();
-                            lock (uartBuffer) uartReceivedData.Clear();
+                            lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                             if (exportMemory(unit, bw, Convert.ToString(strToHex("0x" + offset) + i * unit, 16)))
                             {
                                 break;
@@ -1629,8 +1627,7 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        lock (uartBuffer) uartBuffer.Clear();
-                        lock (uartBuffer) uartReceivedData.Clear();
+                        lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (this.importMemory(unit, memAddr, bin, i * unit))
                         {
                             if (success == null) success = (object s, EventArgs f) =>
@@ -1747,14 +1744,12 @@ namespace pubfunc
                     {
                         while (true)
                         {
-                            lock (uartBuffer) uartBuffer.Clear();
-                            lock (uartBuffer) uartReceivedData.Clear();
+                            lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                             if (flash2Mem(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16).PadLeft(8, '0'), memAddr))
                             {
                                 while (true)
                                 {
-                                    lock (uartBuffer) uartBuffer.Clear();
-                                    lock (uartBuffer) uartReceivedData.Clear();
+                                    lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                                     if (exportMemory(unit, bw, memAddr))
                                     {
                                         break;
@@ -1856,14 +1851,12 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        lock (uartBuffer) uartBuffer.Clear();
-                        lock (uartBuffer) uartReceivedData.Clear();
+                        lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (flash2Mem(unit, Convert.ToString(strToHex("0x" + offset) + i * unit, 16).PadLeft(8, '0'), memAddr))
                         {
                             while (true)
                             {
-                                lock (uartBuffer) uartBuffer.Clear();
-                                lock (uartBuffer) uartReceivedData.Clear();
+                                lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                                 if (exportMemory(unit, bw, memAddr))
                                 {
                                     break;
@@ -1977,8 +1970,7 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        lock (uartBuffer) uartBuffer.Clear();
-                        lock (uartBuffer) uartReceivedData.Clear();
+                        lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (importMemory(unit, memAddr, bin, i * unit))
                         {
                             while (true)
@@ -2084,8 +2076,7 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        lock (uartBuffer) uartBuffer.Clear();
-                        lock (uartBuffer) uartReceivedData.Clear();
+                        lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (exportMemory(unit, bw, Convert.ToString(strToHex("0x" + offset) + i * unit, 16)))
                         {
                             break;
@@ -2170,8 +2161,7 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        lock (uartBuffer) uartBuffer.Clear();
-                        lock (uartBuffer) uartReceivedData.Clear();
+                        lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (this.importMemory(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16), bin, i * unit))
                         {
                             tb.BeginInvoke((EventHandler)delegate
@@ -2339,14 +2329,12 @@ namespace pubfunc
                     {
                         while (true)
                         {
-                            lock (uartBuffer) uartBuffer.Clear();
-                            lock (uartBuffer) uartReceivedData.Clear();
+                            lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                             if (sdCard2Mem(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16).PadLeft(8, '0'), memAddr))
                             {
                                 while (true)
                                 {
-                                    lock (uartBuffer) uartBuffer.Clear();
-                                    lock (uartBuffer) uartReceivedData.Clear();
+                                    lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                                     if (exportMemory(unit, bw, memAddr))
                                     {
                                         break;
@@ -2449,14 +2437,12 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        lock (uartBuffer) uartBuffer.Clear();
-                        lock (uartBuffer) uartReceivedData.Clear();
+                        lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (sdCard2Mem(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16).PadLeft(8, '0'), memAddr))
                         {
                             while (true)
                             {
-                                lock (uartBuffer) uartBuffer.Clear();
-                                lock (uartBuffer) uartReceivedData.Clear();
+                                lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                                 if (exportMemory(unit, bw, memAddr))
                                 {
                                     break;
@@ -2571,8 +2557,7 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        lock (uartBuffer) uartBuffer.Clear();
-                        lock (uartBuffer) uartReceivedData.Clear();
+                        lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (this.importMemory(unit, memAddr, bin, i * unit))
                         {
                             if (success == null) success = (object s, EventArgs f) =>
@@ -2681,8 +2666,7 @@ namespace pubfunc
                 {
                     while (true)
                     {
-                        lock (uartBuffer) uartBuffer.Clear();
-                        lock (uartBuffer) uartReceivedData.Clear();
+                        lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (importMemory(unit, memAddr, bin, i * unit))
                         {
                             tb.BeginInvoke((EventHandler)delegate
@@ -2782,8 +2766,7 @@ namespace pubfunc
                 bool result = false;
                 for (int i = 0; i < bin.Length / SIZE; i++)
                 {
-                    lock (uartBuffer) uartBuffer.Clear();
-                    lock (uartBuffer) uartReceivedData.Clear();
+                    lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                     uart.Write(bin, i * SIZE, SIZE);
                     if (i == bin.Length / SIZE - 1)
                     {
