@@ -54,8 +54,7 @@ namespace OSD
         {
             treeView_Lib.Nodes.Clear();
             XmlDocument doc = new XmlDocument();
-            string path = xml_path;
-            doc.Load(path);
+            doc.Load(xml_path);
             TreeNode lib_root_node = new TreeNode("OSD Library");
             XmlNodeList root_node_list = doc.SelectNodes("/OSD/module");
             foreach (XmlNode root_node in root_node_list)
@@ -78,7 +77,7 @@ namespace OSD
                                 ctrls.Add(new ItemCtrl(item_mode.Attributes["Value"].Value, "0", "0", "0"));
                                 item_idx.Add(item_mode.Attributes["Eng"].Value + "|" + item_mode.Attributes["Chs"].Value);
                             }
-                            tn2.Tag = new Option(child_node.Attributes["Eng"].Value, child_node.Attributes["Chs"].Value, "1", "0", child_node.Attributes["Code"].Value, child_node.Attributes["Default"].Value.ToString(), child_node.Attributes["Current"].Value, item_modes.Count.ToString(), ctrls, item_idx);
+                            tn2.Tag = new Option(child_node.Attributes["Eng"].Value, child_node.Attributes["Chs"].Value, "1", "0", child_node.Attributes["Code"].Value, child_node.Attributes["Default"].Value, child_node.Attributes["Current"].Value, item_modes.Count.ToString(), ctrls, item_idx);
                             break;
                         case "range":
                             tn2.Tag = new Range(child_node.Attributes["Eng"].Value, child_node.Attributes["Chs"].Value, "1", "0", child_node.Attributes["Code"].Value, child_node.Attributes["Default"].Value, child_node.Attributes["Current"].Value,
@@ -139,14 +138,14 @@ namespace OSD
             }
             // Dropping a node adds a clone under the target, and the source stays where it was.
             // Dropping onto the source itself, or onto one of its direct children, adds nothing.
-            TreeNode dale = (TreeNode)sourceNode.Clone();
+            TreeNode cloneNode = (TreeNode)sourceNode.Clone();
             Position.X = e.X;
             Position.Y = e.Y;
             Position = treeView_Menu.PointToClient(Position);
             TreeNode atNode = treeView_Menu.GetNodeAt(Position);
             if (atNode != null && atNode.Parent != sourceNode && atNode != sourceNode)
             {
-                atNode.Nodes.Add(dale);
+                atNode.Nodes.Add(cloneNode);
             }
             if (atNode != null)
                 atNode.Expand();
@@ -191,8 +190,7 @@ namespace OSD
             settings.enable = ctrls[i].getenable();
             settings.item_idx = ctrls[i].getitem_idx();
             settings.item_en = ctrls[i].getitem_en();
-            DialogResult result2 = settings.ShowDialog();
-            if (result2 == DialogResult.OK)
+            if (settings.ShowDialog() == DialogResult.OK)
             {
                 ItemCtrl newctrl = new ItemCtrl(settings.textBox_val.Text, settings.textBox_en.Text, settings.textBox_item_idx.Text, settings.textBox_item_en.Text);
                 if (tn.Tag is Option)
@@ -531,10 +529,10 @@ namespace OSD
             {
                 Rectangle rid = new Rectangle(e.CellBounds.X, e.CellBounds.Y, e.CellBounds.Width, e.CellBounds.Height);
                 Image image = Properties.Resources._1_139;
-                SolidBrush bush = new SolidBrush(e.CellStyle.BackColor);
-                e.Graphics.FillRectangle(bush, e.CellBounds);
+                SolidBrush brush = new SolidBrush(e.CellStyle.BackColor);
+                e.Graphics.FillRectangle(brush, e.CellBounds);
                 e.Graphics.DrawImage(image, rid);
-                bush.Dispose();
+                brush.Dispose();
                 image.Dispose();
                 e.Handled = true;
             }
@@ -655,8 +653,8 @@ namespace OSD
         }
         private void make_OSD_Binary()
         {
-            FileStream bw_1 = new FileStream(osd_binary_path, FileMode.Create);
-            BinaryWriter bw = new BinaryWriter(bw_1);
+            FileStream fileStream = new FileStream(osd_binary_path, FileMode.Create);
+            BinaryWriter bw = new BinaryWriter(fileStream);
             int length = 0;
             try
             {
@@ -665,7 +663,7 @@ namespace OSD
                     Menu menu = treeNodeToMenu(tn);
                     if (menu != null)
                     {
-                        byte[] menu_byte = (menu).menuToBinary();
+                        byte[] menu_byte = menu.menuToBinary();
                         bw.Write(menu_byte);
                         length += menu_byte.Length;
                     }
@@ -674,7 +672,7 @@ namespace OSD
             finally
             {
                 bw.Close();
-                bw_1.Close();
+                fileStream.Close();
             }
         }
         private Menu treeNodeToMenu(TreeNode tn)
@@ -759,9 +757,8 @@ namespace OSD
                     cmds.Add(new Dialog(tag_dl.geteng(), tag_dl.getchs(), "1", cmd_dl_idx, cmd_mn_i));
                 }
             }
-            Menu menu = new Menu(mn.geteng(), mn.getchs(), "a5f74648", menu_idx, tn.Level.ToString(), parent_idx,
+            return new Menu(mn.geteng(), mn.getchs(), "a5f74648", menu_idx, tn.Level.ToString(), parent_idx,
                                                 "0", Convert.ToString(cmds.Count, 16), current_idx, "2", cmds);
-            return menu;
         }
 
         #region 字库文件
@@ -1033,7 +1030,7 @@ namespace OSD
             BinaryReader br = new BinaryReader(fs);
             int unit = 4096;
             long length = fs.Length;
-            if (fs.Length % 4096 != 0)
+            if (fs.Length % unit != 0)
                 length = fs.Length + unit - fs.Length % unit;
             byte[] bin = new byte[length];
             for (int i = 0; i < fs.Length; i++)
@@ -1042,7 +1039,7 @@ namespace OSD
             }
             for (int i = 0; i < length - fs.Length; i++)
             {
-                bin[fs.Length + i] = (byte)0x00;
+                bin[fs.Length + i] = 0;
             }
             br.Close();
             fs.Close();
@@ -1070,14 +1067,14 @@ namespace OSD
                 // with zeros to one whole 16-byte unit before strToByte. The length slots are
                 // written before the data, so they are already stored even if a later data write fails.
                 // The first write that fails, after showing its error, ends the whole job.
-                if (!write_flash(16, "00001050", "c0102000", mypub.strToByte(osd_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')))
-                    || !write_flash(16, "00001060", "c0102000", mypub.strToByte(f_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')))
-                    || !write_flash(16, "00001070", "c0102000", mypub.strToByte(l_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0'))))
+                if (!write_flash(16, "00001050", mypub.isp.flashBufferAddress, mypub.strToByte(osd_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')))
+                    || !write_flash(16, "00001060", mypub.isp.flashBufferAddress, mypub.strToByte(f_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0')))
+                    || !write_flash(16, "00001070", mypub.isp.flashBufferAddress, mypub.strToByte(l_bin.Length.ToString().PadLeft(8, '0').PadRight(32, '0'))))
                     return;
                 toolStripStatusLabel_prog.Text = "正在写入菜单...";
-                if (!write_flash(4096, "00083000", "c0102000", osd_bin)
-                    || !write_flash(4096, "000a3000", "c0102000", f_bin)
-                    || !write_flash(4096, "000b3000", "c0102000", l_bin))
+                if (!write_flash(4096, "00083000", mypub.isp.flashBufferAddress, osd_bin)
+                    || !write_flash(4096, "000a3000", mypub.isp.flashBufferAddress, f_bin)
+                    || !write_flash(4096, "000b3000", mypub.isp.flashBufferAddress, l_bin))
                     return;
 
                 toolStripStatusLabel_prog.Text = "完成";

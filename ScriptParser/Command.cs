@@ -86,7 +86,6 @@ namespace ScriptParser
         /// </summary>
         private string commandParser(string cmd)
         {
-            string rtn = "";
             string command = "";
             string param = "";
             string[] paramArray = null;
@@ -107,8 +106,7 @@ namespace ScriptParser
 
             // paramArray stays null when the line has no colon, so commands needing parameters
             // throw NullReferenceException, which is reported as a parameter-count error.
-            rtn = commandExcuter(command, paramArray);
-            return rtn;
+            return commandExcuter(command, paramArray);
         }
 
         public string commandParser2(string cmd)
@@ -269,8 +267,7 @@ namespace ScriptParser
                     case "chip_test":
                         // A test file containing chip_test calls this method again, restarting the
                         // batch from the first file.
-                        string temp = chipTest();
-                        rtn2 = Environment.NewLine + temp;
+                        rtn2 = Environment.NewLine + chipTest();
                         currTb.Text += rtn2;
                         break;
                     case "cls":

@@ -45,7 +45,7 @@ namespace ScriptParser
                 e.Handled = true;
             }
 
-            if (e.KeyChar == 8)
+            if (e.KeyChar == (char)Keys.Back)
             {
                 // Backspace is allowed only when the caret is more than two characters past the
                 // last newline, so the prompt cannot be erased. KeyDown applies the same rule to
@@ -115,7 +115,7 @@ namespace ScriptParser
                 {
                     // This replaces the whole Text, which resets the caret. SelectionStart is
                     // therefore moved back to the end after the recalled command is appended.
-                    this.richTextBox1.Text = this.richTextBox1.Text.Remove(startIndex, this.richTextBox1.TextLength - startIndex); ;
+                    this.richTextBox1.Text = this.richTextBox1.Text.Remove(startIndex, this.richTextBox1.TextLength - startIndex);
                     richTextBox1.AppendText(undoStack[undoStack.Count - 1]);
                     redoStack.Add(undoStack[undoStack.Count - 1]);
                     undoStack.RemoveAt(undoStack.Count - 1);
@@ -130,7 +130,7 @@ namespace ScriptParser
                 // kept as a sentinel and moved back to undo once it is the last one left.
                 if (redoStack.Count > 1)
                 {
-                    this.richTextBox1.Text = this.richTextBox1.Text.Remove(startIndex, this.richTextBox1.TextLength - startIndex); ;
+                    this.richTextBox1.Text = this.richTextBox1.Text.Remove(startIndex, this.richTextBox1.TextLength - startIndex);
                     richTextBox1.AppendText(redoStack[redoStack.Count - 2]);
                     undoStack.Add(redoStack[redoStack.Count - 1]);
                     redoStack.RemoveAt(redoStack.Count - 1);
@@ -462,7 +462,7 @@ namespace ScriptParser
                         // After sending "75", this waits one second and then clears both receive
                         // buffers, so bytes that arrive during the reset are not read by later
                         // commands.
-                        string resetRecv = mypub.op_port("75", 0);
+                        mypub.op_port("75", 0);
                         Thread.Sleep(1000);
                         mypub.uartBuffer.Clear();
                         mypub.uartReceivedData.Clear();
@@ -692,13 +692,13 @@ namespace ScriptParser
                 FileStream myFs = null;
                 StreamReader sr = null;
 
-                string[] testFamilyDirecttrie = Directory.GetDirectories(testPath);
-                foreach (var testFamily in testFamilyDirecttrie)
+                string[] testFamilyDirectories = Directory.GetDirectories(testPath);
+                foreach (var testFamily in testFamilyDirectories)
                 {
-                    string[] testDirectorie = Directory.GetFiles(testFamily, "*.test");
+                    string[] testFiles = Directory.GetFiles(testFamily, "*.test");
 
 
-                    foreach (var test in testDirectorie)
+                    foreach (var test in testFiles)
                     {
                         bool success = true;
                         // Each test file starts with an empty variable set.
