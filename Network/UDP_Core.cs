@@ -16,11 +16,11 @@ namespace Network
         public int bufferSize = 0;
         public byte[] buffer = null;
 
-        public UdpState(IPEndPoint i, Socket s, int bs, byte[] b) {
-            iep = i; 
-            socket = s;
-            bufferSize = bs;
-            buffer = b;
+        public UdpState(IPEndPoint iep, Socket socket, int bufferSize, byte[] buffer) {
+            this.iep = iep;
+            this.socket = socket;
+            this.bufferSize = bufferSize;
+            this.buffer = buffer;
         }
     }
 
@@ -72,7 +72,7 @@ namespace Network
 			buffer = new byte [8192];
 
 			// udpState holds the same array as the buffer field, so both see every write.
-			udpState = new UdpState(remoteIEP, udpSocket, 8192, buffer);
+			udpState = new UdpState(remoteIEP, udpSocket, buffer.Length, buffer);
 
 		}
 
@@ -105,7 +105,7 @@ namespace Network
 			 byte[] dataBuffer = null;
 			// ReceiveFrom overwrites this with the real sender. The remote endpoint only gives it
 			// a starting value of the right address family.
-			EndPoint senderAddress = (EndPoint) remoteIEP;
+			EndPoint senderAddress = remoteIEP;
 			isReceiving = true;
 			System.Threading.Thread.Sleep (TimeSpan.FromMilliseconds (2));
 
@@ -133,7 +133,7 @@ namespace Network
 		public void ReceiveData2(){
 		
 			byte[] dataBuffer = null;
-			EndPoint senderAddress = (EndPoint) remoteIEP;
+			EndPoint senderAddress = remoteIEP;
 			isReceiving = true;
 
 			while (isReceiving) {

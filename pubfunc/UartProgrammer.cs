@@ -7,7 +7,6 @@ using System.IO.Ports;
 using System.Diagnostics;
 using Network;
 using System.Threading;
-using Microsoft.CSharp;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
@@ -35,7 +34,7 @@ namespace pubfunc
         public List<byte> uartBuffer = new List<byte>();
         public List<string> uartSent = new List<string>();
         public IspProfile isp;
-        string asciiHistroy = "";
+        string asciiHistory = "";
 
         /// <summary>
         /// udp
@@ -195,25 +194,21 @@ namespace pubfunc
                 // The batch file runs grmon on the grmon UART named in the last field.
                 batwriter.WriteLine("grmon-eval -uart " + variables[6].ToLower() + " -c ./command.txt");
                 batwriter.Close();
-                string[] cont = File.ReadAllLines(commandpath, Encoding.Default);
-                for (int i = 0; i < cont.Length; i++)
+                string[] lines = File.ReadAllLines(commandpath, Encoding.Default);
+                for (int i = 0; i < lines.Length; i++)
                 {
                     // Any command line that loads a firmware file is renamed to the variant for
                     // the current baud rate.
-                    if (cont[i].Contains("load ./valtevio_firmware"))
+                    if (lines[i].Contains("load ./valtevio_firmware"))
                     {
-                        cont[i] = "load ./valtevio_firmware_" + variables[1];
+                        lines[i] = "load ./valtevio_firmware_" + variables[1];
                     }
                 }
-                string str = String.Join("\r\n", cont);
-                File.WriteAllText(commandpath, str);
+                File.WriteAllText(commandpath, String.Join("\r\n", lines));
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message + " : " + uart.ReadTimeout.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
-            finally
-            {
             }
         }
 
@@ -335,7 +330,7 @@ namespace pubfunc
         /// </summary>
         public void uart_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            while (closing) return;
+            if (closing) return;
             try
             {
                 // set_port spins on this flag before closing the port, so it must stay true for
@@ -362,12 +357,12 @@ namespace pubfunc
                         // which makes n + 3 bytes. Parsing stops until the whole frame has
                         // arrived.
                         if (uartBuffer.Count < 3) break;
-                        int count0 = uartBuffer[1];
+                        int length = uartBuffer[1];
                         // When the byte where 0xee should be holds something else, the lead byte
                         // is dropped as noise, so the parser can find the next frame start.
-                        if (uartBuffer.Count < count0 + 3) break;
-                        else if (uartBuffer[count0 + 2] != 0xee) { uartBuffer.RemoveAt(0); continue; }
-                        for (int i = 0; i < count0 + 3; i++)
+                        if (uartBuffer.Count < length + 3) break;
+                        else if (uartBuffer[length + 2] != 0xee) { uartBuffer.RemoveAt(0); continue; }
+                        for (int i = 0; i < length + 3; i++)
                         {
                             uartReceivedData.Add(uartBuffer[0]);
                             uartBuffer.RemoveAt(0);
@@ -379,10 +374,10 @@ namespace pubfunc
                         // the data, then 0xee, which makes n + 4 bytes. Example: header bytes 0x01
                         // 0x00 mean 256 data bytes and a 260-byte frame.
                         if (uartBuffer.Count < 4) break;
-                        int count0 = (uartBuffer[1] << 8) + uartBuffer[2];
-                        if (uartBuffer.Count < count0 + 4) break;
-                        else if (uartBuffer[count0 + 3] != 0xee) { uartBuffer.RemoveAt(0); continue; }
-                        for (int i = 0; i < count0 + 4; i++)
+                        int length = (uartBuffer[1] << 8) + uartBuffer[2];
+                        if (uartBuffer.Count < length + 4) break;
+                        else if (uartBuffer[length + 3] != 0xee) { uartBuffer.RemoveAt(0); continue; }
+                        for (int i = 0; i < length + 4; i++)
                         {
                             uartReceivedData.Add(uartBuffer[0]);
                             uartBuffer.RemoveAt(0);
@@ -393,16 +388,16 @@ namespace pubfunc
                         // A 0xe0 frame uses the same layout as 0x99. Its payload is decoded as
                         // text into uartPrintInfo and does not go into uartReceivedData.
                         if (uartBuffer.Count < 4) break;
-                        int count0 = (uartBuffer[1] << 8) + uartBuffer[2];
-                        if (uartBuffer.Count < count0 + 4) break;
-                        else if (uartBuffer[count0 + 3] != 0xee) { uartBuffer.RemoveAt(0); continue; }
-                        byte[] bytes = new byte[count0];
-                        for (int i = 0; i < count0; i++)
+                        int length = (uartBuffer[1] << 8) + uartBuffer[2];
+                        if (uartBuffer.Count < length + 4) break;
+                        else if (uartBuffer[length + 3] != 0xee) { uartBuffer.RemoveAt(0); continue; }
+                        byte[] bytes = new byte[length];
+                        for (int i = 0; i < length; i++)
                         {
                             bytes[i] = uartBuffer[3 + i];
                         }
                         uartPrintInfo.Add(Encoding.Default.GetString(bytes));
-                        uartBuffer.RemoveRange(0, 4 + count0);
+                        uartBuffer.RemoveRange(0, 4 + length);
                     }
                     else if (uartBuffer[0] == 0x75)                                         // u
                     {
@@ -517,10 +512,9 @@ namespace pubfunc
         /// </summary>
         public string op_port(string send, int received_len)
         {
-            string rcm = "";
+            string recv = "";
 
-            byte[] command = new byte[send.Length / 2];
-            command = strToByte(send);
+            byte[] command = strToByte(send);
 
             // An empty send writes nothing and only waits. importMemory uses this to collect
             // status bytes.
@@ -536,12 +530,12 @@ namespace pubfunc
             {
                 for (int i = 0; i < received_len; i++)
                 {
-                    rcm += Convert.ToString(uartReceivedData[0], 16).PadLeft(2, '0');
+                    recv += Convert.ToString(uartReceivedData[0], 16).PadLeft(2, '0');
                     uartReceivedData.RemoveAt(0);
 
                 }
             }
-            return rcm;
+            return recv;
         }
 
         /// <summary>
@@ -594,10 +588,6 @@ namespace pubfunc
                 MessageBox.Show(ex.Message + " : " + uart.ReadTimeout.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return "";
             }
-            finally
-            {
-                
-            }
         }
 
         // GUI set
@@ -623,30 +613,30 @@ namespace pubfunc
             }
             // fmt starts with 'S' for signed fields. The part after '.' is the number of fraction
             // bits. A fmt without a '.' throws here.
-            string isunsigned = fmt.Substring(0, 1);
+            string sign = fmt.Substring(0, 1);
             string frac = fmt.Split(new char[] { '.' })[1];
-            double delta = Convert.ToDouble(frac);
+            double fracBits = Convert.ToDouble(frac);
             uint sendvalue;
             // maxvalue is the largest raw value that fits the field, which is the mask shifted
             // down to bit 0. Example: mask 0x0ff0 gives 0xff = 255.
-            uint maxvalue = Convert.ToUInt32(Convert.ToDouble(strToHex("0x" + bitmask) >> shift_bits("0x" + bitmask)));
+            uint maxvalue = strToHex("0x" + bitmask) >> shift_bits("0x" + bitmask);
             double tmp;
-            if (isunsigned == "S")
+            if (sign == "S")
             {
                 if (text.Substring(0, 1) == "-")
                 {
                     // Negative signed input is stored as 8192 minus the magnitude, which is two's
                     // complement in 13 bits. Example: with 4 fraction bits, "-1.5" gives 1.5 * 16
                     // = 24, so 8192 - 24 = 8168 is sent.
-                    sendvalue = 8192 - Convert.ToUInt32(Convert.ToDouble(text.Substring(1)) * Math.Pow(2.0, delta));
+                    sendvalue = 8192 - Convert.ToUInt32(Convert.ToDouble(text.Substring(1)) * Math.Pow(2.0, fracBits));
                     // tmp recovers the magnitude, not the signed value, so the range check below
                     // sees 1.5 for an input of "-1.5".
-                    tmp = (8192 - sendvalue) / Math.Pow(2.0, delta);
+                    tmp = (8192 - sendvalue) / Math.Pow(2.0, fracBits);
                 }
                 else
                 {
-                    sendvalue = Convert.ToUInt32(Convert.ToDouble(text) * Math.Pow(2.0, delta));
-                    tmp = sendvalue / Math.Pow(2.0, delta);
+                    sendvalue = Convert.ToUInt32(Convert.ToDouble(text) * Math.Pow(2.0, fracBits));
+                    tmp = sendvalue / Math.Pow(2.0, fracBits);
                 }
                 // Both signs are limited to magnitudes below 8. The limit is the same whatever the
                 // fraction width in fmt is.
@@ -661,10 +651,10 @@ namespace pubfunc
                 // Unsigned input is scaled by 2^frac and truncated by the conversion. Example:
                 // "2.3" with 4 fraction bits gives 36.8, stored as 37 by Convert.ToUInt32
                 // rounding. The result must not exceed maxvalue.
-                sendvalue = Convert.ToUInt32(Convert.ToDouble(text) * Math.Pow(2.0, delta));
+                sendvalue = Convert.ToUInt32(Convert.ToDouble(text) * Math.Pow(2.0, fracBits));
                 if (sendvalue > maxvalue)
                 {
-                    MessageBox.Show("输入值: " + sendvalue / Math.Pow(2.0, delta) + " 超出范围 : 允许范围为 0 ~ " + (maxvalue / Math.Pow(2.0, delta)).ToString(), "超出范围", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show("输入值: " + sendvalue / Math.Pow(2.0, fracBits) + " 超出范围 : 允许范围为 0 ~ " + (maxvalue / Math.Pow(2.0, fracBits)).ToString(), "超出范围", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
             }
@@ -690,41 +680,37 @@ namespace pubfunc
                 MessageBox.Show(ex.Message + " : " + uart.ReadTimeout.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
-            finally
-            {
-                
-            }
         }
 
         public string GetRegisterField(string address, string mask, string fmt)
         {
             //register bit Q format parse
-            string isunsigned = fmt.Substring(0, 1);
+            string sign = fmt.Substring(0, 1);
             string frac = fmt.Split(new char[] { '.' })[1];
-            double delta = Convert.ToDouble(frac);
+            double fracBits = Convert.ToDouble(frac);
             string regValue = "0x" + op_port("11" + address, 7).Substring(4, 8);
             // read register from address
             uint value = (strToHex(regValue) & strToHex("0x" + mask)) >> shift_bits("0x" + mask);   //get bits from reg value
 
             // truncate value to Q format
-            double intval;
+            double scaled;
             // A raw field value of 4 or more hex digits (0x1000 and up) is read as negative,
             // matching the 13-bit encoding used by SetRegisterField.
-            if (isunsigned == "S" && Convert.ToString((long)value, 16).Length > 3)
+            if (sign == "S" && Convert.ToString((long)value, 16).Length > 3)
             {
                 // This reverses that encoding. Example: raw 8168 with 4 fraction bits gives (8192
                 // - 8168) / 16 = 1.5, returned as "-1.5000".
-                intval = (8192u - value) / Math.Pow(2.0, delta);
+                scaled = (8192u - value) / Math.Pow(2.0, fracBits);
                 // Integer formats (0 fraction bits) are returned without forced decimals.
                 // Fractional formats always show four decimals.
-                if (delta == 0) return Convert.ToString((double)intval * -1);
-                else return Convert.ToDouble((double)intval * -1).ToString("0.0000");
+                if (fracBits == 0) return Convert.ToString(scaled * -1);
+                else return (scaled * -1).ToString("0.0000");
             }
             else
             {
-                intval = (double)value / Math.Pow(2.0, delta);
-                if (delta == 0) return Convert.ToString((double)intval);
-                else return Convert.ToDouble((double)intval).ToString("0.0000");
+                scaled = value / Math.Pow(2.0, fracBits);
+                if (fracBits == 0) return Convert.ToString(scaled);
+                else return scaled.ToString("0.0000");
             }
         }
 
@@ -766,9 +752,6 @@ namespace pubfunc
                 // disableISP and enableISP then do nothing.
                 isp = null;
             }
-            finally
-            {
-            }
         }
         #endregion
         #region GUI function
@@ -787,18 +770,18 @@ namespace pubfunc
                 try
                 {
                     string filepath = dialog.FileName;
-                    FileStream fs1 = new FileStream(filepath, FileMode.Open);
-                    BinaryReader br1 = new BinaryReader(fs1);
-                    long size = fs1.Length;
-                    if (fs1.Length % unit != 0)
-                        size = fs1.Length + unit - fs1.Length % unit;
+                    FileStream fs = new FileStream(filepath, FileMode.Open);
+                    BinaryReader br = new BinaryReader(fs);
+                    long size = fs.Length;
+                    if (fs.Length % unit != 0)
+                        size = fs.Length + unit - fs.Length % unit;
                     bin = new byte[size];
-                    for (int i = 0; i < fs1.Length; i++)
+                    for (int i = 0; i < fs.Length; i++)
                     {
-                        bin[i] = br1.ReadByte();
+                        bin[i] = br.ReadByte();
                     }
-                    br1.Close();
-                    fs1.Close();
+                    br.Close();
+                    fs.Close();
                 }
                 catch (Exception ex)
                 {
@@ -812,20 +795,20 @@ namespace pubfunc
             byte[] bin = null;
             try
             {
-                FileStream fs1 = new FileStream(filepath, FileMode.Open);
-                BinaryReader br1 = new BinaryReader(fs1);
-                long size = fs1.Length;
+                FileStream fs = new FileStream(filepath, FileMode.Open);
+                BinaryReader br = new BinaryReader(fs);
+                long size = fs.Length;
                 // This overload always pads to 4096 bytes and returns null on any error, including
                 // a missing file.
-                if (fs1.Length % 4096 != 0)
-                    size = fs1.Length + 4096 - fs1.Length % 4096;
+                if (fs.Length % 4096 != 0)
+                    size = fs.Length + 4096 - fs.Length % 4096;
                 bin = new byte[size];
-                for (int i = 0; i < fs1.Length; i++)
+                for (int i = 0; i < fs.Length; i++)
                 {
-                    bin[i] = br1.ReadByte();
+                    bin[i] = br.ReadByte();
                 }
-                br1.Close();
-                fs1.Close();
+                br.Close();
+                fs.Close();
             }
             catch
             {
@@ -850,19 +833,18 @@ namespace pubfunc
                 {
                     string fp = dialog.FileName;
                     filepath = fp;
-                    FileStream fs1 = new FileStream(fp, FileMode.Open);
-                    BinaryReader br1 = new BinaryReader(fs1);
+                    FileStream fs = new FileStream(fp, FileMode.Open);
+                    BinaryReader br = new BinaryReader(fs);
                     long size = length;
                     if (size % unit != 0)
                         size = size + unit - size % unit;
-                    bin = new byte[size];
-                    bin = br1.ReadBytes(index + (int)size);
+                    bin = br.ReadBytes(index + (int)size);
                     List<byte> tmp = new List<byte>();
                     tmp.AddRange(bin);
                     tmp.RemoveRange(0, index);
                     bin = tmp.ToArray();
-                    br1.Close();
-                    fs1.Close();
+                    br.Close();
+                    fs.Close();
                 }
                 catch (Exception ex)
                 {
@@ -917,8 +899,7 @@ namespace pubfunc
                 // In fast mode all 16-byte chunks are sent first and then all statuses are
                 // collected. Success needs size/16 - 1 "ff" matches and a final "ee".
                 string register = op_port("", size / 16);
-                Regex f = new Regex("ff");
-                MatchCollection mc = f.Matches(register);
+                MatchCollection mc = new Regex("ff").Matches(register);
                 if (mc.Count == size / 16 - 1 && register.Substring(register.Length - 2) == "ee") return true;
                 else return false;
             }
@@ -1035,10 +1016,6 @@ namespace pubfunc
             {
                 MessageBox.Show(ex.Message + " : " + uart.ReadTimeout.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
-            finally
-            {
-                
-            }
         }
 
         public void drv2flash()
@@ -1051,9 +1028,6 @@ namespace pubfunc
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message + " : " + uart.ReadTimeout.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
-            finally
-            {
             }
         }
 
@@ -1183,7 +1157,6 @@ namespace pubfunc
                 disableISP();
                 int fail_count = 0;
                 bool result = false;
-                EventHandler success = null;
                 for (int i = 0; i < bin.Length / unit; i++)
                 {
                     while (true)
@@ -1193,20 +1166,19 @@ namespace pubfunc
                         lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (this.importMemory(unit, Convert.ToString((strToHex("0x" + offset) + i * unit), 16), bin, i * unit))
                         {
-                            // This handler is built once and reused. It reads i when it runs, so
-                            // the bar shows whatever block was current at that moment.
-                            if (success == null) success = (object s, EventArgs f) =>
+                            // The handler reads i when it runs, so the bar shows whatever block
+                            // was current at that moment.
+                            form.BeginInvoke((EventHandler)delegate
                             {
                                 bar.Value = i * unit;
                                 lab.Text = "正在写入...(" + (i * unit) + "/" + bin.Length.ToString() + ")";
-                            };
-                            form.BeginInvoke(success);
+                            });
                             break;
                         }
                         else
                         {
-                            byte[] r = getTrashBin(unit);
-                            uart.Write(r, 0, unit);
+                            byte[] trash = getTrashBin(unit);
+                            uart.Write(trash, 0, unit);
                             fail_count++;
                             if (fail_count > 9)
                             {
@@ -1376,7 +1348,6 @@ namespace pubfunc
                 disableISP();
                 int fail_count = 0;
                 bool result = false;
-                EventHandler step = null;
                 for (int i = 0; i < (bin.Length / 4); i++)
                 {
                     string memaddress = Convert.ToString(strToHex("0x" + offset) + 4 * i, 16).PadLeft(8, '0');
@@ -1385,12 +1356,11 @@ namespace pubfunc
                     string memdata = Convert.ToString(bin[4 * i + 3], 16).PadLeft(2, '0') + Convert.ToString(bin[4 * i + 2], 16).PadLeft(2, '0') + Convert.ToString(bin[4 * i + 1], 16).PadLeft(2, '0') + Convert.ToString(bin[4 * i], 16).PadLeft(2, '0');
                     if (op_port("10" + memaddress + memdata, 1) == "ee")
                     {
-                        if (step == null) step = (object s, EventArgs f) =>
+                        form.BeginInvoke((EventHandler)delegate
                         {
                             bar.Value = i*4;
                             lab.Text = "正在写入...(" + (i*4) + "/" + bin.Length.ToString() + ")";
-                        };
-                        form.BeginInvoke(step);
+                        });
                     }
                     else
                     {
@@ -1622,7 +1592,6 @@ namespace pubfunc
                 disableISP();
                 int fail_count = 0;
                 bool result = false;
-                EventHandler success = null;
                 for (int i = 0; i < bin.Length / unit; i++)
                 {
                     while (true)
@@ -1630,12 +1599,11 @@ namespace pubfunc
                         lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (this.importMemory(unit, memAddr, bin, i * unit))
                         {
-                            if (success == null) success = (object s, EventArgs f) =>
+                            form.BeginInvoke((EventHandler)delegate
                             {
                                 bar.Value = (i + 1) * unit;
                                 lab.Text = "正在升级...(" + ((i + 1) * unit) + "/" + bin.Length.ToString() + ")";
-                            };
-                            form.BeginInvoke(success);
+                            });
                             // The flash copy is retried without importing again, since the buffer
                             // at memAddr still holds this block.
                             while (true)
@@ -1660,8 +1628,8 @@ namespace pubfunc
                         }
                         else
                         {
-                            byte[] r = getTrashBin(unit);
-                            uart.Write(r, 0, unit);
+                            byte[] trash = getTrashBin(unit);
+                            uart.Write(trash, 0, unit);
                             fail_count++;
                             if (fail_count > 9)
                             {
@@ -2004,8 +1972,8 @@ namespace pubfunc
                         }
                         else
                         {
-                            byte[] r = getTrashBin(unit);
-                            uart.Write(r, 0, unit);
+                            byte[] trash = getTrashBin(unit);
+                            uart.Write(trash, 0, unit);
                             fail_count++;
                             if (fail_count > 9)
                             {
@@ -2173,8 +2141,8 @@ namespace pubfunc
                         }
                         else
                         {
-                            byte[] r = getTrashBin(unit);
-                            uart.Write(r, 0, unit);
+                            byte[] trash = getTrashBin(unit);
+                            uart.Write(trash, 0, unit);
                             fail_count++;
                             if (fail_count > 9)
                             {
@@ -2552,7 +2520,6 @@ namespace pubfunc
                 disableISP();
                 int fail_count = 0;
                 bool result = false;
-                EventHandler success = null;
                 for (int i = 0; i < bin.Length / unit; i++)
                 {
                     while (true)
@@ -2560,12 +2527,11 @@ namespace pubfunc
                         lock (uartBuffer) { uartBuffer.Clear(); uartReceivedData.Clear(); }
                         if (this.importMemory(unit, memAddr, bin, i * unit))
                         {
-                            if (success == null) success = (object s, EventArgs f) =>
+                            form.BeginInvoke((EventHandler)delegate
                             {
                                 bar.Value = (i + 1) * unit;
                                 lab.Text = "正在升级...(" + ((i + 1) * unit) + "/" + bin.Length.ToString() + ")";
-                            };
-                            form.BeginInvoke(success);
+                            });
                             while (true)
                             {
                                 if (this.mem2SDCard(unit, memAddr, Convert.ToString((strToHex("0x" + offset) + i * unit), 16).PadLeft(8, '0')))
@@ -2588,8 +2554,8 @@ namespace pubfunc
                         }
                         else
                         {
-                            byte[] r = getTrashBin(unit);
-                            uart.Write(r, 0, unit);
+                            byte[] trash = getTrashBin(unit);
+                            uart.Write(trash, 0, unit);
                             fail_count++;
                             if (fail_count > 9)
                             {
@@ -2700,8 +2666,8 @@ namespace pubfunc
                         }
                         else
                         {
-                            byte[] r = getTrashBin(unit);
-                            uart.Write(r, 0, unit);
+                            byte[] trash = getTrashBin(unit);
+                            uart.Write(trash, 0, unit);
                             fail_count++;
                             if (fail_count > 9)
                             {
@@ -2786,9 +2752,6 @@ namespace pubfunc
             {
                 MessageBox.Show(ex.Message + " : " + uart.ReadTimeout.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
-            finally
-            {
-            }
         }
 
         public void upgrade_firmware()
@@ -2802,13 +2765,13 @@ namespace pubfunc
         public bool compare(string param0, string param1)
         {
             Regex rgxFILE = new Regex(@"(FILE<)([a-zA-Z0-9:\\\._]*)(>)$");
-            Match mathFILE0 = rgxFILE.Match(param0);
-            Match mathFILE1 = rgxFILE.Match(param1);
+            Match matchFILE0 = rgxFILE.Match(param0);
+            Match matchFILE1 = rgxFILE.Match(param1);
             // This loop always returns in its first pass, so it acts as an if.
-            while (mathFILE0.Success && mathFILE1.Success)
+            while (matchFILE0.Success && matchFILE1.Success)
             {
-                string path0 = mathFILE0.Groups[2].ToString();
-                string path1 = mathFILE1.Groups[2].ToString();
+                string path0 = matchFILE0.Groups[2].ToString();
+                string path1 = matchFILE1.Groups[2].ToString();
                 byte[] file0 = getBinFile(path0);
                 byte[] file1 = getBinFile(path1);
                 if (file0 == null || file1 == null)
@@ -2854,8 +2817,7 @@ namespace pubfunc
             Array.Reverse(imgAddr);
             // The checksum is the low 8 bits of the plain byte sum. Example: bytes 0x80 and 0x90
             // sum to 0x110, which gives 0x10.
-            int crc32 = bin.Sum(b => b);
-            byte crc = (byte)crc32;
+            byte crc = (byte)bin.Sum(b => b);
 
             imgLen.CopyTo(head, 48);
             imgAddr.CopyTo(head, 56);
@@ -2916,8 +2878,7 @@ namespace pubfunc
             byte[] version2 = new byte[] { 0x00, 0x02, 0x00, 0x00 };
             byte[] imgAddr = strToByte(variables[0].PadLeft(8, '0'));
             Array.Reverse(imgAddr);
-            int crc32 = bin.Sum(b => b);
-            byte crc = (byte)crc32;
+            byte crc = (byte)bin.Sum(b => b);
 
             postHead.CopyTo(head, 0);
             magic.CopyTo(head, 4);
