@@ -58,7 +58,7 @@ namespace SharpFFmpeg {
 			sAVCodecContext = (FFmpeg.AVCodecContext) Marshal.PtrToStructure(ipAVCodecContext, typeof(FFmpeg.AVCodecContext));
 			sAVCodec = (FFmpeg.AVCodec) Marshal.PtrToStructure(ipAVCodec, typeof(FFmpeg.AVCodec));
 
-			ipAVParser = FFmpeg.av_parser_init (28);
+			ipAVParser = FFmpeg.av_parser_init ((int)FFmpeg.CodecID.CODEC_ID_H264);
 
 			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) != 0) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
 
@@ -86,7 +86,7 @@ namespace SharpFFmpeg {
 			sAVCodecContext = (FFmpeg.AVCodecContext) Marshal.PtrToStructure(ipAVCodecContext, typeof(FFmpeg.AVCodecContext));
 			sAVCodec = (FFmpeg.AVCodec) Marshal.PtrToStructure(ipAVCodec, typeof(FFmpeg.AVCodec));
 
-			ipAVParser = FFmpeg.av_parser_init (28);
+			ipAVParser = FFmpeg.av_parser_init ((int)FFmpeg.CodecID.CODEC_ID_H264);
 
 			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) != 0) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
 
@@ -110,7 +110,7 @@ namespace SharpFFmpeg {
 			sAVCodecContext = (FFmpeg.AVCodecContext) Marshal.PtrToStructure(ipAVCodecContext, typeof(FFmpeg.AVCodecContext));
 			sAVCodec = (FFmpeg.AVCodec) Marshal.PtrToStructure(ipAVCodec, typeof(FFmpeg.AVCodec));
 
-			ipAVParser = FFmpeg.av_parser_init (28);
+			ipAVParser = FFmpeg.av_parser_init ((int)FFmpeg.CodecID.CODEC_ID_H264);
 
 			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) != 0) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
 
@@ -137,7 +137,7 @@ namespace SharpFFmpeg {
 			sAVCodecContext = (FFmpeg.AVCodecContext) Marshal.PtrToStructure(ipAVCodecContext, typeof(FFmpeg.AVCodecContext));
 			sAVCodec = (FFmpeg.AVCodec) Marshal.PtrToStructure(ipAVCodec, typeof(FFmpeg.AVCodec));
 
-			ipAVParser = FFmpeg.av_parser_init (28);
+			ipAVParser = FFmpeg.av_parser_init ((int)FFmpeg.CodecID.CODEC_ID_H264);
 
 			if ((sAVCodec.capabilities & FFmpeg.CODEC_CAP_TRUNCATED) != 0) sAVCodecContext.flags |= FFmpeg.CODEC_FLAG_TRUNCATED;
 
@@ -157,7 +157,6 @@ namespace SharpFFmpeg {
 			FileStream fileStream = new FileStream (inPath, FileMode.Open);
 			BinaryReader binaryReader = new BinaryReader (fileStream);
 
-			inData = new Byte[fileStream.Length];
 			inData = binaryReader.ReadBytes((int) fileStream.Length);
 
 			binaryReader.Close ();
@@ -174,17 +173,17 @@ namespace SharpFFmpeg {
 			// The parser repoints ipMoreBuffer, so the block is kept here to be freed.
 			IntPtr ipMoreBlock = ipMoreBuffer;
 
-			int i1 = 0;
-			while (i1 < inBuffer.Length) {
+			int readPosition = 0;
+			while (readPosition < inBuffer.Length) {
 				int len = 0;
 				IntPtr ipInBuffer = Marshal.AllocHGlobal (inBuffer.Length);
 				// The remaining bytes are always copied to the start of the native buffer, so the
 				// parser sees them at offset zero.
-				Marshal.Copy (inBuffer, i1, ipInBuffer, inBuffer.Length - i1);
+				Marshal.Copy (inBuffer, readPosition, ipInBuffer, inBuffer.Length - readPosition);
 				// The parser may repoint ipMoreBuffer at its own output, so only len bytes from it
 				// are valid.
-				int i = FFmpeg.av_parser_parse (ipAVParser, ipAVCodecContext, ref ipMoreBuffer, ref len, ipInBuffer, inBuffer.Length-i1, tsMark, tsMark);
-				i1 += i;
+				int usedInBufferLength = FFmpeg.av_parser_parse (ipAVParser, ipAVCodecContext, ref ipMoreBuffer, ref len, ipInBuffer, inBuffer.Length-readPosition, tsMark, tsMark);
+				readPosition += usedInBufferLength;
                 
                 if (len > 0) {
                     outBuffer = new byte[len];			
@@ -289,7 +288,7 @@ namespace SharpFFmpeg {
 						// the memory ipOutBuffer points to.
 						FFmpeg.av_parser_close(ipAVParser);
 
-						ipAVParser = FFmpeg.av_parser_init (28);
+						ipAVParser = FFmpeg.av_parser_init ((int)FFmpeg.CodecID.CODEC_ID_H264);
 						break;
 					}
 				}
@@ -328,7 +327,7 @@ namespace SharpFFmpeg {
 			for (int i=0; i<height; i++) {
 				for (int j=0; j<width; j++) {
 					int w = *wrap;
-					byte value = *(byte*) (d + i*w + j);
+					byte value = *(d + i*w + j);
 					binaryWriter.Write(value);
 				}
 			}
@@ -337,7 +336,7 @@ namespace SharpFFmpeg {
 			for (int i=0; i<(height/2); i++) {
 				for (int j=0; j<(width/2); j++) {
 					int w = *(wrap+1);
-					byte value = *(byte*) (d + i*w + j);
+					byte value = *(d + i*w + j);
 					binaryWriter.Write(value);
 				}
 			}
@@ -347,7 +346,7 @@ namespace SharpFFmpeg {
 				for (int j=0; j<(width/2); j++) {
 					// Both chroma planes are read with the second stride.
 					int w = *(wrap+1);
-					byte value = *(byte*) (d + i*w + j);
+					byte value = *(d + i*w + j);
 					binaryWriter.Write(value);
 				}
 			}
@@ -363,15 +362,15 @@ namespace SharpFFmpeg {
 		/// </summary>
 		public unsafe System.Drawing.Bitmap ConvertToRGB(IntPtr pFrame, int width, int height, int idx) {
 			int wrap = width * 3; // wrap is the size of a scan line
-			byte* firstLine = (byte*)(IntPtr)Marshal.ReadIntPtr(pFrame);
+			byte* firstLine = (byte*)Marshal.ReadIntPtr(pFrame);
 			IntPtr outBuffer = Marshal.AllocHGlobal(wrap * height);
-			byte* pPixel = (byte*)(IntPtr)outBuffer;
+			byte* pPixel = (byte*)outBuffer;
 			
 			for (int i=0; i<height; i++) {
 				for (int j=0; j<wrap; j = j+3) {
-					*pPixel++ = *(byte*) (firstLine + i*wrap + j+2);
-					*pPixel++ = *(byte*) (firstLine + i*wrap + j+1);
-					*pPixel++ = *(byte*) (firstLine + i*wrap + j+0);
+					*pPixel++ = *(firstLine + i*wrap + j+2);
+					*pPixel++ = *(firstLine + i*wrap + j+1);
+					*pPixel++ = *(firstLine + i*wrap + j+0);
 				}
 			}
 			

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using VALTEVIO;
-
 namespace VALTEVIO
 {
     public partial class AWB_adv : Form
@@ -64,42 +62,42 @@ namespace VALTEVIO
             double p6x = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p4.Address.Substring(2), isp.drv.drv_stat_awb_p4.stat_awb_p4_gx.Mask, "U3.7"));
             double p6y = Convert.ToDouble(mypub.GetRegisterField(isp.drv.drv_stat_awb_p4.Address.Substring(2), isp.drv.drv_stat_awb_p4.stat_awb_p4_gy.Mask, "U3.7"));
 
-            double pw0, pw1, pw2, pw3, pw4, pw5, pw6, pw7, VA, VB, denoise;
+            double pw0, pw1, pw2, pw3, pw4, pw5, pw6, pw7, VA, VB, norm;
             // Each 32-bit word holds two U4.12 values, the low half in VA and the high half in VB.
             // Both are logged against a shared denominator.
             VA = Convert.ToDouble(mypub.GetRegisterField("10001C68", "ffff", "U4.12"));
             VB = Convert.ToDouble(mypub.GetRegisterField("10001C68", "ffff0000", "U4.12"));
-            // Note that the base-2 log of VA is combined with the natural log of denoise. For
-            // example, VA = VB = 1 gives denoise 1, so both coordinates equal 0 - 0 + 4 = 4. A
+            // Note that the base-2 log of VA is combined with the natural log of norm. For
+            // example, VA = VB = 1 gives norm 1, so both coordinates equal 0 - 0 + 4 = 4. A
             // zero VA gives negative infinity.
-            denoise = (VA + VB + 2) / 4.0;
-            pw0 = Math.Log(VA,2)-Math.Log(denoise) + 4;
-            pw1= Math.Log(VB, 2) - Math.Log(denoise)+4;
+            norm = (VA + VB + 2) / 4.0;
+            pw0 = Math.Log(VA,2)-Math.Log(norm) + 4;
+            pw1= Math.Log(VB, 2) - Math.Log(norm)+4;
 
             VA = Convert.ToDouble(mypub.GetRegisterField("10001C6C", "ffff", "U4.12"));
             VB = Convert.ToDouble(mypub.GetRegisterField("10001C6C", "ffff0000", "U4.12"));
-            denoise = (VA + VB + 2) / 4.0;
-            pw2 = Math.Log(VA, 2) - Math.Log(denoise) + 4;
-            pw3 = Math.Log(VB, 2) - Math.Log(denoise) + 4;
+            norm = (VA + VB + 2) / 4.0;
+            pw2 = Math.Log(VA, 2) - Math.Log(norm) + 4;
+            pw3 = Math.Log(VB, 2) - Math.Log(norm) + 4;
 
             VA = Convert.ToDouble(mypub.GetRegisterField("10001C70", "ffff", "U4.12"));
             VB = Convert.ToDouble(mypub.GetRegisterField("10001C70", "ffff0000", "U4.12"));
-            denoise = (VA + VB + 2) / 4.0;
-            pw4 = Math.Log(VA, 2) - Math.Log(denoise) + 4;
-            pw5 = Math.Log(VB, 2) - Math.Log(denoise) + 4;
+            norm = (VA + VB + 2) / 4.0;
+            pw4 = Math.Log(VA, 2) - Math.Log(norm) + 4;
+            pw5 = Math.Log(VB, 2) - Math.Log(norm) + 4;
 
             VA = Convert.ToDouble(mypub.GetRegisterField("10001C74", "ffff", "U4.12"));
             VB = Convert.ToDouble(mypub.GetRegisterField("10001C74", "ffff0000", "U4.12"));
-            denoise = (VA + VB + 2) / 4.0;
-            pw6 = Math.Log(VA, 2) - Math.Log(denoise) + 4;
-            pw7 = Math.Log(VB, 2) - Math.Log(denoise) + 4;
+            norm = (VA + VB + 2) / 4.0;
+            pw6 = Math.Log(VA, 2) - Math.Log(norm) + 4;
+            pw7 = Math.Log(VB, 2) - Math.Log(norm) + 4;
 
             //白点像素位置坐标
             VA = Convert.ToDouble(mypub.GetRegisterField("10001C8C", "ffff", "U4.12"));
             VB = Convert.ToDouble(mypub.GetRegisterField("10001C8C", "ffff0000", "U4.12"));
-            denoise = (VA + VB + 2) / 4.0;
-            double px = Math.Log(VA, 2) - Math.Log(denoise) + 4;
-            double py = Math.Log(VB, 2) - Math.Log(denoise) + 4;
+            norm = (VA + VB + 2) / 4.0;
+            double px = Math.Log(VA, 2) - Math.Log(norm) + 4;
+            double py = Math.Log(VB, 2) - Math.Log(norm) + 4;
 
             string manualEn = mypub.GetRegisterField(isp.drv.drv_stat_awb_p4.Address.Substring(2), isp.drv.drv_stat_awb_p4.stat_awb_p4_awb_manual_en.Mask, "U4.0");
             // This sets Checked from code, which raises checkBox1_CheckedChanged and writes the
@@ -247,7 +245,6 @@ namespace VALTEVIO
         {
             int x = panel1.Width / 2;
             int y = panel1.Height / 2;
-            float oldMatrix = scaler;
             // This is integer division, so the result is 0 unless the cursor lies more than one
             // panel width away. offsetX and offsetY are not used afterwards.
             float offsetX = (x - e.Location.X)/ panel1.Width;
@@ -259,20 +256,20 @@ namespace VALTEVIO
                 // Converts the panel centre into unscaled chart coordinates before the zoom
                 // changes. After the zoom, the offset is chosen so that point stays at the centre,
                 // which means the zoom is centred on the panel, not on the cursor.
-                int txt=(int)((x - xOffset) / scaler);
-                int tyt = (int)((y - yOffset) / scaler);
+                int chartX=(int)((x - xOffset) / scaler);
+                int chartY = (int)((y - yOffset) / scaler);
                 scaler += 0.2f;
                 // LimitBasePoint may override this offset to keep the chart covering the panel.
-                LimitBasePoint((int)(x - txt * scaler), (int)(y - tyt * scaler));
+                LimitBasePoint((int)(x - chartX * scaler), (int)(y - chartY * scaler));
             }
             else if (Math.Round(scaler, 1) > 0.2)           //鼠标滚轮向下转动
             {
 
-                int txt = (int)((x - xOffset) / scaler);
-                int tyt = (int)((y - yOffset) / scaler);
+                int chartX = (int)((x - xOffset) / scaler);
+                int chartY = (int)((y - yOffset) / scaler);
                 scaler -= 0.2f;
 
-                LimitBasePoint((int)(x - txt * scaler), (int)(y - tyt * scaler));
+                LimitBasePoint((int)(x - chartX * scaler), (int)(y - chartY * scaler));
             }
             panel1.Invalidate();
         }

@@ -5,7 +5,6 @@ namespace CoolView
     using System.Drawing;
     using System.IO;
     using System.Linq;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
     using System.Xml;
 
@@ -51,20 +50,16 @@ namespace CoolView
                 {
                     while (!reader.EndOfStream)
                     {
-                        string str = reader.ReadLine();
-                        char[] separator = new char[] { ',' };
-                        string[] strArray2 = str.Split(separator);
-                        string text = this.mypub.op_port("11" + strArray2[2].Trim().Substring(2), 7);
+                        string[] fields = reader.ReadLine().Split(',');
+                        string reply = this.mypub.op_port("11" + fields[2].Trim().Substring(2), 7);
                         // A row is added to both boxes only when the reply ends in "ee". Skipping it
                         // in both keeps the two boxes aligned line for line.
-                        if (text.Substring(text.Length - 2, 2) == "ee")
+                        if (reply.Substring(reply.Length - 2, 2) == "ee")
                         {
-                            RichTextBox box1 = this.richTextBox_reg;
                             // The chip value is the eight characters starting at index 4 of the reply,
                             // shown with a 0x prefix.
-                            box1.Text = box1.Text + strArray2[0].Trim() + "," + strArray2[1].Trim() + "," + strArray2[2].Trim() + ",0x" + text.Substring(4, 8) + "\n";
-                            RichTextBox box2 = this.richTextBox_file;
-                            box2.Text = box2.Text + strArray2[0].Trim() + "," + strArray2[1].Trim() + "," + strArray2[2].Trim() + "," + strArray2[3].Trim() + "\n";
+                            this.richTextBox_reg.Text += fields[0].Trim() + "," + fields[1].Trim() + "," + fields[2].Trim() + ",0x" + reply.Substring(4, 8) + "\n";
+                            this.richTextBox_file.Text += fields[0].Trim() + "," + fields[1].Trim() + "," + fields[2].Trim() + "," + fields[3].Trim() + "\n";
                         }
                     }
                     base.Invoke(new EventHandler(delegate (object b, EventArgs c) {
@@ -89,13 +84,11 @@ namespace CoolView
 
         private void button3_Click(object sender, EventArgs e)
         {
-            List<string> mylist = new List<string>();
-            mylist = this.getAllRegData();
+            List<string> mylist = this.getAllRegData();
             // Rows are appended after whatever the box already holds; nothing is cleared first.
             for (int i = 0; i < mylist.Count; i++)
             {
-                RichTextBox box1 = this.richTextBox_reg;
-                box1.Text = box1.Text + mylist[i] + "\n";
+                this.richTextBox_reg.Text += mylist[i] + "\n";
             }
         }
 
@@ -109,37 +102,35 @@ namespace CoolView
             try
             {
                 this.doc.Load(this.filepath);
-                foreach (string str in this.regmodules)
+                foreach (string module in this.regmodules)
                 {
                     // A module whose Name matches no node gives null here. The resulting exception
                     // ends the whole read.
-                    XmlNodeList childNodes = this.doc.SelectSingleNode("/chip/module[@Name='" + str + "']").ChildNodes;
-                    string str2 = this.doc.SelectSingleNode("/chip/module[@Name='" + str + "']").Attributes["Address"].Value;
+                    XmlNodeList childNodes = this.doc.SelectSingleNode("/chip/module[@Name='" + module + "']").ChildNodes;
+                    string moduleBase = this.doc.SelectSingleNode("/chip/module[@Name='" + module + "']").Attributes["Address"].Value;
                     foreach (XmlNode node in childNodes)
                     {
-                        string str3 = node.Attributes["Address"].Value;
+                        string offset = node.Attributes["Address"].Value;
                         // Addresses containing '-' are skipped.
-                        if (!str3.Contains<char>('-'))
+                        if (!offset.Contains('-'))
                         {
                             // The address is the module base plus the register offset, printed as
                             // lowercase hex without a prefix. For example, a sum of 4132 gives
                             // "1024".
-                            string s = Convert.ToString((long) (this.mypub.strToHex(str2) + this.mypub.strToHex(str3)), 0x10);
-                            string str5 = this.mypub.op_port("11" + s, 7);
-                            if (str5.Substring(str5.Length - 2, 2) == "ee")
+                            string address = Convert.ToString(this.mypub.strToHex(moduleBase) + this.mypub.strToHex(offset), 16);
+                            string reply = this.mypub.op_port("11" + address, 7);
+                            if (reply.Substring(reply.Length - 2, 2) == "ee")
                             {
-                                list.Add(str + ",\t\t" + node.Attributes["Name"].Value + ",\t\t0x" + s + ",\t\t0x" + str5.Substring(4, 8));
+                                list.Add(module + ",\t\t" + node.Attributes["Name"].Value + ",\t\t0x" + address + ",\t\t0x" + reply.Substring(4, 8));
                             }
                         }
                     }
                 }
                 return list;
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
-                int num = this.mypub.uart.ReadTimeout;
-                MessageBox.Show(exception.Message + " : " + num.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(exception.Message + " : " + this.mypub.uart.ReadTimeout.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return list;
             }
         }
@@ -162,14 +153,12 @@ namespace CoolView
         private void button4_Click(object sender, EventArgs e)
         {
             // The box ends in a newline, and Mono's Find throws on the empty last line it gives.
-            foreach (string str in this.richTextBox_file.Lines.Where(l => l != ""))
+            foreach (string line in this.richTextBox_file.Lines.Where(l => l != ""))
             {
-                char[] separator = new char[] { ',' };
-                string[] strArray2 = str.Split(separator);
                 // Find returns the index of the first exact match of the whole file line in the
                 // register box, or -1 if there is none. A match therefore needs an identical value
                 // field as well.
-                MessageBox.Show(this.richTextBox_reg.Find(str).ToString());
+                MessageBox.Show(this.richTextBox_reg.Find(line).ToString());
             }
         }
 
@@ -194,58 +183,58 @@ namespace CoolView
             this.button4 = new Button();
             base.SuspendLayout();
             this.label1.AutoSize = true;
-            this.label1.Location = new Point(0x3a, 0x25);
+            this.label1.Location = new Point(58, 37);
             this.label1.Name = "label1";
-            this.label1.Size = new Size(0x59, 12);
+            this.label1.Size = new Size(89, 12);
             this.label1.TabIndex = 0;
             this.label1.Text = "寄存器中的数据";
-            this.richTextBox_reg.Location = new Point(0x2b, 0x52);
+            this.richTextBox_reg.Location = new Point(43, 82);
             this.richTextBox_reg.Name = "richTextBox_reg";
-            this.richTextBox_reg.Size = new Size(0x187, 0x13b);
+            this.richTextBox_reg.Size = new Size(391, 315);
             this.richTextBox_reg.TabIndex = 2;
             this.richTextBox_reg.Text = "";
-            this.button2.Location = new Point(0xf3, 0x1f3);
+            this.button2.Location = new Point(243, 499);
             this.button2.Name = "button2";
-            this.button2.Size = new Size(0x44, 0x17);
+            this.button2.Size = new Size(68, 23);
             this.button2.TabIndex = 5;
             this.button2.Text = "退出";
             this.button2.UseVisualStyleBackColor = true;
             this.button2.Click += new EventHandler(this.button2_Click);
-            this.button3.Location = new Point(0x63, 0x1a7);
+            this.button3.Location = new Point(99, 423);
             this.button3.Name = "button3";
-            this.button3.Size = new Size(0x4d, 0x15);
+            this.button3.Size = new Size(77, 21);
             this.button3.TabIndex = 6;
             this.button3.Text = "读取数据";
             this.button3.UseVisualStyleBackColor = true;
             this.button3.Click += new EventHandler(this.button3_Click);
             this.label2.AutoSize = true;
-            this.label2.Location = new Point(0x220, 0x25);
+            this.label2.Location = new Point(544, 37);
             this.label2.Name = "label2";
-            this.label2.Size = new Size(0x4d, 12);
+            this.label2.Size = new Size(77, 12);
             this.label2.TabIndex = 1;
             this.label2.Text = "文件中的数据";
             this.button1.Location = new Point(550, 420);
             this.button1.Name = "button1";
-            this.button1.Size = new Size(0x47, 0x1a);
+            this.button1.Size = new Size(71, 26);
             this.button1.TabIndex = 4;
             this.button1.Text = "打开文件";
             this.button1.UseVisualStyleBackColor = true;
             this.button1.Click += new EventHandler(this.button1_Click);
-            this.richTextBox_file.Location = new Point(0x219, 0x52);
+            this.richTextBox_file.Location = new Point(537, 82);
             this.richTextBox_file.Name = "richTextBox_file";
-            this.richTextBox_file.Size = new Size(0x194, 0x13a);
+            this.richTextBox_file.Size = new Size(404, 314);
             this.richTextBox_file.TabIndex = 3;
             this.richTextBox_file.Text = "";
-            this.button4.Location = new Point(470, 0x1f3);
+            this.button4.Location = new Point(470, 499);
             this.button4.Name = "button4";
-            this.button4.Size = new Size(0x5d, 0x26);
+            this.button4.Size = new Size(93, 38);
             this.button4.TabIndex = 0;
             this.button4.Text = "比较";
             this.button4.UseVisualStyleBackColor = true;
             this.button4.Click += new EventHandler(this.button4_Click);
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x3b9, 0x24b);
+            base.ClientSize = new Size(953, 587);
             base.Controls.Add(this.button4);
             base.Controls.Add(this.button3);
             base.Controls.Add(this.button2);

@@ -5,8 +5,6 @@ namespace CoolView
     using System;
     using System.Collections.Generic;
     using System.Drawing;
-    using System.Resources;
-    using System.Runtime.CompilerServices;
     using System.Threading;
     using System.Windows.Forms;
 
@@ -61,13 +59,9 @@ namespace CoolView
                 // Start stays disabled while a poller runs; Cancel enables it again.
                 this.button1.Enabled = false;
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 MessageBox.Show(exception.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            }
-            finally
-            {
             }
         }
 
@@ -119,7 +113,7 @@ namespace CoolView
                         int count = this.mypub.uartPrintInfo.Count;
                         while (num < count)
                         {
-                            this.temp = this.temp + this.mypub.uartPrintInfo[0];
+                            this.temp += this.mypub.uartPrintInfo[0];
                             this.mypub.uartPrintInfo.RemoveAt(0);
                             num++;
                         }
@@ -131,19 +125,19 @@ namespace CoolView
                             this.richTextBox1.Text = "";
                         });
                     }
-                    // The batch is kept in text, as the next pass or Clear resets temp before
+                    // The batch is copied out of temp, as the next pass or Clear resets temp before
                     // the UI thread may run the update.
-                    string text = this.temp;
+                    string batch = this.temp;
                     // Controls are only touched on the UI thread. BeginInvoke queues the update
                     // there without blocking the poller.
                     this.richTextBox1.BeginInvoke((MethodInvoker) delegate {
-                        // 0xfa0 is 4000 lines. Once the box grows past that, it is wiped before
-                        // the new batch is appended, which bounds its size.
-                        if (this.richTextBox1.Lines.Length > 0xfa0)
+                        // Once the box grows past 4000 lines, it is wiped before the new batch is
+                        // appended, which bounds its size.
+                        if (this.richTextBox1.Lines.Length > 4000)
                         {
                             this.richTextBox1.Text = "";
                         }
-                        this.richTextBox1.Text = this.richTextBox1.Text + text;
+                        this.richTextBox1.Text += batch;
                         // Moving the caret to the end lets ScrollToCaret keep the newest text in
                         // view.
                         this.richTextBox1.SelectionStart = this.richTextBox1.TextLength;
@@ -173,81 +167,81 @@ namespace CoolView
             this.button3 = new Button();
             this.statusStrip1.SuspendLayout();
             base.SuspendLayout();
-            this.button1.Location = new Point(0x1d1, 0x1e2);
+            this.button1.Location = new Point(465, 482);
             this.button1.Name = "button1";
-            this.button1.Size = new Size(0x57, 0x1d);
+            this.button1.Size = new Size(87, 29);
             this.button1.TabIndex = 1;
             this.button1.Text = "&Start";
             this.button1.UseVisualStyleBackColor = true;
             this.button1.Click += new EventHandler(this.button1_Click);
-            this.button2.Location = new Point(0x22e, 0x1e2);
+            this.button2.Location = new Point(558, 482);
             this.button2.Name = "button2";
-            this.button2.Size = new Size(0x5d, 0x1d);
+            this.button2.Size = new Size(93, 29);
             this.button2.TabIndex = 2;
             this.button2.Text = "Cancel";
             this.button2.UseVisualStyleBackColor = true;
             this.button2.Click += new EventHandler(this.button2_Click);
-            this.button5.Location = new Point(0x291, 0x1e2);
+            this.button5.Location = new Point(657, 482);
             this.button5.Name = "button5";
-            this.button5.Size = new Size(0x49, 0x1d);
+            this.button5.Size = new Size(73, 29);
             this.button5.TabIndex = 6;
             this.button5.Text = "&Clear";
             this.button5.UseVisualStyleBackColor = true;
             this.button5.Click += new EventHandler(this.button5_Click);
             this.statusStrip1.Items.AddRange(new ToolStripItem[] { this.toolStripStatusLabel_prog, this.toolStripStatusLabel1, this.toolStripStatusLabel2, this.toolStripStatusLabel_status, this.toolStripStatusLabel_sensor });
-            this.statusStrip1.Location = new Point(0, 0x205);
+            this.statusStrip1.Location = new Point(0, 517);
             this.statusStrip1.Name = "statusStrip1";
-            this.statusStrip1.Size = new Size(0x2e6, 0x16);
-            this.statusStrip1.TabIndex = 0x16;
+            this.statusStrip1.Size = new Size(742, 22);
+            this.statusStrip1.TabIndex = 22;
             this.statusStrip1.Text = "statusStrip1";
             this.toolStripStatusLabel_prog.Name = "toolStripStatusLabel_prog";
-            this.toolStripStatusLabel_prog.Size = new Size(0, 0x11);
+            this.toolStripStatusLabel_prog.Size = new Size(0, 17);
             this.toolStripStatusLabel1.Name = "toolStripStatusLabel1";
-            this.toolStripStatusLabel1.Size = new Size(0x297, 0x11);
+            this.toolStripStatusLabel1.Size = new Size(663, 17);
             this.toolStripStatusLabel1.Spring = true;
             this.toolStripStatusLabel2.DisplayStyle = ToolStripItemDisplayStyle.Image;
             this.toolStripStatusLabel2.Image = Resources.green;
             this.toolStripStatusLabel2.Name = "toolStripStatusLabel2";
-            this.toolStripStatusLabel2.Size = new Size(0x10, 0x11);
+            this.toolStripStatusLabel2.Size = new Size(16, 17);
             this.toolStripStatusLabel2.Text = "toolStripStatusLabel2";
             this.toolStripStatusLabel_status.Name = "toolStripStatusLabel_status";
-            this.toolStripStatusLabel_status.Size = new Size(0x30, 0x11);
+            this.toolStripStatusLabel_status.Size = new Size(48, 17);
             this.toolStripStatusLabel_status.Text = "Ready!";
             this.toolStripStatusLabel_sensor.Name = "toolStripStatusLabel_sensor";
-            this.toolStripStatusLabel_sensor.Size = new Size(0, 0x11);
-            this.textBox2.Location = new Point(0x17d, 0x1e7);
+            this.toolStripStatusLabel_sensor.Size = new Size(0, 17);
+            this.textBox2.Location = new Point(381, 487);
             this.textBox2.Name = "textBox2";
-            this.textBox2.Size = new Size(0x44, 0x15);
-            this.textBox2.TabIndex = 0x18;
+            this.textBox2.Size = new Size(68, 21);
+            this.textBox2.TabIndex = 24;
             this.textBox2.Text = "500";
             this.richTextBox1.Location = new Point(12, 12);
             this.richTextBox1.Name = "richTextBox1";
-            this.richTextBox1.Size = new Size(0x2ce, 0x1c7);
-            this.richTextBox1.TabIndex = 0x19;
+            this.richTextBox1.Size = new Size(718, 455);
+            this.richTextBox1.TabIndex = 25;
             this.richTextBox1.Text = "";
             this.label1.AutoSize = true;
             this.label1.Location = new Point(310, 490);
             this.label1.Name = "label1";
-            this.label1.Size = new Size(0x41, 12);
-            this.label1.TabIndex = 0x1a;
+            this.label1.Size = new Size(65, 12);
+            this.label1.TabIndex = 26;
             this.label1.Text = "刷新个数：";
             this.checkBox1.AutoSize = true;
-            this.checkBox1.Location = new Point(0x20, 0x1e9);
+            this.checkBox1.Location = new Point(32, 489);
             this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new Size(0x48, 0x10);
-            this.checkBox1.TabIndex = 0x1b;
+            this.checkBox1.Size = new Size(72, 16);
+            this.checkBox1.TabIndex = 27;
             this.checkBox1.Text = "保留历史";
             this.checkBox1.UseVisualStyleBackColor = true;
             this.button3.Image = Resources.font;
-            this.button3.Location = new Point(0xd6, 0x1d9);
+            this.button3.Location = new Point(214, 473);
             this.button3.Name = "button3";
-            this.button3.Size = new Size(0x48, 0x27);
-            this.button3.TabIndex = 0x1c;
+            this.button3.Size = new Size(72, 39);
+            this.button3.TabIndex = 28;
             this.button3.UseVisualStyleBackColor = true;
             this.button3.Click += new EventHandler(this.button3_Click);
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            this.ClientSize = new Size(0x2e6, 0x21b);
+            this.ClientSize = new Size(742, 539);
             base.Controls.Add(this.button3);
             base.Controls.Add(this.checkBox1);
             base.Controls.Add(this.label1);
@@ -284,13 +278,9 @@ namespace CoolView
                 this.startNewThread();
                 this.button1.Enabled = false;
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Exception exception = exception1;
                 MessageBox.Show(exception.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-            finally
-            {
             }
         }
 
