@@ -43,7 +43,7 @@ namespace tools
         List<Vector> key_point = new List<Vector>();
         List<Vector> point_set = new List<Vector>();
         DataTable gammaTab = new DataTable();
-        DataTable dt = new System.Data.DataTable();
+        DataTable dt = new DataTable();
 
         public Gamma()
         {
@@ -234,8 +234,6 @@ namespace tools
         {
             Graphics g = panel1.CreateGraphics();
             g.SmoothingMode = SmoothingMode.HighQuality;
-            Vector nV;
-           
             // The order matters: setPoints rebuilds point_set from key_point, and getGammaTable
             // reads point_set, so both must run before the curve is drawn.
             setPoints();
@@ -245,8 +243,7 @@ namespace tools
             Point[] points_arr = new Point[point_set.Count];
             for (int i = 0; i < point_set.Count; i++)
             {
-                nV = point_set[i] / scaler;
-                points_arr[i] = nV.ToPoint();
+                points_arr[i] = (point_set[i] / scaler).ToPoint();
             }
 
             g.DrawCurve(p, points_arr);
@@ -257,8 +254,7 @@ namespace tools
             // scaling.
             foreach (Vector point in key_point)
             {
-                Point[] rightp = point.getPolygon();
-                g.FillPolygon(Brushes.Blue, rightp);
+                g.FillPolygon(Brushes.Blue, point.getPolygon());
             }
             g.Dispose();
         }
@@ -303,7 +299,7 @@ namespace tools
             {
                 if (e.X > key_point[i - 1].X + 5 && e.Y > 0 && e.X < key_point[i].X - 5 && e.Y < this.Height)
                 {
-                    key_point.Insert(i, new Vector(e.Location.X, (double)e.Location.Y));
+                    key_point.Insert(i, new Vector(e.Location.X, e.Location.Y));
                     drag_All = true;
                     moveflag_All = i;
                     this.Cursor = Cursors.Hand;
@@ -346,14 +342,14 @@ namespace tools
         //鼠标移动
         private void panel1_MouseMove(object sender, MouseEventArgs e)
         {
-            bool rightP = false;
+            bool onPoint = false;
             for (int i = 0; i < key_point.Count; i++)
             {
                 Rectangle rec = new Rectangle(key_point[i].ToPoint().X - 2, key_point[i].ToPoint().Y - 2, 4, 4);
                 if (rec.Contains(e.Location))
-                    rightP = true;
+                    onPoint = true;
             }
-            if (rightP)
+            if (onPoint)
                 this.Cursor = Cursors.Hand;
             else
                 this.Cursor = Cursors.Default;
@@ -365,7 +361,7 @@ namespace tools
                 {
                     if (e.X > key_point[moveflag_All - 1].X + 2 && e.X < key_point[moveflag_All + 1].X - 2)
                     {
-                        key_point[moveflag_All] = new Vector(e.Location.X, (double)e.Location.Y);
+                        key_point[moveflag_All] = new Vector(e.Location.X, e.Location.Y);
                     }
                     else//中间点拖到了边界之外的时候自动删除这个关键点
                     {
@@ -377,8 +373,8 @@ namespace tools
                 }
                 // The end points keep their X and only move vertically. They also must stay more
                 // than 10 px clear of their single neighbour.
-                if (drag_All && moveflag_All == 0 && e.X < key_point[1].X - 10) key_point[0] = new Vector(key_point[0].X, (double)e.Location.Y);
-                if (drag_All && moveflag_All == key_point.Count - 1 && e.X > key_point[key_point.Count - 2].X + 10) key_point[moveflag_All] = new Vector(key_point[moveflag_All].X, (double)e.Location.Y);
+                if (drag_All && moveflag_All == 0 && e.X < key_point[1].X - 10) key_point[0] = new Vector(key_point[0].X, e.Location.Y);
+                if (drag_All && moveflag_All == key_point.Count - 1 && e.X > key_point[key_point.Count - 2].X + 10) key_point[moveflag_All] = new Vector(key_point[moveflag_All].X, e.Location.Y);
 
                 if (drag_All)
                 {
@@ -460,7 +456,7 @@ namespace tools
                     // gap as a mouse insert.
                     if (x > key_point[i - 1].X + 5 && y > 0 && x < key_point[i].X - 5 && y < this.Height)
                     {
-                        key_point.Insert(i, new Vector((double)x, (double)y));
+                        key_point.Insert(i, new Vector(x, y));
                         moveflag_All = i;
                         panel1.Invalidate();
                     }
@@ -498,11 +494,10 @@ namespace tools
 
             if (key_point.Count == 2)//两个关键点的时候直接设置n个数据点完成两个关键点之间的连接（线性）
             {
-                int n = 1;
                 // Each segment gets 4 samples per pixel of X span. For example, a span of 100 px
                 // gives n = 400 and 401 samples including both ends. When the span is zero, n is
                 // forced to 1 so that t = i / n never divides by zero.
-                n = (int)(key_point[1].X - key_point[0].X) * 4;
+                int n = (int)(key_point[1].X - key_point[0].X) * 4;
                 if (n == 0)
                     n = 1;
                 else if (n < 0)
@@ -525,9 +520,7 @@ namespace tools
                     // continuous slope.
                     Vector P_1 = controlPoint[i] * 2 / 3 + controlPoint[i + 1] / 3;
                     Vector P_2 = controlPoint[i] / 3 + controlPoint[i + 1] * 2 / 3;
-                    int n = 1;
-
-                    n = (int)(key_point[i + 1].X - key_point[i].X) * 4;
+                    int n = (int)(key_point[i + 1].X - key_point[i].X) * 4;
                     if (n == 0)
                         n = 1;
                     else if (n < 0)
@@ -775,16 +768,15 @@ namespace tools
             }
             // Each line of gammapath supplies one X position (the first comma field). Its Y is
             // taken from the nearest sampled curve point.
-            StreamReader sw = new StreamReader(gammapath);
+            StreamReader reader = new StreamReader(gammapath);
             int count = 0;
-            while (!sw.EndOfStream)
+            while (!reader.EndOfStream)
             {
-                string str = sw.ReadLine();
-                string[] str1 = str.Split(',');
+                string[] fields = reader.ReadLine().Split(',');
 
                 datarow = gammaTab.NewRow();
-                datarow[0] = str1[0];
-                datarow[1] = Math.Round(Convert.ToDouble(dataTable.Rows[choosepoints(Convert.ToInt32(str1[0]), point_set)][1].ToString()), 0);
+                datarow[0] = fields[0];
+                datarow[1] = Math.Round(Convert.ToDouble(dataTable.Rows[choosepoints(Convert.ToInt32(fields[0]), point_set)][1].ToString()), 0);
 
                 // Two consecutive rows share one register address. Rows 0 and 1 map to root+0, and
                 // rows 2 and 3 to root+4.
@@ -794,7 +786,7 @@ namespace tools
                 gammaTab.Rows.Add(datarow);
                 count++;
             }
-            sw.Close();
+            reader.Close();
             // For "52" a zero row is appended. With an odd number of lines from gammapath, this
             // fills the high half of the last register word.
             if (mypub.isp.ispName == "52")
@@ -819,9 +811,8 @@ namespace tools
             int i = 0;
             // This moves forward while the next point is at least as close to num as the current
             // one. It returns the index of the nearest point, which assumes pts is ordered by X.
-            // Ties go to the later index. For num 10 with X values 0, 8, 12, it returns index 1
-            // (distance 2 versus 2 favours index 2? no — |10-8|=2 ≥ |10-12|=2, so it returns index
-            // 2).
+            // Ties go to the later index. For num 10 with X values 0, 8, 12, it returns index 2
+            // (|10-8| = |10-12|).
             while (i < pts.Count - 1 && Math.Abs(num - pts[i].X) >= Math.Abs(num - pts[i + 1].X))
             {
                 i++;
@@ -838,38 +829,36 @@ namespace tools
                 return;
             }
      
-            OpenFileDialog saveFile = new OpenFileDialog();
-            saveFile.Filter = "Data 文件(*.dat)|*.dat|所有文件(*.*)|*.*";
-            saveFile.RestoreDirectory = true;
-            if (saveFile.ShowDialog() == DialogResult.OK)
+            OpenFileDialog openFile = new OpenFileDialog();
+            openFile.Filter = "Data 文件(*.dat)|*.dat|所有文件(*.*)|*.*";
+            openFile.RestoreDirectory = true;
+            if (openFile.ShowDialog() == DialogResult.OK)
             {
                 
                 List<Vector> kept = new List<Vector>(key_point);
                 key_point.Clear();
-                string fileName = saveFile.FileName;
-                StreamReader sw = new StreamReader(fileName);
-                int num=0;
+                StreamReader reader = new StreamReader(openFile.FileName);
+                int lineCount;
                 // The file must have at least this many lines (40 for "51e", otherwise 81), each
                 // in the form "X,Y,address". Key points are rebuilt from X and Y divided by
                 // scaler, with Y flipped against 512; a shorter or malformed file keeps the curve.
                 if (mypub.isp.ispName == "51e")
                 {
-                    num = 40;
+                    lineCount = 40;
                 }
                 else
                 {
-                    num = 81;
+                    lineCount = 81;
                 }
                 try
                 {
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < lineCount; i++)
                     {
-                        string str = sw.ReadLine();
-                        string[] str1 = str.Split(',');
-                        gammaTab.Rows[i][0] = str1[0];
-                        gammaTab.Rows[i][1] = str1[1];
-                        gammaTab.Rows[i][2] = str1[2];
-                        key_point.Add(new Vector(Convert.ToInt32(str1[0]) / scaler, 512 - Convert.ToInt32(str1[1]) / scaler));
+                        string[] fields = reader.ReadLine().Split(',');
+                        gammaTab.Rows[i][0] = fields[0];
+                        gammaTab.Rows[i][1] = fields[1];
+                        gammaTab.Rows[i][2] = fields[2];
+                        key_point.Add(new Vector(Convert.ToInt32(fields[0]) / scaler, 512 - Convert.ToInt32(fields[1]) / scaler));
                     }
                 }
                 catch (Exception ex)
@@ -880,7 +869,7 @@ namespace tools
                 }
                 finally
                 {
-                    sw.Close();
+                    reader.Close();
                 }
                 set_table();
                 panel1.Invalidate();
@@ -907,8 +896,7 @@ namespace tools
             saveFile.RestoreDirectory = true;
             if (saveFile.ShowDialog() == DialogResult.OK)
             {
-                string fileName = saveFile.FileName;
-                StreamWriter sw = new StreamWriter(fileName);
+                StreamWriter sw = new StreamWriter(saveFile.FileName);
                 // Every row except the zero row "52" appends is written as "X,Y,address". The packed
                 // register dump follows after them, using the same packing as set_gamma.
                 for (int i = 0; i < gammaTab.Rows.Count - (mypub.isp.ispName == "52" ? 1 : 0); i++)
@@ -963,8 +951,8 @@ namespace tools
                     {
                         if (comboBox1.SelectedIndex == 0)
                         {
-                            string strRegArrdess = Convert.ToString((mypub.strToHex("0x10001e10") + j * 4), 16).PadLeft(8, '0');
-                            ret = mypub.op_port("11" + strRegArrdess, 7);
+                            string strRegAddress = Convert.ToString((mypub.strToHex("0x10001e10") + j * 4), 16).PadLeft(8, '0');
+                            ret = mypub.op_port("11" + strRegAddress, 7);
                             // The reply carries the high half at characters 4–7 and the low half
                             // at characters 8–11. Y gamma values are shifted left by 2 to undo the
                             // shift applied on write.
@@ -973,7 +961,7 @@ namespace tools
                         }
                         else
                         {
-                            string strRegArrdess = Convert.ToString((mypub.strToHex("0x10001eb4") + j * 4), 16).PadLeft(8, '0');
+                            string strRegAddress = Convert.ToString((mypub.strToHex("0x10001eb4") + j * 4), 16).PadLeft(8, '0');
                             ret = mypub.op_port("11" + gammaTab.Rows[j * 2][3].ToString(), 7);
                             gammaTab.Rows[j * 2][1] = mypub.strToHex("0x" + ret.Substring(8, 4)).ToString();
                             gammaTab.Rows[j * 2 + 1][1] = mypub.strToHex("0x" + ret.Substring(4, 4)).ToString();
@@ -1021,10 +1009,6 @@ namespace tools
                 key_point.Add(new Vector(0, 512));
                 key_point.Add(new Vector(512, 0));
                 MessageBox.Show(ex.Message + " : " + mypub.uart.ReadTimeout.ToString() + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-            finally
-            {
-
             }
         }
     }
@@ -1081,11 +1065,11 @@ namespace tools
         /// </summary>
         public static bool operator ==(Vector v1, Vector v2)
         {
-            return true ? v1.X == v2.X && v1.Y == v2.Y : false;
+            return v1.X == v2.X && v1.Y == v2.Y;
         }
         public static bool operator !=(Vector v1, Vector v2)
         {
-            return true ? v1.X != v2.X || v1.Y != v2.Y : false;
+            return v1.X != v2.X || v1.Y != v2.Y;
         }
         public double X
         {

@@ -23,8 +23,8 @@ namespace tools
         string LTMtableAddress = "91280800";
         double x_scaler = 65536, y_scaler = 4096;
         private bool drag_All = false;
-        // Mended: left null until the first 设置, so every paint before it threw in drawErrorPoint
-        // and the window was lost; it now starts as the reset value getLTMData gives it.
+        // Starts as the reset value getLTMData gives it, so paints before the first 设置 have a
+        // point to draw.
         Vector errorPoint = new Vector(-1, -1);
         private List<Vector> key_point = new List<Vector>();
         private int moveflag_All;
@@ -185,13 +185,12 @@ namespace tools
             Graphics g = panel1.CreateGraphics();
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality; //设置平滑
 
-            System.Drawing.Point[] point = new Point[key_point.Count];
+            System.Drawing.Point[] points = new Point[key_point.Count];
             for (int i = 0; i < key_point.Count; i++)
             {
-                Vector v2 = new Vector(key_point[i].X, key_point[i].Y);
-                point[i] = v2.ToPoint();
+                points[i] = key_point[i].ToPoint();
             }
-            g.DrawCurve(p, point);
+            g.DrawCurve(p, points);
             foreach (Vector kp in key_point)
             {
                 System.Drawing.Point[] polygon = kp.getPolygon();
@@ -203,8 +202,7 @@ namespace tools
         void drawErrorPoint()
         {
             Graphics g = panel1.CreateGraphics();
-            System.Drawing.Point[] point = errorPoint.getPolygon();
-            g.FillPolygon(Brushes.Red, point);
+            g.FillPolygon(Brushes.Red, errorPoint.getPolygon());
             g.Dispose();
         }
 
@@ -307,22 +305,21 @@ namespace tools
                 point_set.Add(key_point[0]);
             if (key_point.Count == 2)
             {
-                int n = 1;
                 // The cast binds before the multiply, so the pixel gap is truncated first: a gap
                 // of 3.7 px gives 3*200 = 600 steps.
-                n = (int)(key_point[1].X - key_point[0].X) * 200;
+                int n = (int)(key_point[1].X - key_point[0].X) * 200;
                 if (n == 0)
                     n = 1;
                 if (n < 0) n = -n;
                 // With n+1 samples, t runs from 0 to 1 inclusive, so both end points are included.
                 for (int i = 0; i < n+1; i++)
                 {
-                    double t = (double)i / (double)n;
+                    double t = (double)i / n;
                     Vector v = (1 - t) * key_point[0] + t * key_point[1];
                     // Pixels are normalised to 0..1 and Y is flipped, because panel Y grows
                     // downward and curve Y grows upward.
-                    double vx = ((Vector)v).X / panel1.Width;
-                    double vy = 1 - ((Vector)v).Y / panel1.Height;
+                    double vx = v.X / panel1.Width;
+                    double vy = 1 - v.Y / panel1.Height;
                     point_set.Add(new Vector(vx.LimitToRange(0, 1), vy.LimitToRange(0, 1)));
                 }
             }
@@ -353,10 +350,10 @@ namespace tools
                     if (n < 0) n = -n;
                     for (int j = 0; j < n+1; j++)
                     {
-                        double t = (double)j / (double)n;
+                        double t = (double)j / n;
                         Vector v=(1 - t) * (1 - t) * (1 - t) * key_point[i]+3*(1-t) * (1 - t) * t* _bc1+3*(1-t)*t*t* _bc2+t*t*t* key_point[i + 1];
-                        double vx = ((Vector)v).X / panel1.Width;
-                        double vy = 1 - ((Vector)v).Y / panel1.Height;
+                        double vx = v.X / panel1.Width;
+                        double vy = 1 - v.Y / panel1.Height;
                         // Abs and the clamp keep any overshoot of the cubic inside 0..1 before
                         // lookup.
                         point_set.Add(new Vector(Math.Abs(vx).LimitToRange(0, 1), Math.Abs(vy).LimitToRange(0, 1)));
@@ -458,8 +455,7 @@ namespace tools
                 }
             }
 
-            Rectangle rect;
-            rect = new Rectangle(e.X - 5, e.Y - 5, 10, 10);
+            Rectangle rect = new Rectangle(e.X - 5, e.Y - 5, 10, 10);
             // A click within 5 px of an existing point selects it instead. A later match overrides
             // an earlier one.
             for (int i = 0; i < key_point.Count; i++)
@@ -488,14 +484,14 @@ namespace tools
 
         private void panel1_MouseMove(object sender, MouseEventArgs e)
         {
-            bool changeFlag = false;
+            bool onPoint = false;
             for (int i = 0; i < key_point.Count; i++)
             {
-                Rectangle rect2 = new Rectangle(key_point[i].ToPoint().X - 2, key_point[i].ToPoint().Y - 2, 4, 4);
-                if (rect2.Contains(e.Location))
-                    changeFlag = true;
+                Rectangle rect = new Rectangle(key_point[i].ToPoint().X - 2, key_point[i].ToPoint().Y - 2, 4, 4);
+                if (rect.Contains(e.Location))
+                    onPoint = true;
             }
-            if (changeFlag)
+            if (onPoint)
                 this.Cursor = Cursors.Hand;
             else
                 this.Cursor = Cursors.Default;
@@ -559,9 +555,8 @@ namespace tools
             string buffer = "";
             foreach (KeyValuePair<string, string> line in ltmData)
             {
-                string setString = "";
                 // Each device command is "10", then the 8-digit address, then the 8-digit word.
-                setString = "10" + line.Key.PadLeft(8, '0') + line.Value.PadLeft(8, '0');
+                string setString = "10" + line.Key.PadLeft(8, '0') + line.Value.PadLeft(8, '0');
                 fileStr += "0x" + line.Key + "\t\t0x" + line.Value + ",\n";
                 buffer+= mypub.op_port(setString, 1);
             }
@@ -599,46 +594,44 @@ namespace tools
             fileSave.RestoreDirectory = true;
             if (fileSave.ShowDialog() == DialogResult.OK)
             {
-                string localFilePath = fileSave.FileName;
-                StreamWriter sss = new StreamWriter(localFilePath);
+                StreamWriter sw = new StreamWriter(fileSave.FileName);
                 // Saved lines start with "X,Y,address" in table scale, which is the form button3
                 // reads back as key points.
                 foreach (KeyValuePair<Vector, string> line in ltmVector)
                 {
-                    sss.WriteLine(line.Key.X + "," + line.Key.Y + "," + line.Value);
+                    sw.WriteLine(line.Key.X + "," + line.Key.Y + "," + line.Value);
                 }
                 // The blank line ends the point list for the loader, since it splits into fewer
                 // than two fields.
-                sss.WriteLine();
-                sss.WriteLine();
+                sw.WriteLine();
+                sw.WriteLine();
                 foreach (KeyValuePair<string, string> line in ltmData)
                 {
-                    sss.WriteLine("0x" + line.Key + ",\t\t" + line.Value);
+                    sw.WriteLine("0x" + line.Key + ",\t\t" + line.Value);
                 }
                 foreach (KeyValuePair<string, string> line in ltmData)
                 {
                     // Each word is written low half first, then high half, which is the order the
                     // samples were produced.
-                    sss.WriteLine("0x" + line.Value.Substring(4, 4) + ", 0x" + line.Value.Substring(0, 4) + ",");
+                    sw.WriteLine("0x" + line.Value.Substring(4, 4) + ", 0x" + line.Value.Substring(0, 4) + ",");
                 }
-                sss.WriteLine("0x0fff,");
-                sss.WriteLine();
-                sss.Close();
+                sw.WriteLine("0x0fff,");
+                sw.WriteLine();
+                sw.Close();
             }
         }
 
     
         private void button3_Click(object sender, EventArgs e)
         {
-            OpenFileDialog file = new OpenFileDialog();
-            file.Filter = "Data 文件(*.dat)|*.dat|所有文件(*.*)|*.*";
-            file.RestoreDirectory = true;
-            if (file.ShowDialog() == DialogResult.OK)
+            OpenFileDialog openFile = new OpenFileDialog();
+            openFile.Filter = "Data 文件(*.dat)|*.dat|所有文件(*.*)|*.*";
+            openFile.RestoreDirectory = true;
+            if (openFile.ShowDialog() == DialogResult.OK)
             {
                 List<Vector> kept = new List<Vector>(key_point);
                 key_point.Clear();
-                string localFilePath = file.FileName;
-                StreamReader file_lut = new StreamReader(localFilePath);
+                StreamReader file_lut = new StreamReader(openFile.FileName);
                 try
                 {
                     for (int i = 0; i < 256; i++)

@@ -58,14 +58,14 @@ namespace tools
                 {
                     // The key is the parent text plus the node text, because "常规" and "高级" appear
                     // under several parents. For example, "自动曝光控制" + "常规" gives "自动曝光控制常规".
-                    string s;
+                    string key;
                     if (e.Node.Parent != null)
-                        s = e.Node.Parent.Text + e.Node.Text;
+                        key = e.Node.Parent.Text + e.Node.Text;
                     else
-                        s = e.Node.Text;
+                        key = e.Node.Text;
 
 
-                    switch (s)
+                    switch (key)
                     {
                         case "自动曝光控制常规":
                             // panel1 holds at most one hosted form, so the current one is closed
@@ -121,10 +121,10 @@ namespace tools
                             }
                             else if (mypub.isp?.ispName == "52")
                             {
-                                Form awb_adv = new VALTEVIO.AWB_adv();
+                                VALTEVIO.AWB_adv awb_adv = new VALTEVIO.AWB_adv();
                                 awb_adv.TopLevel = false;
                                 awb_adv.Parent = this.panel1;
-                                ((VALTEVIO.AWB_adv)awb_adv).mypub = this.mypub;
+                                awb_adv.mypub = this.mypub;
                                 awb_adv.Show();
                             }
 
@@ -137,10 +137,10 @@ namespace tools
 
                             if (mypub.isp?.ispName == "51e")
                             {
-                                Form L = new FH51E.CCM_L();
-                                L.TopLevel = false;
-                                L.Parent = this.panel1;
-                                L.Show();
+                                Form ccm_l = new FH51E.CCM_L();
+                                ccm_l.TopLevel = false;
+                                ccm_l.Parent = this.panel1;
+                                ccm_l.Show();
                             }
                             else if (mypub.isp?.ispName == "52")
                             {
@@ -158,10 +158,10 @@ namespace tools
 
                             if (mypub.isp?.ispName == "51e")
                             {
-                                Form R = new FH51E.CCM_R();
-                                R.TopLevel = false;
-                                R.Parent = this.panel1;
-                                R.Show();
+                                Form ccm_r = new FH51E.CCM_R();
+                                ccm_r.TopLevel = false;
+                                ccm_r.Parent = this.panel1;
+                                ccm_r.Show();
                             }
                             else if (mypub.isp?.ispName == "52")
                             {
@@ -285,8 +285,7 @@ namespace tools
         {
             Setport setport = new Setport();
             setport.mypub = this.mypub;
-            DialogResult dr = setport.ShowDialog();
-            if (dr == DialogResult.OK)
+            if (setport.ShowDialog() == DialogResult.OK)
             {
                 // Pending bytes from the previous port are dropped before the port is reconfigured
                 // and the chip is probed again.
@@ -313,11 +312,7 @@ namespace tools
         private void wIFIToolStripMenuItem_Click(object sender, EventArgs e)
         {
             CoolView.Setwifi set_wifi=new CoolView.Setwifi ();
-            DialogResult dr = set_wifi.ShowDialog();
-            if (dr == DialogResult.OK)
-            {
-                
-            }
+            set_wifi.ShowDialog();
 
         }
 
@@ -347,9 +342,6 @@ namespace tools
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message + " : " + mypub.uart.ReadTimeout + " ms", "连接错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-            finally
-            {
             }
         }
 
@@ -445,13 +437,13 @@ namespace tools
 
         private void 版本ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            About a = new About();
-            a.ShowDialog();
+            About about = new About();
+            about.ShowDialog();
         }
 
         private void 驱动写入ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Same null guard as the upgrade handlers, placed ahead of any ispName comparison.
+            // A null isp means no chip answered; the ispName checks below need one.
             if (mypub.isp == null)
             {
                 MessageBox.Show("没有找到符合的芯片", "读取错误", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -662,8 +654,7 @@ namespace tools
             // The batch file is resolved against the current directory, not the executable's
             // folder. The user confirms loading has finished before the flash write starts.
             System.Diagnostics.Process.Start(System.Environment.CurrentDirectory + "\\load_image\\double-click.bat", "");
-            DialogResult dr = MessageBox.Show("是否加载完毕？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
-            if (dr == DialogResult.Yes)
+            if (MessageBox.Show("是否加载完毕？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
             {
                 mypub.uartBuffer.Clear();
                 mypub.uartReceivedData.Clear();
@@ -729,9 +720,9 @@ namespace tools
         private void 命令行ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // The command line has no opened check, so several instances can be open at once.
-            Form b = new ScriptParser.CommandLine();
-            ((ScriptParser.CommandLine)b).mypub = this.mypub;
-            b.Show();
+            ScriptParser.CommandLine commandLine = new ScriptParser.CommandLine();
+            commandLine.mypub = this.mypub;
+            commandLine.Show();
         }
 
         private void lTM曲线调整ToolStripMenuItem_Click(object sender, EventArgs e)
