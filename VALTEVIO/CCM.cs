@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace VALTEVIO
 {
     /// <summary>
-    /// 色彩校正 window. Nothing in the program fixes what it shows, so it shows nothing more.
+    /// 色彩校正 window, empty.
     /// </summary>
     public class CCM : Form
     {
@@ -20,7 +20,7 @@ namespace VALTEVIO
             base.SuspendLayout();
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x1c2, 0x12c);
+            base.ClientSize = new Size(450, 300);
             base.Name = "CCM";
             this.Text = "色彩校正";
             base.ResumeLayout(false);

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace tools
 {
     /// <summary>
-    /// Sensor读写 window. Nothing in the program fixes what it shows, so it shows nothing more.
+    /// Sensor读写 window, empty; opened is set while it is shown.
     /// </summary>
     public class Sensor : Form
     {
@@ -21,7 +21,7 @@ namespace tools
             base.SuspendLayout();
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x1c2, 0x12c);
+            base.ClientSize = new Size(450, 300);
             base.Name = "Sensor";
             this.Text = "Sensor读写";
             base.Load += (sender, e) => opened = true;

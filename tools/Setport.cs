@@ -55,10 +55,10 @@ namespace tools
             if (File.Exists(this.mypub.portpath))
             {
                 string[] variables = File.ReadAllLines(this.mypub.portpath)[0].Split(new char[] { ',' });
-                Control[] f = this.fields();
-                for (int i = 0; i < f.Length && i < variables.Length; i++)
+                Control[] controls = this.fields();
+                for (int i = 0; i < controls.Length && i < variables.Length; i++)
                 {
-                    f[i].Text = variables[i];
+                    controls[i].Text = variables[i];
                 }
             }
         }
@@ -67,15 +67,15 @@ namespace tools
         {
             // set_port splits the line at commas and converts baud, data bits and timeout to
             // numbers, so an empty field, a comma or a non-number there would leave it unusable.
-            Control[] f = this.fields();
-            string[] variables = new string[f.Length];
+            Control[] controls = this.fields();
+            string[] variables = new string[controls.Length];
             bool ok = true;
-            for (int i = 0; i < f.Length; i++)
+            for (int i = 0; i < controls.Length; i++)
             {
                 int n;
-                variables[i] = f[i].Text.Trim();
+                variables[i] = controls[i].Text.Trim();
                 bool bad = variables[i] == "" || variables[i].Contains(",") || ((i == 1 || i == 3 || i == 5) && !int.TryParse(variables[i], out n));
-                this.errorProvider1.SetError(f[i], bad ? "请输入正确的值" : "");
+                this.errorProvider1.SetError(controls[i], bad ? "请输入正确的值" : "");
                 ok &= !bad;
             }
             if (!ok)
@@ -117,75 +117,75 @@ namespace tools
             this.button_cancel = new Button();
             base.SuspendLayout();
             this.label1.AutoSize = true;
-            this.label1.Location = new Point(0x18, 0x12);
+            this.label1.Location = new Point(24, 18);
             this.label1.Name = "label1";
             this.label1.Text = "串口：";
             this.label2.AutoSize = true;
-            this.label2.Location = new Point(0x18, 0x2e);
+            this.label2.Location = new Point(24, 46);
             this.label2.Name = "label2";
             this.label2.Text = "波特率：";
             this.label3.AutoSize = true;
-            this.label3.Location = new Point(0x18, 0x4a);
+            this.label3.Location = new Point(24, 74);
             this.label3.Name = "label3";
             this.label3.Text = "校验位：";
             this.label4.AutoSize = true;
-            this.label4.Location = new Point(0x18, 0x66);
+            this.label4.Location = new Point(24, 102);
             this.label4.Name = "label4";
             this.label4.Text = "数据位：";
             this.label5.AutoSize = true;
-            this.label5.Location = new Point(0x18, 0x82);
+            this.label5.Location = new Point(24, 130);
             this.label5.Name = "label5";
             this.label5.Text = "停止位：";
             this.label6.AutoSize = true;
-            this.label6.Location = new Point(0x18, 0x9e);
+            this.label6.Location = new Point(24, 158);
             this.label6.Name = "label6";
             this.label6.Text = "超时(ms)：";
             this.label7.AutoSize = true;
-            this.label7.Location = new Point(0x18, 0xba);
+            this.label7.Location = new Point(24, 186);
             this.label7.Name = "label7";
             this.label7.Text = "GRMON串口：";
-            this.comboBox_port.Location = new Point(0x60, 0x0f);
+            this.comboBox_port.Location = new Point(96, 15);
             this.comboBox_port.Name = "comboBox_port";
-            this.comboBox_port.Size = new Size(0x90, 20);
+            this.comboBox_port.Size = new Size(144, 20);
             this.comboBox_port.TabIndex = 0;
-            this.comboBox_baud.Location = new Point(0x60, 0x2b);
+            this.comboBox_baud.Location = new Point(96, 43);
             this.comboBox_baud.Name = "comboBox_baud";
-            this.comboBox_baud.Size = new Size(0x90, 20);
+            this.comboBox_baud.Size = new Size(144, 20);
             this.comboBox_baud.TabIndex = 1;
             this.comboBox_parity.Items.AddRange(new object[] { "NONE", "ODD", "EVEN", "MARK", "SPACE" });
-            this.comboBox_parity.Location = new Point(0x60, 0x47);
+            this.comboBox_parity.Location = new Point(96, 71);
             this.comboBox_parity.Name = "comboBox_parity";
-            this.comboBox_parity.Size = new Size(0x90, 20);
+            this.comboBox_parity.Size = new Size(144, 20);
             this.comboBox_parity.TabIndex = 2;
             this.comboBox_databits.Items.AddRange(new object[] { "5", "6", "7", "8" });
-            this.comboBox_databits.Location = new Point(0x60, 0x63);
+            this.comboBox_databits.Location = new Point(96, 99);
             this.comboBox_databits.Name = "comboBox_databits";
-            this.comboBox_databits.Size = new Size(0x90, 20);
+            this.comboBox_databits.Size = new Size(144, 20);
             this.comboBox_databits.TabIndex = 3;
             this.comboBox_stopbits.Items.AddRange(new object[] { "1", "1.5", "2" });
-            this.comboBox_stopbits.Location = new Point(0x60, 0x7f);
+            this.comboBox_stopbits.Location = new Point(96, 127);
             this.comboBox_stopbits.Name = "comboBox_stopbits";
-            this.comboBox_stopbits.Size = new Size(0x90, 20);
+            this.comboBox_stopbits.Size = new Size(144, 20);
             this.comboBox_stopbits.TabIndex = 4;
-            this.textBox_timeout.Location = new Point(0x60, 0x9b);
+            this.textBox_timeout.Location = new Point(96, 155);
             this.textBox_timeout.Name = "textBox_timeout";
-            this.textBox_timeout.Size = new Size(0x90, 0x15);
+            this.textBox_timeout.Size = new Size(144, 21);
             this.textBox_timeout.TabIndex = 5;
-            this.comboBox_grmon.Location = new Point(0x60, 0xb7);
+            this.comboBox_grmon.Location = new Point(96, 183);
             this.comboBox_grmon.Name = "comboBox_grmon";
-            this.comboBox_grmon.Size = new Size(0x90, 20);
+            this.comboBox_grmon.Size = new Size(144, 20);
             this.comboBox_grmon.TabIndex = 6;
-            this.button_ok.Location = new Point(0x2a, 0xde);
+            this.button_ok.Location = new Point(42, 222);
             this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new Size(0x4b, 0x17);
+            this.button_ok.Size = new Size(75, 23);
             this.button_ok.TabIndex = 7;
             this.button_ok.Text = "确定";
             this.button_ok.UseVisualStyleBackColor = true;
             this.button_ok.Click += new EventHandler(this.button_ok_Click);
             this.button_cancel.DialogResult = DialogResult.Cancel;
-            this.button_cancel.Location = new Point(0x8a, 0xde);
+            this.button_cancel.Location = new Point(138, 222);
             this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new Size(0x4b, 0x17);
+            this.button_cancel.Size = new Size(75, 23);
             this.button_cancel.TabIndex = 8;
             this.button_cancel.Text = "取消";
             this.button_cancel.UseVisualStyleBackColor = true;
@@ -193,7 +193,7 @@ namespace tools
             base.CancelButton = this.button_cancel;
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x112, 0x104);
+            base.ClientSize = new Size(274, 260);
             base.Controls.Add(this.button_cancel);
             base.Controls.Add(this.button_ok);
             base.Controls.Add(this.comboBox_grmon);

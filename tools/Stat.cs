@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace tools
 {
     /// <summary>
-    /// 数据统计 window. Nothing in the program fixes what it shows, so it shows nothing more.
+    /// 数据统计 window, empty; opened is set while it is shown.
     /// </summary>
     public class Stat : Form
     {
@@ -21,7 +21,7 @@ namespace tools
             base.SuspendLayout();
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x1c2, 0x12c);
+            base.ClientSize = new Size(450, 300);
             base.Name = "Stat";
             this.Text = "数据统计";
             base.Load += (sender, e) => opened = true;

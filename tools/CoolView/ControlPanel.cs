@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace CoolView
 {
     /// <summary>
-    /// Control Pad window. Nothing in the program fixes what it shows, so it shows nothing more.
+    /// Control Pad window, empty; opened is set while it is shown.
     /// </summary>
     public class ControlPanel : Form
     {
@@ -21,7 +21,7 @@ namespace CoolView
             base.SuspendLayout();
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x1c2, 0x12c);
+            base.ClientSize = new Size(450, 300);
             base.Name = "ControlPanel";
             this.Text = "Control Pad";
             base.Load += (sender, e) => opened = true;

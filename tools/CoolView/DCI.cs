@@ -33,20 +33,20 @@ namespace CoolView
 
         private void button_send_Click(object sender, EventArgs e)
         {
-            TextBox[] f = new TextBox[] { this.textBox_p0, this.textBox_p1, this.textBox_p2, this.textBox_p3, this.textBox_cmd };
-            int[] v = new int[f.Length];
+            TextBox[] boxes = new TextBox[] { this.textBox_p0, this.textBox_p1, this.textBox_p2, this.textBox_p3, this.textBox_cmd };
+            int[] values = new int[boxes.Length];
             bool ok = true;
-            for (int i = 0; i < f.Length; i++)
+            for (int i = 0; i < boxes.Length; i++)
             {
-                bool bad = !int.TryParse(f[i].Text.Trim(), out v[i]);
-                this.errorProvider1.SetError(f[i], bad ? "请输入整数" : "");
+                bool bad = !int.TryParse(boxes[i].Text.Trim(), out values[i]);
+                this.errorProvider1.SetError(boxes[i], bad ? "请输入整数" : "");
                 ok &= !bad;
             }
             if (!ok)
                 return;
             try
             {
-                this.mypub.dciControl(v[0], v[1], v[2], v[3], v[4]);
+                this.mypub.dciControl(values[0], values[1], values[2], values[3], values[4]);
             }
             catch (Exception ex)
             {
@@ -80,59 +80,59 @@ namespace CoolView
             this.button_send = new Button();
             base.SuspendLayout();
             this.label1.AutoSize = true;
-            this.label1.Location = new Point(0x18, 0x12);
+            this.label1.Location = new Point(24, 18);
             this.label1.Name = "label1";
             this.label1.Text = "参数0：";
             this.label2.AutoSize = true;
-            this.label2.Location = new Point(0x18, 0x2e);
+            this.label2.Location = new Point(24, 46);
             this.label2.Name = "label2";
             this.label2.Text = "参数1：";
             this.label3.AutoSize = true;
-            this.label3.Location = new Point(0x18, 0x4a);
+            this.label3.Location = new Point(24, 74);
             this.label3.Name = "label3";
             this.label3.Text = "参数2：";
             this.label4.AutoSize = true;
-            this.label4.Location = new Point(0x18, 0x66);
+            this.label4.Location = new Point(24, 102);
             this.label4.Name = "label4";
             this.label4.Text = "参数3：";
             this.label5.AutoSize = true;
-            this.label5.Location = new Point(0x18, 0x82);
+            this.label5.Location = new Point(24, 130);
             this.label5.Name = "label5";
             this.label5.Text = "命令：";
-            this.textBox_p0.Location = new Point(0x60, 0x0f);
+            this.textBox_p0.Location = new Point(96, 15);
             this.textBox_p0.Name = "textBox_p0";
-            this.textBox_p0.Size = new Size(0x90, 0x15);
+            this.textBox_p0.Size = new Size(144, 21);
             this.textBox_p0.TabIndex = 0;
             this.textBox_p0.Text = "0";
-            this.textBox_p1.Location = new Point(0x60, 0x2b);
+            this.textBox_p1.Location = new Point(96, 43);
             this.textBox_p1.Name = "textBox_p1";
-            this.textBox_p1.Size = new Size(0x90, 0x15);
+            this.textBox_p1.Size = new Size(144, 21);
             this.textBox_p1.TabIndex = 1;
             this.textBox_p1.Text = "0";
-            this.textBox_p2.Location = new Point(0x60, 0x47);
+            this.textBox_p2.Location = new Point(96, 71);
             this.textBox_p2.Name = "textBox_p2";
-            this.textBox_p2.Size = new Size(0x90, 0x15);
+            this.textBox_p2.Size = new Size(144, 21);
             this.textBox_p2.TabIndex = 2;
             this.textBox_p2.Text = "0";
-            this.textBox_p3.Location = new Point(0x60, 0x63);
+            this.textBox_p3.Location = new Point(96, 99);
             this.textBox_p3.Name = "textBox_p3";
-            this.textBox_p3.Size = new Size(0x90, 0x15);
+            this.textBox_p3.Size = new Size(144, 21);
             this.textBox_p3.TabIndex = 3;
             this.textBox_p3.Text = "0";
-            this.textBox_cmd.Location = new Point(0x60, 0x7f);
+            this.textBox_cmd.Location = new Point(96, 127);
             this.textBox_cmd.Name = "textBox_cmd";
-            this.textBox_cmd.Size = new Size(0x90, 0x15);
+            this.textBox_cmd.Size = new Size(144, 21);
             this.textBox_cmd.TabIndex = 4;
-            this.button_send.Location = new Point(0x5a, 0xa6);
+            this.button_send.Location = new Point(90, 166);
             this.button_send.Name = "button_send";
-            this.button_send.Size = new Size(0x4b, 0x17);
+            this.button_send.Size = new Size(75, 23);
             this.button_send.TabIndex = 5;
             this.button_send.Text = "发送";
             this.button_send.UseVisualStyleBackColor = true;
             this.button_send.Click += new EventHandler(this.button_send_Click);
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x112, 0xcc);
+            base.ClientSize = new Size(274, 204);
             base.Controls.Add(this.button_send);
             base.Controls.Add(this.textBox_cmd);
             base.Controls.Add(this.textBox_p3);

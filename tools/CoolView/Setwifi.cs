@@ -34,10 +34,10 @@ namespace CoolView
             if (File.Exists(this.mypub.wifipath))
             {
                 string[] variables = File.ReadAllLines(this.mypub.wifipath)[0].Split(new char[] { ',' });
-                TextBox[] f = new TextBox[] { this.textBox_remoteip, this.textBox_localport, this.textBox_remoteport };
-                for (int i = 0; i < f.Length && i < variables.Length; i++)
+                TextBox[] boxes = new TextBox[] { this.textBox_remoteip, this.textBox_localport, this.textBox_remoteport };
+                for (int i = 0; i < boxes.Length && i < variables.Length; i++)
                 {
-                    f[i].Text = variables[i];
+                    boxes[i].Text = variables[i];
                 }
             }
         }
@@ -84,40 +84,40 @@ namespace CoolView
             this.button_cancel = new Button();
             base.SuspendLayout();
             this.label1.AutoSize = true;
-            this.label1.Location = new Point(0x18, 0x12);
+            this.label1.Location = new Point(24, 18);
             this.label1.Name = "label1";
             this.label1.Text = "远程IP：";
             this.label2.AutoSize = true;
-            this.label2.Location = new Point(0x18, 0x2e);
+            this.label2.Location = new Point(24, 46);
             this.label2.Name = "label2";
             this.label2.Text = "本地端口：";
             this.label3.AutoSize = true;
-            this.label3.Location = new Point(0x18, 0x4a);
+            this.label3.Location = new Point(24, 74);
             this.label3.Name = "label3";
             this.label3.Text = "远程端口：";
-            this.textBox_remoteip.Location = new Point(0x60, 0x0f);
+            this.textBox_remoteip.Location = new Point(96, 15);
             this.textBox_remoteip.Name = "textBox_remoteip";
-            this.textBox_remoteip.Size = new Size(0x90, 0x15);
+            this.textBox_remoteip.Size = new Size(144, 21);
             this.textBox_remoteip.TabIndex = 0;
-            this.textBox_localport.Location = new Point(0x60, 0x2b);
+            this.textBox_localport.Location = new Point(96, 43);
             this.textBox_localport.Name = "textBox_localport";
-            this.textBox_localport.Size = new Size(0x90, 0x15);
+            this.textBox_localport.Size = new Size(144, 21);
             this.textBox_localport.TabIndex = 1;
-            this.textBox_remoteport.Location = new Point(0x60, 0x47);
+            this.textBox_remoteport.Location = new Point(96, 71);
             this.textBox_remoteport.Name = "textBox_remoteport";
-            this.textBox_remoteport.Size = new Size(0x90, 0x15);
+            this.textBox_remoteport.Size = new Size(144, 21);
             this.textBox_remoteport.TabIndex = 2;
-            this.button_ok.Location = new Point(0x2a, 0x6e);
+            this.button_ok.Location = new Point(42, 110);
             this.button_ok.Name = "button_ok";
-            this.button_ok.Size = new Size(0x4b, 0x17);
+            this.button_ok.Size = new Size(75, 23);
             this.button_ok.TabIndex = 3;
             this.button_ok.Text = "确定";
             this.button_ok.UseVisualStyleBackColor = true;
             this.button_ok.Click += new EventHandler(this.button_ok_Click);
             this.button_cancel.DialogResult = DialogResult.Cancel;
-            this.button_cancel.Location = new Point(0x8a, 0x6e);
+            this.button_cancel.Location = new Point(138, 110);
             this.button_cancel.Name = "button_cancel";
-            this.button_cancel.Size = new Size(0x4b, 0x17);
+            this.button_cancel.Size = new Size(75, 23);
             this.button_cancel.TabIndex = 4;
             this.button_cancel.Text = "取消";
             this.button_cancel.UseVisualStyleBackColor = true;
@@ -125,7 +125,7 @@ namespace CoolView
             base.CancelButton = this.button_cancel;
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x112, 0x94);
+            base.ClientSize = new Size(274, 148);
             base.Controls.Add(this.button_cancel);
             base.Controls.Add(this.button_ok);
             base.Controls.Add(this.textBox_remoteport);

@@ -4,8 +4,8 @@ using System.Windows.Forms;
 namespace FH51E
 {
     /// <summary>
-    /// Chip "51e" settings panels that Normal hosts in its panel (TopLevel false). Nothing in the
-    /// program fixes what they show, so each is an empty panel carrying its node's name.
+    /// Chip "51e" settings panels that Normal hosts in its panel (TopLevel false), each empty and
+    /// carrying its node's name.
     /// </summary>
     public class Panel51E : Form
     {
@@ -19,7 +19,7 @@ namespace FH51E
             base.SuspendLayout();
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x258, 0x1c2);
+            base.ClientSize = new Size(600, 450);
             base.FormBorderStyle = FormBorderStyle.None;
             base.Name = name;
             this.Text = text;
