@@ -37,8 +37,8 @@ public class FFmpegTests {
 		return p.PrivateMemorySize64 - before;
 	}
 
-	// Each parse used to leave its 40 KB output block behind (36 MB for 900 frames), and each
-	// 640x480 picture its 900 KB of pixels.
+	// A parse that leaves its 40 KB output block behind loses 36 MB over 900 frames, and each
+	// 640x480 picture left behind loses 900 KB of pixels.
 	[Fact]
 	public void GetOneFrameAndConvertToRGBLeaveNoNativeMemoryBehind() {
 		byte[] file = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "small.h264"));
