@@ -2767,8 +2767,7 @@ namespace pubfunc
             Regex rgxFILE = new Regex(@"(FILE<)([a-zA-Z0-9:\\\._]*)(>)$");
             Match matchFILE0 = rgxFILE.Match(param0);
             Match matchFILE1 = rgxFILE.Match(param1);
-            // This loop always returns in its first pass, so it acts as an if.
-            while (matchFILE0.Success && matchFILE1.Success)
+            if (matchFILE0.Success && matchFILE1.Success)
             {
                 string path0 = matchFILE0.Groups[2].ToString();
                 string path1 = matchFILE1.Groups[2].ToString();
