@@ -62,6 +62,7 @@ namespace pubfunc
 
         ///thread
         private Thread receiveThread;
+        private Thread bootThread;
         #endregion
         #region download
         /// <summary>
@@ -414,7 +415,9 @@ namespace pubfunc
                             op_port("f8c9b7a4", 0);
                             uartBuffer.Clear();
                             Monitor.Exit(uartBuffer);
+                            bootThread = Thread.CurrentThread;
                             downloadFirmware();
+                            bootThread = null;
                             Monitor.Enter(uartBuffer);
                         }
                         else
@@ -471,10 +474,12 @@ namespace pubfunc
                         Thread.Sleep(1);
                         continue;
                     }
-                    // A handler still busy after 50 ms (the serial boot answer, which waits for
-                    // replies itself) hands the polling to a new thread, as the event goes on
-                    // firing on other threads.
-                    using (new System.Threading.Timer(s => { receiveThread = null; startReceiveThread(); }, null, 50, Timeout.Infinite))
+                    // A handler in the serial boot answer, which waits for replies itself, hands
+                    // the polling to a new thread at the next 50 ms tick, as the event goes on
+                    // firing on other threads. Only there: a handler that has not yet read its
+                    // bytes would lose them to the new thread and time out.
+                    Thread self = Thread.CurrentThread;
+                    using (new System.Threading.Timer(s => { if (bootThread == self && receiveThread == self) { receiveThread = null; startReceiveThread(); } }, null, 50, 50))
                         uart_DataReceived(uart, null);
                 }
                 catch
